@@ -1,0 +1,26 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Serialized camera settings: target, duration, size and offset.
+/// </summary>
+[Serializable]
+public class CameraProperty
+{
+    public GameObject lookAtTarget;
+    public float duration = 1;
+    public float size = 5;
+    public Vector3 offset = Vector3.zero;
+
+    public CameraProperty()
+    {
+
+    }
+
+    public CameraProperty(float d ,float s,Vector3 o)
+    {
+        this.duration = d;
+        this.size = s;
+        this.offset = o;
+    }
+}

@@ -1,0 +1,9 @@
+public class EulaPanel : UnityEngine.MonoBehaviour {
+    private void Start() {
+        
+    }
+
+    private void Update() {
+        
+    }
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class GameObjectPool : Singleton<GameObjectPool>
+{
+	private Dictionary<int, List<GameObject>> used = new Dictionary<int, List<GameObject>>();
+	private Dictionary<int, List<GameObject>> unused = new Dictionary<int, List<GameObject>>();
+
+	/// <summary>
+	/// Returns a pooled inactive object when one exists, oldest first; otherwise it clones obj with
+	/// its parent and transform.
+	/// </summary>
+	public GameObject Use(GameObject obj)
+	{
+		int hashIdx = obj.GetType().GetHashCode();
+		GameObject go = null;
+		if (!unused.ContainsKey(hashIdx))
+		{
+			unused.Add(hashIdx, new List<GameObject>());
+		}
+
+		if (!used.ContainsKey(hashIdx))
+		{
+			used.Add(hashIdx, new List<GameObject>());
+		}
+
+		if (unused[hashIdx].Count > 0)
+		{
+			go = unused[hashIdx][0];
+			unused[hashIdx].RemoveAt(0);
+		}
+		else
+		{
+			go = GameObject.Instantiate(obj) as GameObject;
+			go.transform.parent = obj.transform.parent;
+			go.transform.position = obj.transform.position;
+			go.transform.localScale = obj.transform.localScale;
+			go.transform.localRotation = obj.transform.localRotation;
+		}
+
+		go.SetActive(true);
+		used[hashIdx].Add(go);
+		return go;
+	}
+
+	/// <summary>
+	/// Deactivates and unparents obj. It only joins the free list once Use has created the lists
+	/// for its key.
+	/// </summary>
+	public void Reclaim(GameObject obj)
+	{
+		int hashIdx = obj.GetType().GetHashCode();
+		obj.SetActive(false);
+		obj.transform.parent = null;
+		if (used.ContainsKey(hashIdx))
+		{
+			used[hashIdx].Remove(obj);
+		}
+
+		if (unused.ContainsKey(hashIdx))
+		{
+			unused[hashIdx].Add(obj);
+		}
+	}
+}

@@ -1,0 +1,76 @@
+/// <summary>
+/// Main-mode game-over panel: shown on GameOver, animates camp progress, then leaves and reloads
+/// after 4 s.
+/// </summary>
+public class GameOverPanel : Panel<GameOverPanel> {
+    public UnityEngine.UI.Button tapButton;
+    public UnityEngine.UI.Image progressBar;
+    public UnityEngine.RectTransform avatar;
+    public UnityEngine.UI.Text hintLabel;
+    private float delay;
+
+    public override void Init() {
+        base.Init();
+        Singleton<GameEventSystem>.GetInstance().AddEventListener(SystemEventType.GameOver, new System.Action<GameEvent>(OnGameOver));
+        gameObject.SetActive(false);
+        EventTriggerListener.Get(tapButton.gameObject).onDown += OnTapPress;
+    }
+
+    private void OnTapPress(UnityEngine.GameObject go) {
+    }
+
+    private void OnDestroy() {
+        Singleton<GameEventSystem>.GetInstance().RemoveEventListener(SystemEventType.GameOver, new System.Action<GameEvent>(OnGameOver));
+        EventTriggerListener.Get(tapButton.gameObject).onDown -= OnTapPress;
+    }
+
+    private void Update() {
+        delay -= UnityEngine.Time.deltaTime;
+        // delay is 4 on show: progress animates from 1 s after showing until 4 s, when the panel
+        // leaves.
+        if (delay < 0)
+        {
+            GetComponent<UnityEngine.Animator>().SetBool("Leave", true);
+            // MaxValue keeps this branch from running again until OnGameOver resets delay.
+            delay = float.MaxValue;
+            Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideHitpoint);
+            Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideFood);
+            // Hide events are dispatched before the reload.
+            MonoSingleton<ProcedureManager>.GetInstance().Reload();
+        }
+        else if(delay < 3)
+        {
+        
+            float pr = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
+            progressBar.fillAmount += (pr - progressBar.fillAmount) * 0.04f;
+            float ax = -314;
+            // Progress 0..1 maps to x from -314 to 314, easing 4% of the gap per frame.
+            float nx = ax + 628 * pr;
+            UnityEngine.Vector2 targ = new UnityEngine.Vector2(nx, avatar.anchoredPosition.y);
+            avatar.anchoredPosition += (targ - avatar.anchoredPosition) * 0.04f;
+        }
+    }
+
+    private void OnGameOver(GameEvent obj) {
+        gameObject.SetActive(true);
+        GetComponent<UnityEngine.Animator>().SetBool("Leave", false);
+        progressBar.fillAmount = 0;
+        float pr = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
+        // Hint bands: below 0.5, 0.5 up to under 0.8, and 0.8 or more.
+        if(pr < 0.5f) {
+            hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_055");
+        } else  if(pr >= 0.5f && pr < 0.8f){
+            hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_056");
+        } else {
+            hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_057");
+        }
+        float ax = -314;
+        UnityEngine.Vector2 targ = new UnityEngine.Vector2(ax, avatar.anchoredPosition.y);
+        avatar.anchoredPosition = targ;
+
+        // Hide Input
+        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideInput);
+
+        delay = 4;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GiantBrick : MonoBehaviour {
+	public void Giant() {
+		MonoSingleton<Player>.GetInstance().Giant();
+	}
+}

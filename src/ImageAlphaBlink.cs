@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Pulses the Outline alpha once per rate seconds along a sine wave.
+/// </summary>
+public class ImageAlphaBlink : MonoBehaviour {
+    public float rate = 1f;
+    public float alphaFrom = 0f;
+    public float alphaTo = 0.5f;
+    private Counter duration;
+    private Outline render;
+    
+
+    void Start () {
+        render = this.GetComponentInChildren<Outline>();
+        duration = new Counter(rate);
+        duration.Clamp();
+    }
+    
+    void Update () {
+        if(render){
+            duration.Tick(Time.deltaTime);
+            if(duration.IsExpired()){
+                  duration.Reset();
+            }
+
+            // The sine swings from -1 to 1, so with the defaults 0 and 0.5 the alpha runs from
+            // -0.5 to 0.5 and sits clamped at zero for half the cycle.
+            render.effectColor = new Color(render.effectColor.r ,render.effectColor.g, render.effectColor.b , alphaFrom + (alphaTo - alphaFrom) * Mathf.Sin(duration.Percent() * 2 * 3.1415927f));
+        }     
+    }
+}

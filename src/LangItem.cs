@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One language choice; clicks are handed to the option panel, which decides the selection.
+/// </summary>
+public class LangItem : MonoBehaviour
+{
+    private Button button;
+
+    void Awake()
+    {
+        if (button)
+        {
+        }
+    }
+
+    public void OnClick()
+    {
+        Panel<OptionPanel>.GetInstance().ChangeLang(this);
+    }
+
+    void OnDestroy()
+    {
+        if (button)
+        {
+        }
+    }
+
+    public void SetSelect(bool flag)
+    {
+        // Colours come from the option panel, so both colours stay set in one place.
+        GetComponentInChildren<Text>().color = flag ? Panel<OptionPanel>.GetInstance().langSelectColor : Panel<OptionPanel>.GetInstance().langNormalColor;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// 同步位置
+/// </summary>
+public class SyncPosition : MonoBehaviour {
+
+}
