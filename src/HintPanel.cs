@@ -67,19 +67,19 @@ public class HintPanel : Panel<HintPanel>
             // Tutorial hints stay up until their matching hide event; login and share hints close
             // themselves after two seconds.
             anim.SetTrigger("Enter");
-            if (evt.type == SystemEventType.ShowTutorialAttack)
+            if (evt.type == (int)SystemEventType.ShowTutorialAttack)
             {
                 label.text = Singleton<TextManager>.GetInstance().GetText("text_085");
             }
-            if (evt.type == SystemEventType.ShowTutorialMove)
+            if (evt.type == (int)SystemEventType.ShowTutorialMove)
             {
                 label.text = Singleton<TextManager>.GetInstance().GetText("text_088");
             }
-            if (evt.type == SystemEventType.ShowTutorialSwipe)
+            if (evt.type == (int)SystemEventType.ShowTutorialSwipe)
             {
                 label.text = Singleton<TextManager>.GetInstance().GetText("DLC_text20");
             }
-            if (evt.type == SystemEventType.ChinaSocialLoginSuccess)
+            if (evt.type == (int)SystemEventType.ChinaSocialLoginSuccess)
             {
                 // Without a login proxy only the plain success text is shown.
                 if (Singleton<LoginManager>.GetInstance().GetLoginProxy() != null)
@@ -92,18 +92,18 @@ public class HintPanel : Panel<HintPanel>
                 }
                 StartCoroutine(_DelayHind());
             }
-            if (evt.type == SystemEventType.ChinaSocialLoginFailure)
+            if (evt.type == (int)SystemEventType.ChinaSocialLoginFailure)
             {
                 label.text = Singleton<TextManager>.GetInstance().GetText("text_091");
                 StartCoroutine(_DelayHind());
             }
-            if (evt.type == SystemEventType.ShareScreenShotSuccess)
+            if (evt.type == (int)SystemEventType.ShareScreenShotSuccess)
             {
                 // The share texts are fixed strings and skip the text lookup.
                 label.text = "分享成功";
                 StartCoroutine(_DelayHind());
             }
-            if (evt.type == SystemEventType.ShareScreenShotFailure)
+            if (evt.type == (int)SystemEventType.ShareScreenShotFailure)
             {
                 label.text = "分享失败";
                 StartCoroutine(_DelayHind());

@@ -309,7 +309,7 @@ public class LaunchPanel : Panel<LaunchPanel>
 
         if (evt != null)
         {
-            if (evt.type == SystemEventType.LoginSocialSuccess)
+            if (evt.type == (int)SystemEventType.LoginSocialSuccess)
             {
                 Singleton<GameStatus>.GetInstance().loopMode = 0;
             }

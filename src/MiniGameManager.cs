@@ -322,7 +322,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			miniGameBoss.gameObject.SetActive( false  );
 			miniGameStage_One.gameObject.SetActive(true);
 
-			miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetIsDLCBoss(true);
+			miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetIsDLCBoss(true, true);
 		}
 		else
 		{
@@ -347,7 +347,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 				if( currentStage == 1 )
 				{
 					miniGameStage_One.gameObject.SetActive( true );
-					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetIsDLCBoss(true);
+					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetIsDLCBoss(true, true);
 
 					miniGameBoss.gameObject.SetActive( false );
 				}

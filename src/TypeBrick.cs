@@ -101,9 +101,9 @@ public class TypeBrick : Brick
 
 	IEnumerator _AddScore(){
 		// This branch runs only when bonusType is the unnamed value 0. Types other than Cat and
-		// Egg wait one frame, then still spawn the dog effect.
+		// Dog wait one frame, then still spawn the dog effect.
 		if (bonusType == default(BonusType)) {
-			if (type != FoodType.Cat && type != FoodType.Egg) {
+			if (type != FoodType.Cat && type != FoodType.Dog) {
 				yield return 0;
 			}
 			GameObject effect = Instantiate (type == FoodType.Cat?catEffect:dogEffect) as GameObject;
@@ -132,9 +132,9 @@ public class TypeBrick : Brick
 	public override void Break()
 	{
 		bool isRight = true;
-        // Only Cat and Egg bricks check the player's preferred type. Every other type is always
+        // Only Cat and Dog bricks check the player's preferred type. Every other type is always
         // treated as right.
-        if (type == FoodType.Cat || type == FoodType.Egg)
+        if (type == FoodType.Cat || type == FoodType.Dog)
         {
             if (MonoSingleton<Player>.GetInstance().GetUnLockedHeader<Header>().preferred != type)
             {

@@ -1,0 +1,21 @@
+public enum AchievementEvent
+{
+    BlockBoomerangAndHitEnmey,
+    BlockBoomerangAndHitSkateMonkey,
+    BlockProjectileAndHitEnmey,
+    BombHitMultiEnemy,
+    BreakBrick,
+    CollectBone,
+    CollectCookie,
+    CollectFish,
+    CompleteMission,
+    InvicibleFatty,
+    KillBearBoss,
+    KillBee,
+    KillEnemy,
+    KillFrog,
+    KillHedgeBoss,
+    KillMole,
+    SlipOnSkate,
+    StickBob,
+}

@@ -1,0 +1,7 @@
+public enum AxisDirection
+{
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT,
+}

@@ -1,0 +1,10 @@
+public enum BearState
+{
+    IDLE,
+    PREPARE,
+    DASH,
+    ATTACK,
+    STUN,
+    HURT,
+    DEAD,
+}

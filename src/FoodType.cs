@@ -1,0 +1,9 @@
+public enum FoodType
+{
+    Cat,
+    Dog,
+    Both,
+    HitPoint,
+    Refill,
+    Invicible,
+}

@@ -1,0 +1,12 @@
+public enum GameLayer
+{
+    Performance,
+    GameDecorate,
+    GameDecal,
+    GameDevice,
+    GameDeskEntity,
+    GameFood,
+    Creature3,
+    GameParticle,
+    GameUI,
+}

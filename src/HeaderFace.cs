@@ -1,0 +1,15 @@
+public enum HeaderFace
+{
+    Normal,
+    Idle,
+    Eat,
+    Happy,
+    Unhappy,
+    Angry,
+    Tired,
+    Exhaust,
+    Hit,
+    Hurt,
+    Lock,
+    Dead,
+}

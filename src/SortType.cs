@@ -1,0 +1,10 @@
+public enum SortType
+{
+    None,
+    ByXPosition,
+    ByXPositionReverse,
+    ByYPosition,
+    ByYPositionReverse,
+    ByClockWise,
+    ByClockWiseReverse,
+}

@@ -1,0 +1,7 @@
+public enum TerrainLinkType
+{
+    EnterLeft,
+    EnterRight,
+    ExitLeft,
+    ExitRight,
+}
