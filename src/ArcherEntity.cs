@@ -209,6 +209,11 @@ public class ArcherEntity :AIEntity
                 // once it expires it stays expired.
                 prepareDuration.Tick(Time.deltaTime);
             }
+            else if(hasTarget)
+            {
+                hasTarget = false;
+                EventDelegate.Execute(OnLeaved);
+            }
 
             if(!prepareDuration.IsExpired())
                 return;
@@ -223,8 +228,8 @@ public class ArcherEntity :AIEntity
                 cdDuration.Reset();
                 storageDuration.Reset();
 
-                // OnEntered fires only for the first charge, since hasTarget is never set back to
-                // false in this class.
+                // OnEntered fires for the first charge after a target comes into range.
+                inStorage = true;
                 if(!hasTarget)
                     EventDelegate.Execute(OnEntered);
 
@@ -245,6 +250,7 @@ public class ArcherEntity :AIEntity
                     Shoot(rememberTarget);
                     MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_fire, false, gameObject);
                     rememberTarget = null;
+                    inStorage = false;
 
                 }
 

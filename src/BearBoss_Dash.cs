@@ -28,16 +28,14 @@ public class BearBoss_Dash : State<BearBoss_Dash>
         interupt = false;
         brake = false;
         float speed = manager.GetComponent<BearBoss>().dashSpeed;
-        // The minimum dash distance is taken from dashSpeed too, so a dash always lasts at least
-        // one second.
-        float distance = manager.GetComponent<BearBoss>().dashSpeed;
+        float distance = manager.GetComponent<BearBoss>().dashMinDistance;
         from = manager.GetComponent<BearBoss>().rigidBody.transform.position;
         to = Player.GetInstance().GetLockedHeader<Header>().transform.position;
         to.z = from.z;
         Vector3 curDir = from - to;
         curDir.z = 0f;
         // A target that is too close is pushed out along the same line, e.g. 3 units away with
-        // speed 8 gives an end point 8 units past the start.
+        // a minimum distance of 8 gives an end point 8 units past the start.
         if (curDir.magnitude < distance)
         {
             to = from - curDir.normalized * distance; // 最小距离
@@ -70,7 +68,7 @@ public class BearBoss_Dash : State<BearBoss_Dash>
         if (inBounce < 0f && hit && hit.collider && hit.collider.enabled && !hit.collider.isTrigger)
         {
             inBounce = 0.2f;
-            manager.GetComponent<BearBoss>().Idle();
+            manager.GoToState<BearBoss_Idle>();
             return;
         }
         duration.Tick(Time.deltaTime);

@@ -154,7 +154,7 @@ public class BombEntity : CopyableBase
 
 	protected virtual void UpdateBomb()
 	{
-		if(trigger)
+		if(trigger && !explode)
 		{
 			float deltaTime = GetDeltaTime();
 			storageDuration.Tick(deltaTime);
@@ -199,7 +199,7 @@ public class BombEntity : CopyableBase
                 MonoSingleton<CameraManager>.GetInstance().Punch(2f);
                 MonoSingleton<SoundManager>.GetInstance().TriggerWarning();
 
-				// Setting explode stops Update from ticking again, so the explosion runs once.
+				// Setting explode stops UpdateBomb from ticking again, so the explosion runs once.
 				explode = true;
 			}
 			else if(storageDuration.duration == 0)

@@ -15,11 +15,6 @@ public class BulletExplodeEntity : ProjectileEntity
 
     private Counter maxDistanceCounter;
     private Vector3 direction = new Vector3();
-    /// <summary>
-    /// Grace period in seconds before terrain or Default-layer contacts can trigger the explosion,
-    /// so the projectile does not blow up where it spawns.
-    /// </summary>
-    private float detectTerrain = 0.6f;
 
     // Use this for initialization
     void Start()

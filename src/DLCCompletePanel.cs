@@ -151,6 +151,7 @@ public class DLCCompletePanel : Panel<DLCCompletePanel> {
             MonoSingleton<SoundManager>.GetInstance().PlaySound("Play_UI_Score_End", false, gameObject);
         }
         Singleton<LoginManager>.GetInstance().MarkRead();
+        base.Hide();
     }
 
     /// <summary>

@@ -50,6 +50,16 @@ public class DynamicPath : MonoBehaviour
         }
     }
 
+    void OnChildTriggerEnter2D(ChildTrigger trigger)
+    {
+        EventDelegate.Execute(this.OnEntered);
+    }
+
+    void OnChildTriggerExit2D(ChildTrigger trigger)
+    {
+        this.Remove(trigger.gameObject);
+    }
+
     public void Generate(Vector3 position)
     {
         Vector3 direction = Vector3.zero;

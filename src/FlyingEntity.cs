@@ -126,6 +126,7 @@ public class FlyingEntity : AIEntity
                 {
                     this.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
                 }
+                Rework();
             }
         }
         base.Enable();

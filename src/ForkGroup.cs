@@ -47,9 +47,9 @@ public class ForkGroup : CopyableBase {
 				GameObject clone = Instantiate(original.gameObject, original.transform.parent) as GameObject;
 				clone.transform.localPosition = original.transform.localPosition + Vector3.left * xDetla * i * xDir;
 				float xNormalized = (float)i / (float)(count - 1);
-				// Half-sine arch: with yRevert off, the middle fork of five sits 1 unit up and the
-				// two end forks sit at 0.
-				clone.transform.localPosition += Vector3.up * Mathf.Sin(Mathf.PI * xNormalized) * yDir;
+				// Half-sine arch: with yRevert off, the middle fork of five sits yAxisDistance up and
+				// the two end forks sit at 0.
+				clone.transform.localPosition += Vector3.up * Mathf.Sin(Mathf.PI * xNormalized) * yAxisDistance * yDir;
 				if (i < delays.Count) {
 					clone.GetComponentInChildren<Platform>().delayTime = delays[i];
 				}

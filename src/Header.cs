@@ -310,6 +310,9 @@ public class Header : MonoBehaviour {
 	}
 
 	public void	UnExhaust() {
+		if (stateManager.IsInState<HeaderStateExhaust>()) {
+			UpdateLockState();
+		}
 	}
 
 	public void	UpdateLockState() {

@@ -151,6 +151,7 @@ public class HedgehogKing : MonoBehaviour
 		{
 			hpBar.SetHitable(false);
 		}
+		StartCoroutine(_Shield());
 	}
 
 	IEnumerator _Shield()

@@ -10,8 +10,10 @@ public class LangItem : MonoBehaviour
 
     void Awake()
     {
+        button = GetComponent<Button>();
         if (button)
         {
+            button.onClick.AddListener(OnClick);
         }
     }
 
@@ -24,6 +26,7 @@ public class LangItem : MonoBehaviour
     {
         if (button)
         {
+            button.onClick.RemoveListener(OnClick);
         }
     }
 

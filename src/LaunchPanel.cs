@@ -821,6 +821,7 @@ public class LaunchPanel : Panel<LaunchPanel>
             dlcTerms.GetComponent<Animator>().SetBool("Zoom", false);
 
         UpdateDLCState();
+        HideAllButton();
     }
 
     private void OnZoom(GameObject go)
@@ -843,5 +844,6 @@ public class LaunchPanel : Panel<LaunchPanel>
             dlcTerms.GetComponent<Animator>().SetBool("Zoom", true);
 
         UpdateDLCState();
+        UpdateButtonState();
     }
 }

@@ -22,6 +22,7 @@ public class Launcher : MonoBehaviour
             {
                 newGo.AddComponent<SoundManager>();
             }
+            MonoSingleton<SoundManager>.GetInstance().InitSoundBank("All_In_One");
         }
         else
         {

@@ -982,6 +982,8 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			if( !bestScoreHided && bestLine )
 			{
 				bestLine.GetComponent<RecordLine>().Break();
+				bestScoreHided = true;
+				GameEventSystem.GetInstance().DispatchEvent( SystemEventType.ShowDLCNewRecord );
 			}
 		}
 		

@@ -881,7 +881,7 @@ public class Player : MonoSingleton<Player>
 		
 		var re = GetComponent<PlayerLineRender>();
 		re.width = 1;
-        ChangeSpeed(speedGrade.Count - 1);
+        ChangeSpeed(GetHighestSpeedGrade());
 		trackA.GetComponent<CircleCollider2D>().radius = 0.5f;
 		trackB.GetComponent<CircleCollider2D>().radius = 0.5f;
 
@@ -1159,7 +1159,7 @@ public class Player : MonoSingleton<Player>
         }
             
 		float scale = isGiant?giantSpeedRatio:1;
-		scale = IsInBoost()?boostSpeedRatio:1;
+		scale *= IsInBoost()?boostSpeedRatio:1;
 		int len = rigidBodys.Length;
 		Rigidbody2D rigidBody = null;
 		for(int i = 0; i < len; i++) 

@@ -116,8 +116,8 @@ public class RangeDamage : CopyableBase
 	}
 	void PlayParticle(bool flag)
 	{
-		if(particle && flag)
-			particle.gameObject.SetActive(true);
+		if(particle)
+			particle.gameObject.SetActive(flag);
 	}
 	
 	void OnTriggerEnter2D(Collider2D collider)

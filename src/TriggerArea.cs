@@ -138,7 +138,7 @@ public class TriggerArea : MonoBehaviour
                 Debug.Log("Trigger::Leaved");
 
                 if (onlyExcuteOnce)
-                    if (!HasNextEvent(1))
+                    if (!HasNextEvent(4))
                         Disable();
 
 

@@ -38,7 +38,7 @@ public class TutorialPanel : Panel<TutorialPanel>
     {
         tapState.gameObject.SetActive(false);
         untapState.gameObject.SetActive(true);
-        untapState.GetComponent<Animator>().SetBool("Loop",false);
+        untapState.GetComponent<Animator>().SetBool("Loop",true);
     }
 
     public void UnTap()
