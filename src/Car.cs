@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Board the player rides along a CPC_Path: optionally glides the target to a start pose first,
+/// Board the player rides along a CPC_WayPoint: optionally glides the target to a start pose first,
 /// then follows the path and restores the player when the path stops playing.
 /// </summary>
 public class Car : Device
@@ -11,7 +11,7 @@ public class Car : Device
     public GameObject particle;
     public GameObject normalState;
     public GameObject tapState;
-    public CPC_Path path;
+    public CPC_WayPoint path;
     public bool idleEffect = false;
     private bool inSkate = false;
     private bool skated = false;
@@ -56,7 +56,7 @@ public class Car : Device
                 {
                     // The clone is parented under this board, and its name is reset so it drops
                     // the "(Clone)" suffix Unity adds.
-                    path = Instantiate(c.path, transform).GetComponent<CPC_Path>();
+                    path = Instantiate(c.path, transform).GetComponent<CPC_WayPoint>();
                     path.name = c.path.name;
                     path.selectedCamera = clipTransform;
                 }
@@ -115,7 +115,7 @@ public class Car : Device
     /// Chains onto a new path whose first point is moved to where the old path ended, so the ride
     /// carries on without a jump.
     /// </summary>
-    public void ChangePath(CPC_Path p)
+    public void ChangePath(CPC_WayPoint p)
     {
         if (path)
         {

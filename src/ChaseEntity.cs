@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Enemy that follows a CPC_Path, leaves it to chase the closest target in range, and then pushes
+/// Enemy that follows a CPC_WayPoint, leaves it to chase the closest target in range, and then pushes
 /// back to the spot where it left the path before resuming.
 /// </summary>
 public class ChaseEntity : AIEntity
@@ -19,7 +19,7 @@ public class ChaseEntity : AIEntity
     public List<EventDelegate> OnIdle = new List<EventDelegate>();
 
     private Rigidbody2D body;
-    private CPC_Path path;
+    private CPC_WayPoint path;
     private Vector3 originalScale = Vector3.one;
     private bool inChasing = false;
     private Vector3 rememberedPosition = Vector3.zero;
@@ -74,7 +74,7 @@ public class ChaseEntity : AIEntity
 
     void Start()
     {
-        this.path = this.GetComponentInChildren<CPC_Path>();
+        this.path = this.GetComponentInChildren<CPC_WayPoint>();
 
         if (this.path)
         {

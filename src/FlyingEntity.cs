@@ -2,12 +2,12 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Enemy whose movement is driven by a child CPC_Path; the path moves the body (or this transform)
+/// Enemy whose movement is driven by a child CPC_WayPoint; the path moves the body (or this transform)
 /// as its target.
 /// </summary>
 public class FlyingEntity : AIEntity
 {
-    public CPC_Path path;
+    public CPC_WayPoint path;
     public GameObject body;
     Vector3 rememberedPosition = Vector3.zero;
     Vector3 wakeupPosition = Vector3.zero;
@@ -42,7 +42,7 @@ public class FlyingEntity : AIEntity
 
                 if (f.path)
                 {
-                    path = Instantiate<CPC_Path>(f.path, this.transform).GetComponent<CPC_Path>();
+                    path = Instantiate<CPC_WayPoint>(f.path, this.transform).GetComponent<CPC_WayPoint>();
                     path.name = f.path.name;
                     // The path drives the body when one is set, otherwise the whole entity.
                     path.selectedCamera = body == null ? this.transform : body.transform;
@@ -56,7 +56,7 @@ public class FlyingEntity : AIEntity
     {
         if (path == null)
         {
-            path = gameObject.GetComponentInChildren<CPC_Path>();
+            path = gameObject.GetComponentInChildren<CPC_WayPoint>();
 
             // Staggers start points so several enemies sharing one path prefab do not fly in
             // lockstep.

@@ -12,7 +12,7 @@ public class FlyingFood : CopyableBase
     public bool loop = true;
     Counter duration;
 
-    public CPC_Path path;
+    public CPC_WayPoint path;
 
     List<Food> foods;
 
@@ -32,7 +32,7 @@ public class FlyingFood : CopyableBase
 
                 if (f.path)
                 {
-                    path = Instantiate<CPC_Path>(f.path, this.transform).GetComponent<CPC_Path>();
+                    path = Instantiate<CPC_WayPoint>(f.path, this.transform).GetComponent<CPC_WayPoint>();
                     path.name = f.path.name;
                 }
             }

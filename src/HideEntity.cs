@@ -33,9 +33,9 @@ public class HideEntity : AIEntity
         showDealyCounter = new Counter(showDelayTime);
         hideDelayCounter = new Counter(hideExistTime);
 
-        // Needs a StunEntity child, or Awake throws; the hide waits its stun time so the hurt
+        // Needs an AcceptDamageInDirection child, or Awake throws; the hide waits its stun time so the hurt
         // reaction can play first.
-        hurtTime = gameObject.GetComponentInChildren<StunEntity>().time;
+        hurtTime = gameObject.GetComponentInChildren<AcceptDamageInDirection>().time;
     }
 
     public void Show()
@@ -104,7 +104,7 @@ public class HideEntity : AIEntity
         // hiding it.
         gameObject.GetComponentInParent<HideGroup>().Eliminate(this);
 
-        int damage = gameObject.GetComponentInChildren<StunEntity>().lastTimeDamage;
+        int damage = gameObject.GetComponentInChildren<AcceptDamageInDirection>().lastTimeDamage;
         bool combo = gameObject.GetComponentInParent<HideGroup>().Hurt(damage);
 
         if (gameObject.GetComponentInChildren<BombEntity>())

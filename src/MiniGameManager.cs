@@ -5,7 +5,7 @@ using System.Text;
 
 public class MiniGameManager : MonoSingleton<MiniGameManager>
 {
-	private List<CPC_Path> paths = new List<CPC_Path>();
+	private List<CPC_WayPoint> paths = new List<CPC_WayPoint>();
 
 	public int skateCount;
 	public float  skateTime = 10;
@@ -437,7 +437,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		// direction is the step from the previous sample, and it is zero at the first one.
 		Vector3 p0 = Vector3.zero;
 		Vector3 p1 = Vector3.zero;
-		CPC_Path path = paths[p];
+		CPC_WayPoint path = paths[p];
 		float percent = 0;
 		float minD = float.MaxValue;
 		for( int i = 0; i < 10; i ++ )
@@ -462,7 +462,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 	public void GetPrevOutscreenPathAndPercent( int p , int from, ref int resultPath , ref float resultPercent )
 	{
-		CPC_Path path = null;
+		CPC_WayPoint path = null;
 		Vector3 p0 = Vector3.zero;
 		bool finded = false;
 		while( p >= 0 && p < paths.Count )
@@ -619,7 +619,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 	Car car;
 
-	CPC_Path current;
+	CPC_WayPoint current;
 
 	Header lockedHeader;
 
@@ -753,7 +753,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			float p = skateTransitionInCounter.Percent();
 
 			int useSwitchIndex = fromPathIndex;
-			if( fromPathIndex == targetPathIndex  )	// same CPC_Path
+			if( fromPathIndex == targetPathIndex  )	// same CPC_WayPoint
 			{
 				p = fromNodePercent + (targetNodePercent - fromNodePercent) * p;
 			}
@@ -990,7 +990,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 	}
 
-	public void AddPathAtTop( CPC_Path p )
+	public void AddPathAtTop( CPC_WayPoint p )
 	{
 		if( ! paths.Contains( p ) )
 		{
@@ -1000,7 +1000,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		}
 	}
 
-	public void RemovePathAtBottom( CPC_Path p )
+	public void RemovePathAtBottom( CPC_WayPoint p )
 	{
 		if( paths.Contains( p) )
 		{
@@ -1008,7 +1008,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		}
 	}
 
-	void UpdateEstDistance( CPC_Path c )
+	void UpdateEstDistance( CPC_WayPoint c )
 	{
 		// Markers are placed at most once each, and only when the score they mark is above zero.
 		bool checkDLC = (! bestScoreDisplayed && GameStatus.GetInstance().dlcBestScore > 0 )

@@ -132,7 +132,7 @@ public class Mole : Creature
 
 	void Start()
 	{
-		time = GetComponentInChildren<StunEntity>().time;
+		time = GetComponentInChildren<AcceptDamageInDirection>().time;
 		ShowUp();
 	}
 }

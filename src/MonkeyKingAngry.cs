@@ -72,7 +72,7 @@ public class MonkeyKingAngry : CopyableBase
 		GetComponentInChildren<ArcherEntity>().enabled = false;
 		GetComponentInChildren<ArcherEntity>().Disable();
 		GetComponentInChildren<EnemyEntity>().enabled = false;
-		GetComponentInChildren<StunEntity>().enabled = false;
+		GetComponentInChildren<AcceptDamageInDirection>().enabled = false;
 	}
 
 	void Update()
@@ -84,7 +84,7 @@ public class MonkeyKingAngry : CopyableBase
 			GetComponentInChildren<ArcherEntity>().Disable();
 
 			GetComponentInChildren<EnemyEntity>().enabled = false;
-			GetComponentInChildren<StunEntity>().enabled = false;
+			GetComponentInChildren<AcceptDamageInDirection>().enabled = false;
 
 			jumpPrepareDuration.Tick(Time.deltaTime);
 
@@ -111,7 +111,7 @@ public class MonkeyKingAngry : CopyableBase
 
 					GetComponentInChildren<ArcherEntity>().Enable();
 					GetComponentInChildren<ArcherEntity>().enabled = true;
-					GetComponentInChildren<StunEntity>().enabled = true;
+					GetComponentInChildren<AcceptDamageInDirection>().enabled = true;
 					GetComponentInChildren<EnemyEntity>().enabled = true;
 				}
 			}

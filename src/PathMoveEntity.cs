@@ -2,11 +2,11 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Drives a body along a CPC_Path or a SequencePath; a multiPath wins when both are set.
+/// Drives a body along a CPC_WayPoint or a SequencePath; a multiPath wins when both are set.
 /// </summary>
 public class PathMoveEntity : CopyableBase
 {
-    public CPC_Path path;
+    public CPC_WayPoint path;
     public SequencePath multiPath;
     public Rigidbody2D body;
     public bool completed;
@@ -73,7 +73,7 @@ public class PathMoveEntity : CopyableBase
                 }
                 if(_copyEntity.path)
                 {
-                    path = Instantiate(_copyEntity.path, transform).GetComponent<CPC_Path>();
+                    path = Instantiate(_copyEntity.path, transform).GetComponent<CPC_WayPoint>();
                     path.name = _copyEntity.path.name;
                     path.selectedCamera = body.transform;
                 }

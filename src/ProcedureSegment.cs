@@ -18,7 +18,7 @@ public class ProcedureSegment : MonoBehaviour {
 	public float limitedTime;
 	public GameObject background;
 	private static bool isBlack = false;
-	public CPC_Path path;
+	public CPC_WayPoint path;
 	private Vector3 centerDelta = Vector3.zero;
 	public float cameraSize = 11f;
 	public Vector2 cameraOffset = Vector2.zero;

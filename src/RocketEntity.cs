@@ -106,8 +106,8 @@ public class RocketEntity : AcceptDamageEntity {
 			base.Damage (_direction, distance, from, damge);
 			MonoSingleton<SoundManager> .GetInstance ().PlaySound (SE_rocket_hit, gameObject);
 			Creature creature = GetComponentInParent<Creature>();
-			if(creature && creature.GetComponentInChildren<CPC_Path>()){
-				creature.GetComponentInChildren<CPC_Path>().StopPath();
+			if(creature && creature.GetComponentInChildren<CPC_WayPoint>()){
+				creature.GetComponentInChildren<CPC_WayPoint>().StopPath();
 			}
 		}
 	}

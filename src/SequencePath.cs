@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays the child CPC_Path components one after another, in hierarchy order.
+/// Plays the child CPC_WayPoint components one after another, in hierarchy order.
 /// </summary>
 public class SequencePath: MonoBehaviour {
-    private List<CPC_Path> paths;
+    private List<CPC_WayPoint> paths;
     private int current = 0;
     public List<EventDelegate> OnCompletePath = new List<EventDelegate>();
     public bool loop;
@@ -50,8 +50,8 @@ public class SequencePath: MonoBehaviour {
     }
 
     void Start() {
-        CPC_Path[] path = GetComponentsInChildren<CPC_Path>();
-        paths = new List<CPC_Path>(path);
+        CPC_WayPoint[] path = GetComponentsInChildren<CPC_WayPoint>();
+        paths = new List<CPC_WayPoint>(path);
         for (int i = 0; i < paths.Count; i++) {
             // Paths are linked in Start, so calling StartPath earlier finds paths null.
             paths[i].OnCompletePath.Add(new EventDelegate(this, nameof(OnPathComplete)));

@@ -129,10 +129,10 @@ public class Snail : Creature
             {
                 Destroy(GetComponentInChildren<Shadow>().gameObject);
             }
-            if (GetComponentInChildren<StunEntity>() && GetComponentInChildren<StunEntity>().stunPartilce)
+            if (GetComponentInChildren<AcceptDamageInDirection>() && GetComponentInChildren<AcceptDamageInDirection>().stunPartilce)
             {
-                Destroy(GetComponentInChildren<StunEntity>().stunPartilce);
-                Destroy(GetComponentInChildren<StunEntity>());
+                Destroy(GetComponentInChildren<AcceptDamageInDirection>().stunPartilce);
+                Destroy(GetComponentInChildren<AcceptDamageInDirection>());
             }
             // Includes inactive children, because Hide disabled this component.
             if (GetComponentInChildren<EnemyEntity>(true))
