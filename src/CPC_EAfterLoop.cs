@@ -1,0 +1,5 @@
+public enum CPC_EAfterLoop
+{
+	RepeatLoop,
+	Stop
+}

@@ -1,0 +1,5 @@
+public enum CPC_ECurveType
+{
+	Linear,
+	Custom
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// End screen of the story, shown on GameWin: the run's total and best score and the time played.
+/// Exit saves and goes back to the menu.
+/// </summary>
+public class WinPanel : Panel<WinPanel>
+{
+    public Text totalValue;
+    public Text bestValue;
+    public Text timeValue;
+    public Button exitBtn;
+    public Button rankBtn;
+
+    public override void Init()
+    {
+        base.Init();
+        gameObject.SetActive(false);
+        Singleton<GameEventSystem>.GetInstance().AddEventListener(SystemEventType.GameWin, Show);
+        EventTriggerListener.Get(exitBtn.gameObject).onUp += OnExit;
+        EventTriggerListener.Get(rankBtn.gameObject).onUp += OnRank;
+    }
+
+    void OnDestroy()
+    {
+        Singleton<GameEventSystem>.GetInstance().RemoveEventListener(SystemEventType.GameWin, Show);
+        EventTriggerListener.Get(exitBtn.gameObject).onUp -= OnExit;
+        EventTriggerListener.Get(rankBtn.gameObject).onUp -= OnRank;
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideInput);
+        MonoSingleton<ProcedureManager>.GetInstance().Save();
+        int seq = MonoSingleton<ProcedureManager>.GetInstance().GetLastRecordIndex();
+        totalValue.text = MonoSingleton<PlayerRecord>.GetInstance().GetTotalScore(seq).ToString();
+        bestValue.text = Singleton<GameStatus>.GetInstance().bestScore.ToString();
+        int seconds = (int)Singleton<GameStatus>.GetInstance().playTime;
+        timeValue.text = string.Format("{0}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
+        MonoSingleton<SoundManager>.GetInstance().SwitchBgm("Success");
+    }
+
+    void OnExit(GameObject go)
+    {
+        MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
+        Hide();
+        SceneManager.LoadScene(1);
+    }
+
+    void OnRank(GameObject go)
+    {
+        MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            MonoSingleton<MessageBox>.GetInstance().Display(Singleton<TextManager>.GetInstance().GetText("text_069"), OnCancel, string.Empty);
+            return;
+        }
+        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowLeaderBoard);
+    }
+
+    void OnCancel()
+    {
+    }
+}

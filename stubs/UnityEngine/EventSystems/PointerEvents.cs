@@ -1,0 +1,14 @@
+// Stand-in for Unity's EventSystems pointer handler interfaces and pointer event data.
+namespace UnityEngine.EventSystems
+{
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+
+	public class PointerEventData
+	{
+		public Vector2 position;
+		public Vector2 pressPosition;
+		public Vector2 delta;
+	}
+}

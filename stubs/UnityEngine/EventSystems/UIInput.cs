@@ -1,0 +1,63 @@
+// Stand-in for Unity's EventSystem input module: the host sends pointer down, up and click to a UI object.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+	public static class UIInput
+	{
+		static PointerEventData current = new PointerEventData();
+		static GameObject pressed;
+
+		// As Unity's ExecuteEvents: the event goes to the nearest object, from go up its parents, with an
+		// enabled handler, and to every handler component on that object.
+		public static void Down(GameObject go, Vector2 screenPos)
+		{
+			current = new PointerEventData { position = screenPos, pressPosition = screenPos };
+			pressed = Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
+			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(current));
+		}
+
+		public static void Up(GameObject go, Vector2 screenPos, Vector2 pressPos)
+		{
+			current.position = screenPos;
+			current.pressPosition = pressPos;
+			current.delta = screenPos - pressPos;
+			var target = pressed ?? Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
+			pressed = null;
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(current));
+		}
+
+		public static void Click(GameObject go)
+		{
+			var data = current;
+			current = new PointerEventData();
+			Send<IPointerClickHandler>(Handler<IPointerClickHandler>(go), h => h.OnPointerClick(data));
+		}
+
+		static List<T> Handlers<T>(GameObject go) where T : class
+		{
+			var list = new List<T>();
+			if (go == null || !go.activeInHierarchy) return list;
+			foreach (var c in go.GetComponents<Component>())
+			{
+				var b = c as Behaviour;
+				if (c is T && (b == null || b.enabled)) list.Add(c as T);
+			}
+			return list;
+		}
+
+		static GameObject Handler<T>(GameObject go) where T : class
+		{
+			for (var t = go != null ? go.transform : null; t != null; t = t.parent)
+				if (Handlers<T>(t.gameObject).Count > 0) return t.gameObject;
+			return null;
+		}
+
+		static void Send<T>(GameObject go, Action<T> send) where T : class
+		{
+			foreach (var h in Handlers<T>(go))
+				if ((h as Object) != null) send(h);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity UI's Outline effect (holds its colour; draws nothing).
+namespace UnityEngine.UI
+{
+	public class Outline : MonoBehaviour
+	{
+		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
+	}
+}
