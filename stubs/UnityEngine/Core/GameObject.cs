@@ -108,6 +108,9 @@ namespace UnityEngine
 		{
 			var l = new List<T>();
 			if (all || ActiveChain) Down(this, all, one, l);
+			else if (one)
+				foreach (var c in comps)
+					if (c is T t) { l.Add(t); break; }
 			return l;
 		}
 

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class CoreRulesTests
+{
+    class First : State<First>
+    {
+        public List<string> log;
+        public override void OnEnter(BaseState prev) { log.Add("enter First from " + (prev == null ? "none" : prev.GetType().Name) + " with " + context); }
+        public override void OnExit(BaseState next) { log.Add("exit First with " + context); }
+    }
+
+    class Second : State<Second>
+    {
+        public List<string> log;
+        public override void OnEnter(BaseState prev) { log.Add("enter Second from " + prev.GetType().Name); }
+        public override void OnExit(BaseState next) { log.Add("exit Second"); }
+    }
+
+    [Fact]
+    public void StateManagerExitsBeforeEnteringAndReentersOnlyForAnotherContext()
+    {
+        var log = new List<string>();
+        var manager = new GameObject("states").AddComponent<StateManager>();
+        manager.AddState(new First { log = log });
+        manager.AddState(new Second { log = log });
+
+        manager.GoToState<First>("a");
+        manager.GoToState<First>("a");
+        manager.GoToState<First>("b");
+        manager.GoToState<Second>();
+        manager.GoToState(12345);
+
+        Assert.Equal(new[] {
+            "enter First from none with a",
+            "exit First with a", "enter First from First with b",
+            "exit First with b", "enter Second from First",
+            "exit Second" }, log);
+        Assert.Null(manager.currentState);
+    }
+
+    [Fact]
+    public void GameEventSystemDispatchesInOrderKeepsOneEntryAndRemoves()
+    {
+        var events = new GameEventSystem();
+        var calls = new List<string>();
+        System.Action<GameEvent> a = e => calls.Add("a");
+        System.Action<GameEvent> b = e => calls.Add("b");
+        events.AddEventListener(SystemEventType.PauseGame, a);
+        events.AddEventListener(SystemEventType.PauseGame, b);
+        events.AddEventListener(SystemEventType.PauseGame, a);
+        events.DispatchEvent(SystemEventType.PauseGame);
+        events.RemoveEventListener(SystemEventType.PauseGame, b);
+        events.DispatchEvent(SystemEventType.PauseGame);
+        events.DispatchEvent(GameEventType.Part_L08_SmallBeeDead);
+
+        Assert.Equal(new[] { "b", "a", "a" }, calls);
+    }
+
+    [Fact]
+    public void CounterClampsWrapsAndExpires()
+    {
+        var clamped = new Counter(1f);
+        clamped.Clamp();
+        clamped.Tick(-0.5f);
+        Assert.Equal(0f, clamped.duration);
+        clamped.Tick(3f);
+        Assert.Equal(1f, clamped.duration);
+        Assert.True(clamped.IsExpired());
+
+        var wrapped = new Counter(1f);
+        wrapped.Wrap();
+        wrapped.Tick(1.25f);
+        Assert.Equal(0.25f, wrapped.duration, 3);
+        Assert.False(wrapped.IsExpired());
+
+        var plain = new Counter(1f);
+        plain.Tick(-0.1f);
+        Assert.True(plain.IsExpired());
+    }
+
+    [Fact]
+    public void GameStatusSavedValuesSurviveALoadUnderTheirUniqueId()
+    {
+        PlayerPrefs.SetString("UniqueID", "player7");
+        var status = new GameStatus();
+        status.Load();
+        status.enemyKilled = 42;
+        status.loopMode = 1;
+        status.Save();
+
+        var reloaded = new GameStatus();
+        reloaded.Load();
+        Assert.Equal(42, reloaded.enemyKilled);
+        Assert.Equal(1, reloaded.loopMode);
+        Assert.Equal(42, PlayerPrefs.GetInt("player7.enemyKilled"));
+
+        PlayerPrefs.SetString("UniqueID", "other");
+        reloaded.Load();
+        Assert.Equal(0, reloaded.enemyKilled);
+        Assert.Equal(1, reloaded.loopMode);
+    }
+
+    [Fact]
+    public void MonoSingletonInitRunsInAwakeAndIsNullWhenAbsent()
+    {
+        Assert.Null(MonoSingleton<HUDRoot>.GetInstance());
+
+        var go = new GameObject("hurt");
+        go.AddComponent<UnityEngine.UI.Image>();
+        var panel = go.AddComponent<HurtPanel>();
+        Assert.Same(panel, MonoSingleton<HurtPanel>.GetInstance());
+        Assert.False(go.activeSelf);
+
+        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.PlayerHurt);
+        Assert.True(go.activeSelf);
+    }
+}
