@@ -94,14 +94,54 @@ static class Program
 	// One line for each active UI object that can be pressed or shows a text: name, kind, state, texts.
 	static void Show()
 	{
-		Console.WriteLine("show t=" + (frames / 60f).ToString("0.00", CultureInfo.InvariantCulture));
+		Console.WriteLine("show t=" + (frames / 60f).ToString("0.00", CultureInfo.InvariantCulture)
+			+ (Time.timeScale != 1 ? " timeScale=" + Time.timeScale.ToString("0.00", CultureInfo.InvariantCulture) : ""));
 		var done = new HashSet<Text>();
 		foreach (GameObject go in Engine.AllObjects)
 			if (go && go.transform.parent == null) Show(go.transform, done);
 		Player p = MonoSingleton<Player>.GetInstance();
-		if (p)
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  player pos=({0:0.00},{1:0.00}) hp={2}/{3} energy={4}/{5} score={6}",
-				p.transform.position.x, p.transform.position.y, p.hitPoint, p.maxHitPoint, p.energy, p.maxEnergy, Singleton<ScoreManager>.GetInstance().score));
+		if (p) ShowPlay(p);
+	}
+
+	// The run: the player (the head holding on and what it holds, speed grade and state), the camera, the level's
+	// live segments (* the current one) and the effects on screen.
+	static void ShowPlay(Player p)
+	{
+		var inv = CultureInfo.InvariantCulture;
+		Header held = p.GetLockedHeader<Header>();
+		HingeJoint2D hinge = held.GetComponent<HingeJoint2D>();
+		string hold = held.name + (hinge == null ? "" : ":" + (hinge.connectedBody != null ? Bare(hinge.connectedBody.name) : "ground"));
+		string state = (p.energy <= p.lowEnergyWarningLine ? " tired" : "") + (p.isExhaust ? " exhausted" : "") + (p.inAngry ? " invulnerable" : "")
+			+ (p.IsInBoost() ? " boost" : "") + (p.IsInGiant() ? " giant" : "") + (p.isDead ? " dead" : "");
+		Vector2 pos = (p.trackA.position + p.trackB.position) / 2;
+		Console.WriteLine(string.Format(inv, "  player pos=({0:0.00},{1:0.00}) hp={2}/{3} energy={4}/{5} score={6} grade={7} hold={8}{9}",
+			pos.x, pos.y, p.realHitPoint, p.maxHitPoint, p.energy, p.maxEnergy,
+			Singleton<ScoreManager>.GetInstance().score, Math.Round(p.GetHighSpeedPercent() * p.GetHighestSpeedGrade()), hold, state));
+		Camera cam = Camera.main;
+		if (cam) Console.WriteLine(string.Format(inv, "  camera pos=({0:0.00},{1:0.00}) size={2:0.00}", cam.transform.position.x, cam.transform.position.y, cam.orthographicSize));
+		ProcedureManager pm = MonoSingleton<ProcedureManager>.GetInstance();
+		if (pm)
+		{
+			var parts = new List<string>();
+			foreach (ProcedureSegment s in pm.GetAllSegments())
+				parts.Add(s.seq + ":" + Bare(s.name) + (s == pm.GetCurrentSegment() ? "*" : ""));
+			Console.WriteLine("  level " + string.Join(" ", parts) + " visit=" + pm.GetCurrentVisitedIndex() + " record=" + pm.GetLastRecordIndex());
+		}
+		var effects = new List<string>();
+		var counts = new Dictionary<string, int>();
+		foreach (GameObject go in Engine.AllObjects)
+			if (go.activeInHierarchy && go.GetComponent<TimedObjectDestructor>())
+			{
+				string name = Bare(go.name);
+				if (!counts.ContainsKey(name)) effects.Add(name);
+				counts[name] = counts.TryGetValue(name, out int n) ? n + 1 : 1;
+			}
+		if (effects.Count > 0) Console.WriteLine("  effects " + string.Join(" ", effects.ConvertAll(e => counts[e] > 1 ? e + "x" + counts[e] : e)));
+	}
+
+	static string Bare(string name)
+	{
+		return name.Replace("(Clone)", "");
 	}
 
 	static void Show(Transform tr, HashSet<Text> done)

@@ -101,6 +101,7 @@ public class CheckPointer : CopyableBase
         else
         {
             Singleton<GameEventSystem>.GetInstance().DispatchEvent(GameEventType.Part_Common_FlagDisappear);
+            Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.StoreOpen);
         }
 
 

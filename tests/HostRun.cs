@@ -17,7 +17,7 @@ class HostRun
     public const string Returning = "i .playerVisitIndex 3\ni .tutorialDone 1\ni .agreePrivacy 1\ni .finishedBossCnt 1\n"
         + "i .storyUnlockedCnt 0\ns .achievementData 1%3A40%7C5%3A1\ni .bestScore 1234\ni .score 77\ns .language cn\ni .muteBGM 1\n";
 
-    public static HostRun Start(string script, string save = null)
+    public static HostRun Start(string script, string save = null, string sequence = null)
     {
         string dir = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
@@ -30,6 +30,7 @@ class HostRun
         };
         info.Environment["PLAYERPREFS_FILE"] = prefs;
         info.Environment["GAME_SEED"] = "1";
+        if (sequence != null) info.Environment["GAME_SEQUENCE"] = sequence;
         var run = new HostRun();
         var err = new StringBuilder();
         using (Process p = Process.Start(info))

@@ -193,7 +193,7 @@ namespace UnityEngine
 				foreach (var b in go.GetComponents<Behaviour>())
 				{
 					var m = Find(b.GetType(), message);
-					if (m == null || b == null || !b.enabled || !go.activeInHierarchy) continue;
+					if (m == null || b == null || !go.activeInHierarchy) continue;
 					try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
 					catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
 				}

@@ -1,0 +1,70 @@
+// The enemy and boss segments: each kind placed, wired as a level designer would, within reach of where the player
+// enters (0, 0), the cat holding on and the dog swinging 1.4 around it.
+using UnityEngine;
+using static EnemyKinds;
+
+static class EnemySegments
+{
+	public static void Register()
+	{
+		// A bee coming for the player: hit it twice to kill it; its death reveals a hidden way up.
+		Segments.Register("Fight", 8, b =>
+		{
+			Bee bee = Bee(b.Objs, 2.2f, 2.2f, new Assets());
+			bee.GetComponentInChildren<EnemyEntity>().OnDead.Add(On(Hidden(b.Objs, 0, 6), "Reveal"));
+		});
+		// Beside the entrance: a boulder knocked back by hits, a beetle whose shell blocks hits from below; above them
+		// a sign that swings, a bush that shakes, a crate that breaks and a bubble that pops.
+		Segments.Register("Knock", 8, b =>
+		{
+			var a = new Assets();
+			Boulder(b.Objs, -3, 1, a);
+			Beetle(b.Objs, 3, 1, a);
+			Scenery(b.Objs, -0.75f, 4);
+		});
+		// Shooters: a bear on a balloon and a turret whose shells explode.
+		Segments.Register("Archers", 8, b =>
+		{
+			var a = new Assets();
+			BalloonBear(b.Objs, 0, 4.5f, a);
+			Turret(b.Objs, -4, 3, a);
+		});
+		// The bee king guarded by two small bees; a counter over his nest tells him when they are gone.
+		Segments.Register("BeeNest", 8, b => BeeKing(b.Objs, 0, 4.5f, new Assets()));
+		// Critters: a rat running from the heads, a flyer on its round, a snail on its walk.
+		Segments.Register("Critters", 8, b =>
+		{
+			var a = new Assets();
+			Rat(b.Objs, 3, 2, a);
+			Flyer(b.Objs, -4, 2, a);
+			Snail(b.Objs, 0, 5, a);
+		});
+		Segments.Register("Moles", 6, b => Moles(b.Objs, 0, 2.5f, new Assets()));
+		Segments.Register("Frog", 6, b => Frog(b.Objs, 2.5f, 2, new Assets()));
+		// The monkey king on his throne, a door of forks and a live wire.
+		Segments.Register("Monkeys", 8, b =>
+		{
+			var a = new Assets();
+			MonkeyKing(b.Objs, 0, 4, a);
+			DangerDoor(b.Objs, 4, 2);
+			Electric(b.Objs, -4, 1.5f);
+		});
+		// The bosses' arenas, closed by walls.
+		Segments.Register("BearBoss", 10, b =>
+		{
+			EnemyBosses.Bear(b.Objs, 0, 6, new Assets());
+			EnemyBosses.Wall(b.Objs, 0, 10.5f, 12, 1);
+		}, boss: true);
+		Segments.Register("HedgehogKing", 10, b =>
+		{
+			PathNode exit;
+			PathMap map = EnemyBosses.Nodes(b.Objs, 0, 0, out exit, -3, 6, 3, 6, 3, 8, -3, 8, 0, 12);
+			EnemyBosses.King(b.Objs, -3, 6, new Assets(), map, exit);
+		}, boss: true);
+		Segments.Register("HedgehogQueen", 10, b =>
+		{
+			EnemyBosses.Queen(b.Objs, 0, 6, new Assets());
+			EnemyBosses.Wall(b.Objs, 0, 10.5f, 12, 1, true);
+		}, boss: true);
+	}
+}

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// The devices and level mechanics (issue 9): each job played from the start command in its own segment, the player
+// tapping on and resting when tired; then the rules beneath.
+public class DevicesJobsTests
+{
+    const string Save = "i .tutorialDone 1\ni .agreePrivacy 1\n";
+
+    // Menu, start, then taps every gap seconds with a rest of 6 s after every rest-th one, each followed by `show`.
+    static HostRun Play(string segment, string gap, int rest, int taps = 40)
+    {
+        var s = new StringBuilder("wait 1;click zoomIn;click startBtn;wait 1.5;click axisButton;wait 0.3;");
+        for (int i = 1; i <= taps; i++)
+            s.Append("click axisButton;wait " + gap + ";show;" + (i % rest == 0 ? "wait 6;" : ""));
+        return HostRun.Start(s.ToString(), Save, segment + ",Exit");
+    }
+
+    static void Has(HostRun run, params string[] lines)
+    {
+        foreach (string l in lines) Assert.Contains(l, run.Out);
+    }
+
+    static int[] Order(HostRun run, params string[] lines)
+    {
+        return lines.Select(l => run.Out.IndexOf(l)).ToArray();
+    }
+
+    [Fact]
+    public void GrippingEachStickyDeviceBrightensPunchesAndSoundsIt()
+    {
+        HostRun run = Play("Sticky", "0.3", 6);
+        Has(run, "Play_Bob_Stick", "Achievement StickBob", ":Bob", "Play_Chop_Stick", ":Chopstick",
+            "Play_Windmill_Stick", ":Windmill", "Play_Step_Stick", "Play_PA_Ground", ":FloatingStep");
+        // The button: pressed it stops the windmill and shows its countdown, 3 s later it springs back.
+        int[] at = Order(run, "Play_Button_Press", "Play_Windmill_Off", "Play_Windmill_On");
+        Assert.True(at[1] >= 0 && at[0] > at[1] && at[2] > at[0]);
+        Assert.Contains("  progress [image]", run.Out.Substring(at[0], at[2] - at[0]));
+    }
+
+    [Fact]
+    public void MovingGroundCarriesOpensSlidesAndBlows()
+    {
+        HostRun run = Play("Ground", "0.3", 8);
+        Has(run, "Play_Umbrella_Alert", "Play_Umbrella_Attack", "Play_Fork_Shake", "Play_Fork_Attack", ":LilyOpen",
+            "Play_Door_Open", "Play_Door_Close", "Play_SpinDoor_Loop", ":Stick1", ":Lift", ":Gust", "Play_Wind_Blow",
+            "Play_Ice_Stick", "Play_Ice_Slide", "timeScale=0.00", "Play_Eat");
+    }
+
+    [Fact]
+    public void HazardsHurtThePlayerAndKnockedProjectilesHurtEnemies()
+    {
+        HostRun bomb = Play("Hazards", "0.3", 6, 16);
+        Has(bomb, "Play_Bomb_Trigger", "Play_Bomb_Explode", "Hurt From Blast", "Play_Dummy_Hit", "ADD DummyWhisker");
+        HostRun volley = HostRun.Start("wait 1;click zoomIn;click startBtn;wait 3.5;" + string.Concat(Enumerable.Repeat("click axisButton;wait 0.3;show;", 24)),
+            Save, "Volley,Exit");
+        Has(volley, "Play_Arrow_Fire", "Play_Shell_Fire", "Play_Boomerang_Fire", "Play_Flak_Fire", "Hurt From ", " dead",
+            "Play_Flak_Knocked", "Play_FlakGun_Hit");
+    }
+
+    [Fact]
+    public void BricksBreakOverTheirHitsAndRewardTheMatchingHead()
+    {
+        HostRun run = Play("Bricks", "0.4", 6);
+        Has(run, "Play_Brick_Hit", "Achievement BreakBrick", "Play_Brick_Broken", "Play_CatBrick_Broken",
+            "Play_HeartBrick_Broken", "Play_Brick_Right", "Play_Brick_Wrong", "Play_Recover", " giant", "Play_Eat");
+    }
+
+    [Fact]
+    public void LevelLogicRunsFromTheHallToTheGoal()
+    {
+        HostRun run = Play("Logic", "0.3", 8, 24);
+        Has(run, "Dispatch Event Part_Common_FlagDisappear", "Listen Event Part_Common_FlagDisappear",
+            "Dispatch Event Part_L08_SmallBeeDead", "Trigger::Sticked In", "Trigged", "Camera Control Recover",
+            "Play_UI_Hidden", "Achievement CompleteMission");
+        Assert.Contains(run.Out.Split('\n'), l => l.StartsWith("  camera ") && float.Parse(l.Substring(l.IndexOf("size=") + 5)) > 13.5f);
+    }
+
+    // ---- the rules beneath ----
+
+    [Fact]
+    public void TriggerAreaFiresEnterStickLeaveFullyLeaveAndThenStops()
+    {
+        HostRun run = Play("Logic", "0.3", 8, 24);
+        int[] at = Order(run, "Dispatch Event Part_Common_FlagDisappear", "Trigger::Sticked In", "Trigger::Leaved", "Trigger::Fully Leaved");
+        Assert.True(at[0] >= 0 && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
+        Assert.DoesNotContain("Trigger::", run.Out.Substring(at[3] + 21));
+        Assert.DoesNotContain("Dispatch Event Part_Common_FlagDisappear", run.Out.Substring(at[3]));
+    }
+
+    [Fact]
+    public void BombTicksEachSecondOfItsFuseThenBlowsOnce()
+    {
+        HostRun run = Play("Hazards", "0.3", 6, 8);
+        string life = run.Out.Substring(run.Out.IndexOf("Play Audio Play_Bomb_Trigger"));
+        life = life.Substring(0, life.IndexOf("Play Audio Play_Bomb_Explode"));
+        Assert.Equal(3, life.Split("Play Audio Play_Bomb_Count ").Length - 1);
+        Assert.Single(life.Split("Play Audio Play_Bomb_Count_Last").Skip(1));
+        Assert.Single(run.Out.Split("Play Audio Play_Bomb_Explode").Skip(1).Take(1));
+    }
+
+    [Fact]
+    public void BrickDropsOnEachHitButTheLastWhichBreaksIt()
+    {
+        HostRun run = Play("Bricks", "0.4", 6);
+        string before = run.Out.Substring(0, run.Out.IndexOf("Play Audio Play_Brick_Broken"));
+        Assert.Equal(2, before.Split("Play Audio Play_Brick_Hit").Length - 1);
+        Assert.True(run.Out.IndexOf("Achievement BreakBrick") < run.Out.IndexOf("Play Audio Play_Brick_Broken"));
+    }
+
+    class Stages : MonoBehaviour
+    {
+        public List<string> log = new List<string>();
+        float elapsed;
+        void Update() { elapsed += Time.deltaTime; }
+        void Note(string s) { log.Add(s + "@" + Mathf.RoundToInt(elapsed * 10)); }
+        public void One() { Note("1"); }
+        public void Two() { Note("2"); }
+        public void Three() { Note("3"); }
+        public void Four() { Note("4"); }
+    }
+
+    [Fact]
+    public void PlatformRunsItsFourStagesHoldingAndDetectingOnlyInTheMaskedOnes()
+    {
+        GameObject go = new GameObject("lift", typeof(BoxCollider2D));
+        Platform p = go.AddComponent<Platform>();
+        p.vibrateTime = 4;
+        p.resetTime = 0.5f;
+        p.resetInStage = AttributeMask.Stage2;
+        Stages s = go.AddComponent<Stages>();
+        foreach (var (list, m) in new[] { (p.OnStageOne, "One"), (p.OnStageTwo, "Two"), (p.OnStageThree, "Three"), (p.OnStageFour, "Four") })
+            list.Add(new EventDelegate(s, m));
+        Engine.Frames(60 * 5);
+        Object.DestroyImmediate(go);
+        // Stage 2 is held 0.5 s: 1 s stages starting at 0, 1, 2.5, 3.5, the next round at 4.5.
+        Assert.Equal(new[] { "1", "2", "3", "4", "1" }, s.log.Select(l => l.Substring(0, 1)));
+        Assert.Equal(new[] { 0, 10, 25, 35, 45 }, s.log.Select(l => int.Parse(l.Split('@')[1])));
+    }
+}
