@@ -12,9 +12,31 @@ static class DeviceSegments
 		Segments.Register("Sticky", 8, Sticky);
 		Segments.Register("Ground", 8, Ground);
 		Segments.Register("Hazards", 8, Hazards);
+		Segments.Register("Crate", 8, Crate);
+		Segments.Register("Spikes", 8, Spikes);
 		Segments.Register("Volley", 8, Volley);
 		Segments.Register("Bricks", 8, Bricks);
 		Segments.Register("Logic", 8, Logic);
+	}
+
+	// For `show`: each switcher in play with its state on, and each device, its tilt in degrees, "lit" while a head is over it and "punched" while its
+	// "Body" is punched by a grip.
+	public static void Show()
+	{
+		var all = new System.Collections.Generic.List<string>();
+		foreach (GameObject go in Engine.AllObjects)
+		{
+			Switcher sw = go.activeInHierarchy ? go.GetComponent<Switcher>() : null;
+			if (sw != null) all.Add(go.name.Replace("(Clone)", "") + " " + (sw.isState1 ? sw.state1 : sw.state2).name);
+			Device d = go.activeInHierarchy ? go.GetComponent<Device>() : null;
+			if (d == null) continue;
+			float z = ((go.transform.localEulerAngles.z % 360 + 540) % 360) - 180;
+			_2dxFX_HSV hsv = go.GetComponentInChildren<_2dxFX_HSV>();
+			Transform body = go.transform.Find("Body");
+			all.Add(go.name.Replace("(Clone)", "") + " " + Mathf.RoundToInt(z) + "°" + (hsv && hsv._ValueBrightness > 1 ? " lit" : "")
+				+ (body && Mathf.Abs(body.localScale.x - 1) > 0.01f ? " punched" : ""));
+		}
+		if (all.Count > 0) Console.WriteLine("  devices " + string.Join(", ", all));
 	}
 
 	static EventDelegate On(MonoBehaviour target, string method)
@@ -200,7 +222,7 @@ static class DeviceSegments
 		lilies.state2.GetComponent<Sticker>().canStick = false;
 
 		// A door sliding open when a head comes near and shut when it leaves; bumping it while it shuts holds it back.
-		Door door = SegmentBuilder.Add("Door", b.Objs, 0, 3.2f).AddComponent<Door>();
+		Door door = SegmentBuilder.Add("Door", b.Objs, 0, 4.6f).AddComponent<Door>();
 		door.SE_openDoor = "Play_Door_Open";
 		door.SE_closeDoor = "Play_Door_Close";
 		GameObject leaf = SegmentBuilder.Add("Leaf", door.gameObject, 0, 0, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(DoorDetector));
@@ -210,7 +232,7 @@ static class DeviceSegments
 		door.firstState = leaf.transform;
 		door.secondState = SegmentBuilder.Add("OpenPose", door.gameObject, 1.8f, 0).transform;
 		door.OnOpened.Add(On(door, "ChangeToOpposide"));
-		TriggerArea near = Zone(b.Objs, "DoorSensor", 0, 2, 1.6f, false);
+		TriggerArea near = Zone(b.Objs, "DoorSensor", 0, 3.6f, 1.2f, false);
 		near.OnEntered.Add(On(door, "Open"));
 		near.OnPlayerFullyLeaved.Add(On(door, "Close"));
 
@@ -245,7 +267,7 @@ static class DeviceSegments
 		}
 
 		// Ice: held, it slides off the way the heads point, twice, with the slow-motion hint the first two times.
-		GameObject iceGo = SegmentBuilder.Add("Ice", b.Objs, 0, -1.5f, typeof(Rigidbody2D), typeof(BoxCollider2D));
+		GameObject iceGo = SegmentBuilder.Add("Ice", b.Objs, -0.4f, 2.0f, typeof(Rigidbody2D), typeof(BoxCollider2D));
 		iceGo.layer = LayerMask.NameToLayer("OnlySticker");
 		iceGo.GetComponent<BoxCollider2D>().size = new Vector2(1.4f, 0.6f);
 		Sticker iceGrip = iceGo.AddComponent<Sticker>();
@@ -338,20 +360,13 @@ static class DeviceSegments
 		bomb.SE_bomb_explode = "Play_Bomb_Explode";
 		Zone(b.Objs, "BombSensor", 0, 0.6f, 1.2f).OnEntered.Add(On(bomb, "Trigger"));
 
-		// A dummy between the bomb and a saw sweeping across it; pushed into the pit it is eliminated.
+		// A dummy right of the bomb in a net: the blast knocks it into the pit, which eliminates it, and switches off the
+		// dummy's whisker trigger in the net.
 		GameObject dummy = Dummy(b.Objs, "Dummy", 1.6f, 2.4f, true);
 		GameObject whisker = SegmentBuilder.Add("DummyWhisker", dummy, 0, 0, typeof(CircleCollider2D));
 		whisker.GetComponent<CircleCollider2D>().isTrigger = true;
 		whisker.GetComponent<CircleCollider2D>().radius = 0.2f;
-		GameObject sawGo = SegmentBuilder.Add("Saw", b.Objs, 3.2f, 2.4f, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(DamageDevice));
-		sawGo.layer = LayerMask.NameToLayer("Entity");
-		sawGo.GetComponent<Rigidbody2D>().isKinematic = true;
-		sawGo.GetComponent<CircleCollider2D>().radius = 0.4f;
-		Platform sweep = sawGo.AddComponent<Platform>();
-		sweep.axis = Vector2.left;
-		sweep.vibrateTime = 3;
-		sweep.vibrateDistance = 1.4f;
-		GameObject pit = SegmentBuilder.Add("Pit", b.Objs, 4.2f, 2.4f, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Eliminator));
+		GameObject pit = SegmentBuilder.Add("Pit", b.Objs, 2.9f, 2.4f, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Eliminator));
 		pit.GetComponent<Rigidbody2D>().isKinematic = true;
 		pit.GetComponent<BoxCollider2D>().isTrigger = true;
 		pit.GetComponent<BoxCollider2D>().size = new Vector2(1, 3);
@@ -361,27 +376,46 @@ static class DeviceSegments
 		GameEventDispatcher gone = pit.AddComponent<GameEventDispatcher>();
 		gone.dispatchOn = GameEventType.Part_Common_FlagDisappear;
 		elim.OnEliminate.Add(On(gone, "Dispatch"));
-
-		// A net over the dummy: the blast switches off the dummy's whisker trigger.
 		GameObject net = SegmentBuilder.Add("Net", b.Objs, 1.6f, 2.4f, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(DisableCollider));
 		net.GetComponent<Rigidbody2D>().isKinematic = true;
 		net.GetComponent<CircleCollider2D>().isTrigger = true;
-		net.GetComponent<CircleCollider2D>().radius = 1f;
+		net.GetComponent<CircleCollider2D>().radius = 0.6f;
 		net.layer = LayerMask.NameToLayer("Ignore Raycast");
 		net.GetComponent<DisableCollider>().disableObj = whisker;
 		bomb.rangeDamage.OnHitAny.Add(On(net.GetComponent<DisableCollider>(), "Activate"));
+	}
 
-		// Thorns around a crate: tapping off them hurts. A giant player knocks the crate away.
-		b.Sticker("Thorns", -1.8f, 1.4f, 1.2f, 1.2f).gameObject.AddComponent<DamageArea>();
-		GameObject crate = Dummy(b.Objs, "Crate", -1.8f, 3f, false);
+	// Thorns by the entrance: a tap made while the free head is over them hurts.
+	static void Spikes(SegmentBuilder b)
+	{
+		Glass(b, 8);
+		Sticker thorns = b.Sticker("Thorns", 1.4f, 0.2f, 1.2f, 1.6f);
+		thorns.canStick = false;
+		thorns.gameObject.AddComponent<DamageArea>();
+	}
+
+	// A giant's mushroom by the entrance and a crate a giant knocks away; a saw sweeping into a post.
+	static void Crate(SegmentBuilder b)
+	{
+		Glass(b, 8);
+		b.Giant("Mushroom", 1.0f, -1.0f);
+		GameObject crate = Dummy(b.Objs, "Crate", 2.4f, 0.4f, false);
 		UnityEngine.Object.DestroyImmediate(crate.GetComponent<RepulseEntity>());
 		DeviceRepulseEntity knock = crate.AddComponent<DeviceRepulseEntity>();
 		knock.particle = Particle("Splinters", null);
 		GameObject feel = SegmentBuilder.Add("Feel", crate, 0, 0, typeof(CircleCollider2D), typeof(DeviceRepulseDetector));
 		feel.GetComponent<CircleCollider2D>().isTrigger = true;
-		feel.GetComponent<CircleCollider2D>().radius = 0.6f;
-		TriggerArea mushroom = Zone(b.Objs, "Mushroom", -1.8f, 4.4f, 0.5f);
-		mushroom.OnEntered.Add(On(mushroom.gameObject.AddComponent<GiantBrick>(), "Giant"));
+		feel.GetComponent<CircleCollider2D>().radius = 0.7f;
+		GameObject post = Dummy(b.Objs, "Post", 2.6f, 2.8f, false);
+		SegmentBuilder.Add("Feel", post, 0, 0, typeof(CircleCollider2D), typeof(DamageDeviceDetect)).GetComponent<CircleCollider2D>().isTrigger = true;
+		GameObject sawGo = SegmentBuilder.Add("Saw", b.Objs, 0.6f, 2.8f, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(DamageDevice));
+		sawGo.layer = LayerMask.NameToLayer("Entity");
+		sawGo.GetComponent<Rigidbody2D>().isKinematic = true;
+		sawGo.GetComponent<CircleCollider2D>().radius = 0.4f;
+		Platform sweep = sawGo.AddComponent<Platform>();
+		sweep.axis = Vector2.right;
+		sweep.vibrateTime = 3;
+		sweep.vibrateDistance = 1.4f;
 	}
 
 	// Turrets firing each kind of projectile at a head in reach: arrows, exploding shells, boomerangs and flak.
@@ -530,6 +564,8 @@ static class DeviceSegments
 		GameEventListener hear = SegmentBuilder.Add("Listener", b.Objs, 0, 0).AddComponent<GameEventListener>();
 		hear.listenOn = GameEventType.Part_Common_FlagDisappear;
 		hear.OnHappened.Add(On(cam, "Activate"));
+		// The route is set up (Start) before the cart that rides it.
+		SequencePath route = SegmentBuilder.Add("Route", b.Objs, 2.4f, 0).AddComponent<SequencePath>();
 		PathMoveEntity mover = SegmentBuilder.Add("Cart", b.Objs, 2.4f, 0).AddComponent<PathMoveEntity>();
 		GameObject ball = SegmentBuilder.Add("Ball", mover.gameObject, 0, 0, typeof(Rigidbody2D), typeof(CircleCollider2D));
 		ball.GetComponent<Rigidbody2D>().isKinematic = true;
@@ -537,7 +573,7 @@ static class DeviceSegments
 		ball.GetComponent<CircleCollider2D>().radius = 0.3f;
 		mover.body = ball.GetComponent<Rigidbody2D>();
 		mover.delay = 0.2f;
-		mover.multiPath = SegmentBuilder.Add("Route", mover.gameObject, 0, 0).AddComponent<SequencePath>();
+		mover.multiPath = route;
 		foreach (float[] leg in new[] { new float[] { 0, 0, 0, 3 }, new float[] { 0, 3, -4.8f, 3 } })
 		{
 			CPC_WayPoint p = SegmentBuilder.Add("Leg", mover.multiPath.gameObject, 0, 0).AddComponent<CPC_WayPoint>();

@@ -5,13 +5,14 @@ using static EnemyKinds;
 
 static class EnemyBosses
 {
-	static EnemyEntity BossBody(GameObject body, int hp, bool stageTwo, Assets a)
+	// Its death turns the Boss marker to stage two, so the body's removal clears the boss and ends the boss music.
+	static EnemyEntity BossBody(GameObject body, int hp, Assets a)
 	{
 		EnemyEntity e = Enemy(body, hp, a);
 		e.hpBarWidth = 2;
 		e.showOutScreenIndicator = true;
 		e.destructOnDead = false;
-		body.AddComponent<Boss>().stageTwo = stageTwo;
+		e.OnDead.Add(On(body.AddComponent<Boss>(), "ChangeStageTwo"));
 		return e;
 	}
 
@@ -29,7 +30,7 @@ static class EnemyBosses
 		bear.attackPrepareTime = 1;
 		bear.attackTime = 1.5f;
 		GameObject body = Body("BearBossBody", root, 0, 0, 1.2f, "groundidle2to3");
-		EnemyEntity e = BossBody(body, 3, true, a);
+		EnemyEntity e = BossBody(body, 2, a);
 		e.hitable = false;
 		e.SE_enemy_hit = "Play_PA_Enemy_Undead";
 		e.OnDead.Add(On(bear, "Dead"));
@@ -66,7 +67,7 @@ static class EnemyBosses
 		GameObject body = Body("KingBody", root, 0, 0, 1, "idle");
 		body.AddComponent<FlipFace>();
 		body.AddComponent<Face>().faceAxis = AxisDirection.DOWN;
-		EnemyEntity e = BossBody(body, 3, false, a);
+		EnemyEntity e = BossBody(body, 2, a);
 		e.OnDead.Add(On(king, "Escape"));
 		Stun(body, 0.5f, 100).OnDamage.Add(On(king, "Hurt"));
 		ArcherEntity archer = At("Spikes", root, 0, 0, typeof(ArcherEntity)).GetComponent<ArcherEntity>();
@@ -113,7 +114,7 @@ static class EnemyBosses
 		queen.randomDegreeOnBounce = 10;
 		GameObject body = Body("QueenBody", root, 0, 0, 1, "roll", true);
 		body.AddComponent<FlipFace>();
-		EnemyEntity e = BossBody(body, 3, true, a);
+		EnemyEntity e = BossBody(body, 2, a);
 		e.OnDead.Add(On(queen, "Dead"));
 		e.OnDead.Add(On(root.GetComponent<Hedgehog>(), "Hide"));
 		Stun(body, 0.5f).OnDamage.Add(On(queen, "Hurt"));

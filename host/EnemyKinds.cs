@@ -132,7 +132,8 @@ static class EnemyKinds
 	// ---- the kinds ----
 
 	// A bee on a loop path that chases a head in its range and flies back to where it left the path.
-	public static Bee Bee(GameObject parent, float x, float y, Assets a, string name = "Bee", float range = 4)
+	// Its hurt reaction sits on a plain AcceptDamageEntity ahead of the stun, so a killing hit plays hurt, then the death.
+	public static Bee Bee(GameObject parent, float x, float y, Assets a, string name = "Bee", float range = 4, int hp = 2)
 	{
 		GameObject root = At(name, parent, x, y, typeof(Bee), typeof(ChaseEntity));
 		Bee bee = root.GetComponent<Bee>();
@@ -147,8 +148,9 @@ static class EnemyKinds
 		chase.attackDistance = 0.5f;
 		chase.OnChase.Add(On(bee, "Rush"));
 		chase.OnIdle.Add(On(bee, "Idle"));
-		Enemy(body, 2, a).OnDead.Add(On(bee, "Dead"));
-		Stun(body, 1).OnDamage.Add(On(bee, "Hurt"));
+		Enemy(body, hp, a).OnDead.Add(On(bee, "Dead"));
+		body.AddComponent<AcceptDamageEntity>().OnDamage.Add(On(bee, "Hurt"));
+		Stun(body, 1);
 		return bee;
 	}
 
@@ -249,6 +251,7 @@ static class EnemyKinds
 		fly.body.AddComponent<FlipFace>();
 		fly.path = Path(root, fly.body.transform, 4, 0, 0, 2, 0, 2, 2, 0, 2);
 		fly.path.playOnAwake = true;
+		fly.randomBegin = false;
 		EnemyEntity e = Enemy(fly.body, 2, a);
 		e.OnDead.Add(On(root.GetComponent<Creature>(), "Dead"));
 		Stun(fly.body, 1);
@@ -331,11 +334,11 @@ static class EnemyKinds
 		WayPointEntity walk = At("Walk", root, 0, 0, typeof(WayPointEntity)).GetComponent<WayPointEntity>();
 		GameObject body = Body("SnailBody", root, 0, 0, 0.6f, "work");
 		walk.body = body;
-		walk.path = Path(walk.gameObject, null, 6, -2, 0, 2, 0);
+		walk.path = Path(walk.gameObject, null, 6, -1.5f, 0, 1.5f, 0);
 		walk.path.looped = false;
 		walk.path.revertOnComplete = true;
 		At("Shadow", body, 0, -0.6f, typeof(Shadow));
-		Enemy(body, 3, a);
+		Enemy(body, 3, a).damage = 0;
 		AcceptDamageInDirection s = Stun(body, 0.5f);
 		s.OnDamage.Add(On(snail, "Hit"));
 		s.OnDamage.Add(On(snail, "Hide"));
@@ -356,6 +359,7 @@ static class EnemyKinds
 		Enemy(body, 1, a);
 		Stun(body, 0.5f);
 		ArcherEntity archer = body.AddComponent<ArcherEntity>();
+		archer.bodyGameObject = body;
 		archer.range = Sensor("Range", root, 0, 0, 6);
 		archer.bullets.Add(new DropItem { item = Arrow(), probability = 1 });
 		archer.prepareTime = 1;
@@ -480,10 +484,11 @@ static class EnemyKinds
 		BeeKing king = At("BeeKing", parent, x, y, typeof(BeeKing)).GetComponent<BeeKing>();
 		Enemy(Body("KingBody", king.gameObject, 0, 1.5f, 1, "idle"), 1, null, false).hitable = false;
 		GameObject small = At("SmallBee", At("Flying", king.gameObject, 0, 0), 0, 0);
-		Bee first = Bee(small, -2, -1, a, "SmallBee", 5);
-		Bee(small, 2, -1, a, "SmallBee", 5);
+		Bee first = Bee(small, -2, -1, a, "SmallBee", 5, 1);
+		Bee(small, 2, -1, a, "SmallBee", 5, 1);
 		GameObject nest = At("Nest", king.gameObject, 0, 0, typeof(BoxCollider2D), typeof(AreaCounter), typeof(GameEventDispatcher));
 		nest.GetComponent<BoxCollider2D>().isTrigger = true;
+		nest.layer = LayerMask.NameToLayer("Wall");
 		nest.GetComponent<BoxCollider2D>().size = new Vector2(12, 10);
 		AreaCounter counter = nest.GetComponent<AreaCounter>();
 		counter.countObj = first.gameObject;

@@ -1,10 +1,30 @@
 // The enemy and boss segments: each kind placed, wired as a level designer would, within reach of where the player
 // enters (0, 0), the cat holding on and the dog swinging 1.4 around it.
+using System;
+using System.Globalization;
+using Spine.Unity;
 using UnityEngine;
 using static EnemyKinds;
 
 static class EnemySegments
 {
+	// What `show` prints of each live enemy: its hit point bar's fill ("undead" while hits do not count), the clip its
+	// skeleton plays and where it is.
+	public static void Show()
+	{
+		foreach (GameObject go in Engine.AllObjects)
+		{
+			EnemyEntity e = go.activeInHierarchy ? go.GetComponent<EnemyEntity>() : null;
+			if (e == null) continue;
+			SkeletonAnimation s = go.GetComponentInChildren<SkeletonAnimation>();
+			var clip = s != null ? s.AnimationState.GetCurrent(0) : null;
+			string bar = e.hpBar && e.showHpBar && e.hpBar.gameObject.activeSelf ? string.Format(CultureInfo.InvariantCulture, " bar={0:0.00}", e.hpBar.progress.fillAmount)
+				+ (e.hpBar.undeadIcon.gameObject.activeSelf ? " undead" : "") : "";
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  enemy {0} hp={1}/{2}{3}{4} at ({5:0.0},{6:0.0})", go.name.Replace("(Clone)", ""),
+				e.realHitPoint, e.hitPoint, bar, clip != null ? " anim=" + clip.animation.name : "", go.transform.position.x, go.transform.position.y));
+		}
+	}
+
 	public static void Register()
 	{
 		// A bee coming for the player: hit it twice to kill it; its death reveals a hidden way up.
@@ -30,22 +50,23 @@ static class EnemySegments
 			Turret(b.Objs, -4, 3, a);
 		});
 		// The bee king guarded by two small bees; a counter over his nest tells him when they are gone.
-		Segments.Register("BeeNest", 8, b => BeeKing(b.Objs, 0, 4.5f, new Assets()));
-		// Critters: a rat running from the heads, a flyer on its round, a snail on its walk.
+		Segments.Register("BeeNest", 8, b => BeeKing(b.Objs, 0, 3, new Assets()));
+		// Critters: a rat running from the heads, a flyer on its round past the entrance.
 		Segments.Register("Critters", 8, b =>
 		{
 			var a = new Assets();
 			Rat(b.Objs, 3, 2, a);
-			Flyer(b.Objs, -4, 2, a);
-			Snail(b.Objs, 0, 5, a);
+			Flyer(b.Objs, -0.5f, -2.2f, a);
 		});
+		// A snail walking above the entrance.
+		Segments.Register("Snail", 6, b => Snail(b.Objs, 0, 0.3f, new Assets()));
 		Segments.Register("Moles", 6, b => Moles(b.Objs, 0, 2.5f, new Assets()));
 		Segments.Register("Frog", 6, b => Frog(b.Objs, 2.5f, 2, new Assets()));
 		// The monkey king on his throne, a door of forks and a live wire.
 		Segments.Register("Monkeys", 8, b =>
 		{
 			var a = new Assets();
-			MonkeyKing(b.Objs, 0, 4, a);
+			MonkeyKing(b.Objs, 1.2f, 1.5f, a);
 			DangerDoor(b.Objs, 4, 2);
 			Electric(b.Objs, -4, 1.5f);
 		});

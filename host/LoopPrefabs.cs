@@ -157,6 +157,8 @@ static class LoopPrefabs
 		GameObject board = B.Go("Skate", car.gameObject, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(SkateEntity), typeof(Sticker));
 		board.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		board.GetComponent<CircleCollider2D>().radius = 0.8f;
+		board.GetComponent<CircleCollider2D>().isTrigger = true;
+		board.layer = LayerMask.NameToLayer("OnlySticker");
 		board.GetComponent<Sticker>().controller = board.GetComponent<Rigidbody2D>();
 		board.GetComponent<Sticker>().produceFootprint = false;
 		car.target = board.transform;

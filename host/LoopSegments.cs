@@ -23,8 +23,8 @@ static class LoopSegments
 		root.GetComponent<SequenceData>().sequence = new List<ProcedureSegmentParts>
 		{
 			Parts(root, 0, "Loop_Start"),
-			Parts(root, 150, "Loop_Climb", "Loop_Crates"),
-			Parts(root, 300, "Loop_Side"),
+			Parts(root, 48, "Loop_Climb", "Loop_Crates"),
+			Parts(root, 96, "Loop_Side"),
 			Parts(root, 100000, "Loop_Climb", "Loop_Crates", "Loop_Side"),
 		};
 		root.SetActive(false);
@@ -40,13 +40,18 @@ static class LoopSegments
 		return p;
 	}
 
-	// The first segment: its path reaches down well below the entrance, so a board can be brought in from off screen,
-	// and a ring of bones round the entrance fills the first skate charge.
+	// The first segment: its path reaches down well below the entrance, so a board can be brought in from off screen.
+	// Either side of the entrance, where the first swings go, a heart (worth 50 food at full health: the first skate
+	// charge) and a field of bones and fish.
 	static void Start(SegmentBuilder b)
 	{
 		Loop(b, true, new Vector2(0, -16), new Vector2(0, -8), new Vector2(0, 0), new Vector2(2, 8), new Vector2(-2, 16), new Vector2(0, H));
 		b.Sticker("Moss", 0, H / 2, 8.8f, H);
-		foreach (Vector2 p in SegmentBuilder.Ring(8, 1.4f)) b.Food(FoodType.Dog, p.x, p.y);
+		foreach (int x in SegmentBuilder.Sides)
+		{
+			b.Pickup("Heart", FoodType.HitPoint, x * 3.5f, 0.8f);
+			for (int i = 0; i < 8; i++) b.Food(i % 2 == 0 ? FoodType.Dog : FoodType.Cat, x * (1.5f + i % 4), -0.6f + i / 4 * 2.4f);
+		}
 	}
 
 	static void Climb(SegmentBuilder b, bool crates)
@@ -108,13 +113,16 @@ static class LoopSegments
 		return ps.gameObject;
 	}
 
-	// The story's skateboard: the board waits by the entrance; gripping it starts its ride up the segment.
+	// The story's skateboards: a board waits either side of the entrance, where the first swings go; gripping one
+	// starts its ride up the segment.
 	static void SkateStory(SegmentBuilder b)
 	{
-		Car car = Board(b.Objs, 1.4f, 0, 4, new Vector2(0, 0), new Vector2(2, 6), new Vector2(-2, 11), new Vector2(0, 15));
-		car.path.playOnAwake = false;
-		Sticker s = car.target.GetComponent<Sticker>();
-		s.OnSticked.Add(new EventDelegate(car, "Skate"));
+		foreach (int x in SegmentBuilder.Sides)
+		{
+			Car car = Board(b.Objs, x * 3, 1, 4, new Vector2(0, 0), new Vector2(-x * 2, 5), new Vector2(-x * 4, 10), new Vector2(-x * 3, 14));
+			car.path.playOnAwake = false;
+			car.target.GetComponent<Sticker>().OnSticked.Add(new EventDelegate(car, "Skate"));
+		}
 		b.Sticker("Moss", 0, 14.5f, 8.8f, 3);
 	}
 

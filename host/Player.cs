@@ -105,11 +105,13 @@ static class PlayerRig
 		hook.GetComponent<CircleCollider2D>().radius = 0.3f;
 		int targets = LayerMask.GetMask("Entity", "Flying");
 		GameObject sensor = B.Go("Sensor", g, typeof(CircleCollider2D));
+		sensor.layer = LayerMask.NameToLayer("Ignore Raycast");
 		sensor.GetComponent<CircleCollider2D>().radius = 1.5f;
 		sensor.GetComponent<CircleCollider2D>().isTrigger = true;
 		h.sensor = sensor.AddComponent<Range>();
 		h.sensor.interactiveLayer = targets;
 		GameObject attack = B.Go("RangeDamage", g, typeof(CircleCollider2D));
+		attack.layer = LayerMask.NameToLayer("Ignore Raycast");
 		attack.GetComponent<CircleCollider2D>().isTrigger = true;
 		h.rangeDamage = attack.AddComponent<RangeDamage>();
 		h.rangeDamage.interactiveLayer = targets;

@@ -136,6 +136,8 @@ static class Program
 				if (!counts.ContainsKey(name)) effects.Add(name);
 				counts[name] = counts.TryGetValue(name, out int n) ? n + 1 : 1;
 			}
+		DeviceSegments.Show();
+		EnemySegments.Show();
 		if (effects.Count > 0) Console.WriteLine("  effects " + string.Join(" ", effects.ConvertAll(e => counts[e] > 1 ? e + "x" + counts[e] : e)));
 	}
 

@@ -1,13 +1,15 @@
 // The level content: segment prefabs under Prefabs/Segment/<name>, each filled by a SegmentBuilder, and the sequence
 // data naming them. GAME_SEQUENCE may name another sequence ("Start,Food|Treats,Exit": entries in play order, a
-// "|" between the parts one entry picks from), so a test can run a given segment.
+// "|" between the parts one entry picks from, a "/" between chapters, named 1, 2...), so a test can run a given segment.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 static class Segments
 {
-	public const string Story = "Start,Grip,Food,Treats,Pickups,Thorns,Exit";
+	// Four chapters, each ending at a camp and a boss's lair; the captive waits after the last.
+	public const string Story = "Start,Grip,Food,Treats,Pickups,Thorns,Camp,Lair/Grip,Food|Treats,Camp,Lair/Pickups,Brambles,Camp,Lair/"
+		+ "Grip,Thorns,Camp,Lair,Captive";
 	static readonly Dictionary<string, (bool camp, bool boss)> kinds = new Dictionary<string, (bool, bool)>();
 
 	// A segment of the given height (enter gate at y 0, exit gate at y height); camp and boss tag it in the sequence.
@@ -28,10 +30,12 @@ static class Segments
 		GameObject go = B.Go("Sequence", parent);
 		SequenceData data = go.AddComponent<SequenceData>();
 		data.sequence = new List<ProcedureSegmentParts>();
-		foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SEQUENCE") ?? Story).Split(','))
+		string[] chapters = (Environment.GetEnvironmentVariable("GAME_SEQUENCE") ?? Story).Split('/');
+		for (int chapter = 0; chapter < chapters.Length; chapter++)
+		foreach (string entry in chapters[chapter].Split(','))
 		{
 			ProcedureSegmentParts parts = B.Go(entry, go).AddComponent<ProcedureSegmentParts>();
-			parts.chaperName = "1";
+			parts.chaperName = (chapter + 1).ToString();
 			foreach (string name in entry.Split('|'))
 			{
 				parts.AddPart(name, 100);

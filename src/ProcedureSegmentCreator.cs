@@ -68,6 +68,8 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 
 	private void InitSequence() {
 		seq = 0;
+		chapter = string.Empty;
+		camp = 0;
 		total = sequence.Count;
 		generated.Clear();
 		displayName.Clear();

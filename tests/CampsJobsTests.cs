@@ -6,12 +6,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The camps' jobs (issue 7), each run from the start of the host program with a save that continues the run at a
-/// camp, a boss's lair or the captive (GAME_SEQUENCE names the level); then the rules they rest on.
+/// The camps' jobs (issue 7), each run from the start of the host program in the default story (four chapters, each
+/// ending at a camp and a boss's lair, the captive last) with a save that continues the run at the first camp, the first
+/// lair or the captive; then the rules they rest on.
 /// </summary>
 public class CampsJobsTests
 {
-    const string Camps = "Start,Camp,Lair,Camp,Captive";
+    const int FirstCamp = 6, FirstLair = 7, Captive = 20;
     const string Continue = "wait 1;click zoomIn;click continueBtn;";
     const string Strike = "click axisButton;wait 0.4;click axisButton;wait 0.4;click axisButton;wait 0.4;"
         + "click axisButton;wait 0.4;click axisButton;wait 0.4;click axisButton;wait 0.4;";
@@ -29,33 +30,33 @@ public class CampsJobsTests
     [Fact]
     public void ReachingACampDropsTheFlagRecordsTheRunAndShowsTheProgress()
     {
-        HostRun run = HostRun.Start(Continue + "wait 2.5;show;wait 1.5;show", Save(1, "i .score 200\ni .playerSavedFood 50\n"), Camps);
+        HostRun run = HostRun.Start(Continue + "wait 2.5;show;wait 1.5;show", Save(FirstCamp, "i .score 200\ni .playerSavedFood 50\n"));
         Assert.Contains("[Wwise] PostEvent Play_Camp_Fire", run.Out);
         Assert.Contains("[Wwise] SetSwitch Map_List Success", run.Out);
         Assert.Contains("effects FlagFade", run.Show(0));
-        Assert.Contains("[Analytics] enter_camp Type=camp Food=150 Part=1", run.Out);
-        Assert.Contains("progressLabel \"20%\"", run.Show(1));
-        Assert.Equal(3, Count(run.Show(1), "finished [image]") - Count(run.Show(1), "unfinished [image]"));
-        Assert.Equal(1, Count(run.Show(1), "unfinished [image]"));
+        Assert.Contains("[Analytics] enter_camp Type=camp Food=150 Part=6", run.Out);
+        Assert.Contains("progressLabel \"28%\"", run.Show(1));
+        Assert.Equal(4, Count(run.Show(1), "unfinished [image]"));
+        Assert.Equal(0, Count(run.Show(1), " finished [image]"));
         Assert.DoesNotContain("InputButton", run.Show(1));
-        Match record = Regex.Match(run.Prefs, "playerRecodData\t1%3A\\d+%2C150%2C(\\d+)\n");
+        Match record = Regex.Match(run.Prefs, "playerRecodData\t6%3A\\d+%2C150%2C(\\d+)\n");
         Assert.True(record.Success);
-        Assert.True(run.Saved(".bestScore", record.Groups[1].Value) && run.Saved(".playerReachedPart", 1));
+        Assert.True(run.Saved(".bestScore", record.Groups[1].Value) && run.Saved(".playerReachedPart", 6));
     }
 
     [Fact]
     public void LeavingTheProgressScreenPlaysTheTransitionsAndTheGoBannerAndReturnsControl()
     {
         HostRun run = HostRun.Start(Continue + "wait 4.5;click progressTap;wait 1;show;wait 1.5;show;click continueBtn;wait 7;show;"
-            + "click axisButton;wait 0.4;click axisButton;wait 0.5;show", Save(1, "i .score 200\ni .playerSavedFood 50\n"), Camps);
+            + "click axisButton;wait 0.4;click axisButton;wait 0.5;show", Save(FirstCamp, "i .score 200\ni .playerSavedFood 50\n"));
         Assert.DoesNotContain("CompletePanel", run.Show(0));
         Assert.DoesNotContain("ProgressPanel", run.Show(0));
         Assert.Contains("CompletePanel [CompletePanel]", run.Show(1));
         Assert.Contains("foodValue \"150\"", run.Show(1));
         Assert.Contains("continueBtn [button] \"Continue\"", run.Show(1));
-        Assert.Equal(2, Count(run.Out, "[Analytics] game_start Type=startGame Part=1"));
+        Assert.Equal(2, Count(run.Out, "[Analytics] game_start Type=startGame Part=6"));
         Assert.Contains("GoPanel [GoPanel]", run.Show(2));
-        Assert.Matches("mapName \"1-\\d\"", run.Show(2));
+        Assert.Contains("mapName \"2-1\"", run.Show(2));
         Assert.Contains("axisButton [button]", run.Show(2));
         Assert.Contains("ShopPanel [ShopPanel]", run.Show(3));
         Assert.Contains("[Wwise] PostEvent Play_PA_Ground", run.Out);
@@ -65,7 +66,7 @@ public class CampsJobsTests
     public void TheShopSellsThePowerUpsAtTheirCostAndABuyUpgradesThePlayerAndIsSaved()
     {
         HostRun run = HostRun.Start(Continue + "wait 4;show;wait 1;click progressTap;wait 2.5;click shopBtn;show;"
-            + "click shopItem(Clone)/buyBtn;show;click shopItem(Clone)/buyBtn;click close;show", Save(1, "i .score 100\ni .maxHp 3\n"), Camps);
+            + "click shopItem(Clone)/buyBtn;show;click shopItem(Clone)/buyBtn;click close;show", Save(FirstCamp, "i .score 100\ni .maxHp 3\n"));
         Assert.Contains("StoreHint [image]", run.Show(0));
         Assert.Contains("GoPanel [GoPanel]", run.Show(0));
         string before = run.Show(1), after = run.Show(2);
@@ -89,22 +90,22 @@ public class CampsJobsTests
     public void FreeingTheCaptivePlaysTheEndCompletesTheMissionAndTheLastTapWins()
     {
         HostRun run = HostRun.Start(Continue + "wait 3;" + Strike + "wait 3;show;wait 4;show;click progressTap;wait 0.5;show",
-            Save(3, "i .score 200\n"), "Start,Camp,Lair,Captive");
+            Save(Captive, "i .score 200\n"));
         Assert.Contains("[Wwise] PostEvent Play_Cage_Broken", run.Out);
         Assert.Contains("[Wwise] SetSwitch Map_List Story_End", run.Out);
-        Assert.Contains("[Analytics] achievement_done Type=achievement ID=18 Part=3", run.Out);
+        Assert.Contains("[Analytics] achievement_done Type=achievement ID=18 Part=20", run.Out);
         Assert.Contains("nameLabel \"Journey's End\"", run.Show(0));
         Assert.Contains("progressLabel \"100%\"", run.Show(1));
         Assert.Contains("WinPanel [WinPanel]", run.Show(2));
         Assert.Contains("totalValue \"200\"", run.Show(2));
-        Assert.True(run.Saved(".playerReachedPart", 3));
-        Assert.Contains("playerRecodData\t3%3A", run.Prefs);
+        Assert.True(run.Saved(".playerReachedPart", 20));
+        Assert.Contains("playerRecodData\t20%3A", run.Prefs);
     }
 
     [Fact]
     public void ClearingTheFirstBossUnlocksAChapterAndTheLoopModeInTheMenu()
     {
-        HostRun run = HostRun.Start(Continue + "wait 3;" + Strike + "wait 0.5;show", Save(1), "Start,Lair,Camp,Lair,Lair,Lair");
+        HostRun run = HostRun.Start(Continue + "wait 3;" + Strike + "wait 0.5;show", Save(FirstLair));
         Assert.Contains("[Wwise] SetSwitch Map_List Boss_End", run.Out);
         Assert.Contains("nameLabel \"New story chapter unlocked!\"", run.Show());
         Assert.Contains("nameLabel \"Loop Mode unlocked!\"", run.Show());
@@ -119,27 +120,32 @@ public class CampsJobsTests
     }
 
     [Fact]
-    public void PlayAdvancesAchievementsACompletedOneIsPromptedAndProgressIsKeptAcrossRuns()
+    public void PlayAdvancesAchievementsACompletedOneIsPromptedProgressIsKeptAcrossRunsAndTheLoopModeAdvancesNone()
     {
-        HostRun run = HostRun.Start(Continue + "wait 3;" + Strike + "wait 0.2;show", Save(3, "s .achievementData 10%3A49\n"), "Start,Camp,Lair,Captive");
+        HostRun run = HostRun.Start(Continue + "wait 3;" + Strike + "wait 0.2;show", Save(Captive, "s .achievementData 10%3A49\n"));
         Assert.Contains("Achievement BreakBrick (Achievement) Progressed", run.Out);
-        Assert.Contains("[Analytics] achievement_done Type=achievement ID=10 Part=3", run.Out);
+        Assert.Contains("[Analytics] achievement_done Type=achievement ID=10 Part=20", run.Out);
         Assert.Contains("nameLabel \"Brick Breaker\"", run.Show());
         Assert.Contains("10%3A50", run.Prefs);
 
         HostRun menu = HostRun.Start("wait 1;click achievementBtn;show", run.Prefs);
         Assert.Contains("countLabel \"1/22\"", menu.Show());
         Assert.Contains("bronze [image]\n  nameLabel \"Brick Breaker\"", menu.Show());
+
+        HostRun loop = HostRun.Start("wait 1;click zoomIn;click changeDLCBtn;wait 1;click dlcBtn;wait 5", HostRun.Returning);
+        Assert.Contains("[Wwise] PostEvent Play_Eat", loop.Out);
+        Assert.DoesNotContain("Achievement ", loop.Out);
+        Assert.True(loop.Saved(".achievementData", "1%3A40%7C5%3A1"));
     }
 
     [Fact]
     public void TheCampRecordPaysThreePointsASecondUnderTheEstimateAndNeverLowersTheBest()
     {
-        HostRun run = HostRun.Start(Continue + "wait 3", Save(1, "i .score 200\ni .playerSavedFood 50\nf .estimateTime 40\ni .bestScore 5000\n"), Camps);
+        HostRun run = HostRun.Start(Continue + "wait 3", Save(FirstCamp, "i .score 200\ni .playerSavedFood 50\nf .estimateTime 40\ni .bestScore 5000\n"));
         Assert.Contains("Est Time From CheckPointer 40", run.Out);
         float time = float.Parse(Regex.Match(run.Out, "Time During CheckPointer ([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
         int score = 150 + Math.Max((int)Math.Round(40 - time, MidpointRounding.ToEven), 0) * 3;
-        Assert.Contains("playerRecodData\t1%3A" + (int)(time * 100) + "%2C150%2C" + score + "\n", run.Prefs);
+        Assert.Contains("playerRecodData\t6%3A" + (int)(time * 100) + "%2C150%2C" + score + "\n", run.Prefs);
         Assert.True(run.Saved(".bestScore", 5000));
         Assert.True(run.Saved(".timeScoreAcc", score - 150));
     }
@@ -163,13 +169,17 @@ public class CampsJobsTests
         Assert.False(shop.CanAffordAny());
         Singleton<ScoreManager>.GetInstance().score = 40;
         Assert.True(shop.CanAffordAny());
+        // Saved under an id of this test's own, the ids other tests load staying as they were.
+        string id = PlayerPrefs.GetString("UniqueID");
+        PlayerPrefs.SetString("UniqueID", "camps");
         shop.Save();
+        PlayerPrefs.SetString("UniqueID", id);
         Assert.Equal("maxEnergy:1|damage:2", Singleton<GameStatus>.GetInstance().powerUpData);
         UnityEngine.Object.DestroyImmediate(shop.gameObject);
     }
 
     [Fact]
-    public void AnAchievementCompletesOnceCountsOnlyWhenItsRuleHoldsAndNothingAdvancesInTheLoopMode()
+    public void AnAchievementCompletesOnceAndCountsOnlyWhenItsRuleHolds()
     {
         Engine.RegisterPrefab("Prefabs/Achievement/Achievement", () =>
         {
@@ -188,12 +198,6 @@ public class CampsJobsTests
         Singleton<GameStatus>.GetInstance().playerDeadTimes = 7;
         var achievements = Singleton<AchievementManager>.GetInstance();
 
-        var loop = new GameObject("loop").AddComponent<ProcedureManager>();
-        loop.looped = true;
-        achievements.TriggerEvent(AchievementEvent.KillEnemy, null);
-        Assert.Equal(1, achievements.achievements[0].GetProgress());
-        UnityEngine.Object.DestroyImmediate(loop.gameObject);
-
         for (int i = 0; i < 3; i++) achievements.TriggerEvent(AchievementEvent.KillEnemy, null);
         achievements.TriggerEvent(AchievementEvent.CompleteMission, null);
         Assert.Equal(3, achievements.achievements[0].GetProgress());
@@ -204,13 +208,14 @@ public class CampsJobsTests
     }
 
     [Fact]
-    public void TheBossesLeftAreThoseAfterTheCurrentSegmentAndTheMarkersSitAtTheirSegments()
+    public void TheBossesLeftAreThoseAfterTheCurrentSegmentTheMarkersSitAtTheirSegmentsAndAReloadNamesTheCampsAfresh()
     {
         SequenceData data = new GameObject("sequence").AddComponent<SequenceData>();
         data.sequence = new List<ProcedureSegmentParts>();
         foreach (string name in new[] { "Start", "Lair", "Camp", "Lair", "Lair" })
         {
             ProcedureSegmentParts parts = new GameObject(name).AddComponent<ProcedureSegmentParts>();
+            parts.chaperName = "1";
             parts.AddPart(name, 100);
             parts.segments[0].includeBoss = name == "Lair";
             parts.segments[0].includeCamp = name == "Camp";
@@ -224,5 +229,8 @@ public class CampsJobsTests
         Assert.Equal(new[] { 1, 3, 4, -1 }, new[] { 0, 1, 2, 3 }.Select(creator.GetBossSegmentIndex));
         Assert.Equal(2, creator.GetNextCampIndex(0));
         Assert.Equal(2, creator.GetNextCampIndex(2));
+        creator.SetSequenceList(new List<GameObject> { data.gameObject });
+        creator.ExtentSequenceBy(100);
+        Assert.Equal(new[] { "1-0", "1-0", "1-1", "1-1", "1-1" }, creator.displayName);
     }
 }

@@ -98,7 +98,7 @@ public class CoreRulesTests
         Assert.Equal(1, reloaded.loopMode);
         Assert.Equal(42, PlayerPrefs.GetInt("player7.enemyKilled"));
 
-        PlayerPrefs.SetString("UniqueID", "other");
+        PlayerPrefs.SetString("UniqueID", "other" + System.Guid.NewGuid());
         reloaded.Load();
         Assert.Equal(0, reloaded.enemyKilled);
         Assert.Equal(1, reloaded.loopMode);

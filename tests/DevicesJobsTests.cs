@@ -29,12 +29,41 @@ public class DevicesJobsTests
         return lines.Select(l => run.Out.IndexOf(l)).ToArray();
     }
 
+    // The `show` lines listing the devices in play ("  devices Bob -40°, Chopstick 0° lit punched, ...").
+    static List<string> Devices(HostRun run)
+    {
+        return run.Out.Split('\n').Where(l => l.StartsWith("  devices ")).Select(l => l.Substring(10)).ToList();
+    }
+
+    // The tilt of the named device at each `show`.
+    static List<int> Tilts(HostRun run, string device)
+    {
+        return Devices(run).Select(l => l.Split(", ").First(d => d.StartsWith(device + " ")))
+            .Select(d => int.Parse(d.Split(' ')[1].TrimEnd('°'))).ToList();
+    }
+
     [Fact]
     public void GrippingEachStickyDeviceBrightensPunchesAndSoundsIt()
     {
         HostRun run = Play("Sticky", "0.3", 6);
         Has(run, "Play_Bob_Stick", "Achievement StickBob", ":Bob", "Play_Chop_Stick", ":Chopstick",
             "Play_Windmill_Stick", ":Windmill", "Play_Step_Stick", "Play_PA_Ground", ":FloatingStep");
+        List<string> devices = Devices(run);
+        foreach (string d in new[] { "Windmill", "Chopstick", "FloatingStep", "TapButton" })
+            Assert.Contains(devices, l => l.Contains(d + " ") && l.Split(", ").Any(x => x.StartsWith(d + " ") && x.EndsWith(" lit punched")));
+        // Bob swings its 40 degrees either way; the chopstick tilts a notch of 15 and back.
+        Assert.Contains(40, Tilts(run, "Bob").Select(System.Math.Abs));
+        Assert.Contains(15, Tilts(run, "Chopstick").Select(System.Math.Abs));
+        // The windmill turns one way, flips the other when gripped, and stands while the button is pressed.
+        List<int> mill = Tilts(run, "Windmill");
+        var steps = mill.Zip(mill.Skip(1), (a, b) => b - a).Where(d => System.Math.Abs(d) < 90).ToList();
+        Assert.Contains(steps, d => d > 0);
+        Assert.Contains(steps, d => d < 0);
+        Assert.Contains(0, steps);
+        // The middle bridge step breaks once stood on: three steps, then two.
+        int[] counts = devices.Select(l => l.Split(", ").Count(x => x.StartsWith("FloatingStep "))).ToArray();
+        Assert.Equal(3, counts[0]);
+        Assert.Equal(2, counts[^1]);
         // The button: pressed it stops the windmill and shows its countdown, 3 s later it springs back.
         int[] at = Order(run, "Play_Button_Press", "Play_Windmill_Off", "Play_Windmill_On");
         Assert.True(at[1] >= 0 && at[0] > at[1] && at[2] > at[0]);
@@ -45,16 +74,24 @@ public class DevicesJobsTests
     public void MovingGroundCarriesOpensSlidesAndBlows()
     {
         HostRun run = Play("Ground", "0.3", 8);
-        Has(run, "Play_Umbrella_Alert", "Play_Umbrella_Attack", "Play_Fork_Shake", "Play_Fork_Attack", ":LilyOpen",
-            "Play_Door_Open", "Play_Door_Close", "Play_SpinDoor_Loop", ":Stick1", ":Lift", ":Gust", "Play_Wind_Blow",
-            "Play_Ice_Stick", "Play_Ice_Slide", "timeScale=0.00", "Play_Eat");
+        Has(run, "Play_Umbrella_Alert", "Play_Umbrella_Attack", "Play_Fork_Shake", "Play_Fork_Attack", "Lilies LilyOpen",
+            "Lilies LilyShut", "Play_Door_Open", "Play_SpinDoor_Loop", ":Stick1", ":Lift", ":Gust", "Play_Wind_Blow",
+            "Play_Ice_Stick", "Play_Ice_Slide", "timeScale=0.00", "Play_Ice_Stop");
+        // The wind blows a head that comes in reach once, not every frame.
+        Assert.Single(run.Out.Split("PostEvent Play_Wind_Blow").Skip(1));
+        // The magnet's food homes in on the player before it has left the entrance: the whole group eaten.
+        Assert.Contains("Achievement CollectCookie", run.Out.Substring(0, run.Out.IndexOf("  player pos")));
     }
 
     [Fact]
     public void HazardsHurtThePlayerAndKnockedProjectilesHurtEnemies()
     {
         HostRun bomb = Play("Hazards", "0.3", 6, 16);
-        Has(bomb, "Play_Bomb_Trigger", "Play_Bomb_Explode", "Hurt From Blast", "Play_Dummy_Hit", "ADD DummyWhisker");
+        Has(bomb, "Play_Bomb_Trigger", "Play_Bomb_Explode", "Hurt From Blast", "Play_Dummy_Hit", "ADD DummyWhisker", "Activate 1",
+            "Dispatch Event Part_Common_FlagDisappear");
+        // A giant knocks the crate away; the saw hits its post; a tap over the thorns hurts.
+        Has(Play("Crate", "0.3", 6, 16), "Play_Bigger", "Play_Post_Hit", "Play_PA_Enemy_Undead");
+        Has(Play("Spikes", "0.3", 6, 4), "Hurt From Thorns");
         HostRun volley = HostRun.Start("wait 1;click zoomIn;click startBtn;wait 3.5;" + string.Concat(Enumerable.Repeat("click axisButton;wait 0.3;show;", 24)),
             Save, "Volley,Exit");
         Has(volley, "Play_Arrow_Fire", "Play_Shell_Fire", "Play_Boomerang_Fire", "Play_Flak_Fire", "Hurt From ", " dead",
@@ -72,8 +109,8 @@ public class DevicesJobsTests
     [Fact]
     public void LevelLogicRunsFromTheHallToTheGoal()
     {
-        HostRun run = Play("Logic", "0.3", 8, 24);
-        Has(run, "Dispatch Event Part_Common_FlagDisappear", "Listen Event Part_Common_FlagDisappear",
+        HostRun run = Play("Logic", "0.3", 8, 36);
+        Has(run, "Play_UI_Banana_Goal", "Dispatch Event Part_Common_FlagDisappear", "Listen Event Part_Common_FlagDisappear",
             "Dispatch Event Part_L08_SmallBeeDead", "Trigger::Sticked In", "Trigged", "Camera Control Recover",
             "Play_UI_Hidden", "Achievement CompleteMission");
         Assert.Contains(run.Out.Split('\n'), l => l.StartsWith("  camera ") && float.Parse(l.Substring(l.IndexOf("size=") + 5)) > 13.5f);
@@ -84,7 +121,7 @@ public class DevicesJobsTests
     [Fact]
     public void TriggerAreaFiresEnterStickLeaveFullyLeaveAndThenStops()
     {
-        HostRun run = Play("Logic", "0.3", 8, 24);
+        HostRun run = Play("Logic", "0.3", 8, 36);
         int[] at = Order(run, "Dispatch Event Part_Common_FlagDisappear", "Trigger::Sticked In", "Trigger::Leaved", "Trigger::Fully Leaved");
         Assert.True(at[0] >= 0 && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
         Assert.DoesNotContain("Trigger::", run.Out.Substring(at[3] + 21));

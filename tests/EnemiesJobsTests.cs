@@ -25,8 +25,11 @@ public class EnemiesJobsTests
     [Fact]
     public void AHeadGrippingBesideTheBeeHitsItTwiceAndItDiesWithItsLoot()
     {
-        HostRun run = Run("Fight", "wait 0.5;show;wait 0.6;click axisButton;wait 2;click axisButton;wait 4;show");
+        HostRun run = Run("Fight", "wait 0.5;show;wait 0.6;click axisButton;show;wait 2;click axisButton;show;wait 4;show");
         Assert.Contains("progress [image]", run.Show(0));
+        Assert.Contains("enemy BeeBody hp=2/2 bar=1.00", run.Show(0));
+        Assert.Contains("enemy BeeBody hp=1/2 bar=0.50 anim=hurt", run.Show(1));
+        Assert.Contains("enemy BeeBody hp=0/2 anim=die", run.Show(2));
         Assert.Contains("Hurt From BeeBody", run.Out);
         Assert.Equal(2, Count(run.Out, "PostEvent Play_PA_Enemy\n"));
         Assert.Contains("Achievement KillBee (Achievement) Progressed", run.Out);
@@ -58,14 +61,52 @@ public class EnemiesJobsTests
 
         HostRun moles = Run("Moles", "wait 9");
         Assert.True(Count(moles.Out, "PostEvent Play_Mole_Show") >= 2);
+
+        // The flyer passing the entrance is hit, stands stunned, then goes on from where it was knocked to.
+        HostRun flyer = Run("Critters", "wait 0.5;wait 0.6;click axisButton;show;wait 0.5;show;wait 0.7;show;wait 1;show");
+        Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(0));
+        Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(2));
+        Assert.DoesNotContain("at (1.0,-2.2)", flyer.Show(3));
+
+        // The snail retracts at the first hit; a second hit while it hides launches its shell.
+        HostRun snail = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 0.6;click axisButton;"
+            + "wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2;show");
+        Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retract", snail.Show(0));
+        Assert.Contains("enemy SnailBody hp=1/3 bar=0.33 anim=roll", snail.Show(1));
+        Assert.Contains("PostEvent Play_Shell_Hit", snail.Out);
+        Assert.Matches(@"enemy SnailBody hp=1/3 bar=0.33 anim=roll at \(\d+\.\d,\d+\.\d\)", snail.Show(2));
+
+        // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
+        HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
+        Assert.Contains("enemy AngryBody hp=2/2 anim=jump at (1.2,1.5)", monkeys.Show(0));
+        Assert.DoesNotContain("enemy Archer ", monkeys.Show(0));
+        Assert.Contains("PostEvent Play_Monkey_Land", monkeys.Out);
+        Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (4.2,1.5)", monkeys.Show(1));
+
+        // The bee king stays while a small bee is left and leaves once both are gone.
+        HostRun nest = Run("BeeNest", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 1.6;show;wait 1;show");
+        Assert.Contains("enemy KingBody", nest.Show(0));
+        Assert.Equal(2, Count(nest.Show(0), "anim=die"));
+        Assert.Contains("enemy KingBody", nest.Show(1));
+        Assert.DoesNotContain("SmallBee", nest.Show(1));
+        Assert.DoesNotContain("enemy KingBody", nest.Show(2));
     }
 
     [Fact]
     public void BossesFightFromTheirStates()
     {
-        HostRun bear = Run("BearBoss", "wait 14");
+        // Left alone, the bear dashes, warns and strikes, then stands stunned: only then do hits count (no "undead" mark).
+        HostRun bear = Run("BearBoss", "wait 1.5;show;wait 7;show;wait 1;show;wait 1.5;show");
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=down", bear.Show(0));
         Assert.Contains("Hurt From BearBossBody", bear.Out);
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=readyfire", bear.Show(1));
         Assert.Contains("PostEvent Play_SpurPipe_Hit", bear.Out);
+        Assert.Contains("anim=fire", bear.Show(2));
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 anim=stun", bear.Show(3));
+        // Hit while it dashes, the bear only clangs.
+        HostRun hit = Run("BearBoss", "wait 0.5;wait 0.7;click axisButton;wait 0.7;click axisButton;wait 0.7;click axisButton;wait 0.7;click axisButton;show");
+        Assert.Contains("PostEvent Play_PA_Enemy_Undead", hit.Out);
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead", hit.Show());
 
         HostRun king = Run("HedgehogKing", "wait 12");
         Assert.Matches("Move From Node0 .*To Node", king.Out);

@@ -1,17 +1,91 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
 /// The loop mode's jobs (issue 10), each tried from the start of the host program on a save with a boss finished:
-/// the menu's mode switch, then the loop button.
+/// the menu's mode switch, then the loop button; then the rules they rest on.
 /// </summary>
 public class LoopJobsTests
 {
-    const string ToLoop = "wait 1;click zoomIn;click changeDLCBtn;wait 1;click dlcBtn;";
+    const string ToLoop = "wait 1;click zoomIn;click changeDLCBtn;wait 1;click dlcBtn;wait 3.5;";
+    const string Swipe = "down axisButton;up axisButton 0 200;";
+    const string Records = HostRun.Returning + "i .dlcBestScore 10\ni .dlcLastScore 5\n";
+
+    static int Num(string show, string pattern)
+    {
+        return int.Parse(Regex.Match(show, pattern).Groups[1].Value);
+    }
+
+    static float PlayerY(string show)
+    {
+        return float.Parse(Regex.Match(show, @"player pos=\([-\d.]+,([-\d.]+)\)").Groups[1].Value, CultureInfo.InvariantCulture);
+    }
+
+    [Fact]
+    public void ALoopRunPicksSegmentsByDistanceShowsTheLoopHudAndCountsDistanceOnTheBoardsAxis()
+    {
+        HostRun run = HostRun.Start(ToLoop + "show;" + Swipe + "wait 13;show", HostRun.Returning);
+        Assert.Matches("distanceLabel \"\\d+m\"", run.Show(0));
+        Assert.Contains("DLCEnergyPanel [DLCEnergyPanel]", run.Show(0));
+        Assert.DoesNotContain("FoodPanel", run.Show(0));
+        Assert.DoesNotContain("HeartPanel", run.Show(0));
+        Assert.Contains("Sequence Index 2\nPart Loop_Side", run.Out);
+        // Up the climbs (y), then along the side stretch (x): the distance outgrows the height.
+        Assert.Contains("Loop_Side*", run.Show(1));
+        Assert.True(Num(run.Show(1), "distanceLabel \"(\\d+)m\"") > PlayerY(run.Show(1)) + 10);
+        Assert.True(run.Saved(".playerVisitIndex", 3));
+        Assert.Equal("", run.Err);
+    }
+
+    [Fact]
+    public void FoodFillsTheChargesTheSkateButtonRidesTheBoardAlongThePathsAndTheSwipeTutorialEnds()
+    {
+        HostRun run = HostRun.Start(ToLoop + "show;click skateBtn;wait 0.1;show;wait 3;show;wait 14;show", HostRun.Returning);
+        Assert.Contains("DLC Eat Heart", run.Out);
+        Assert.Contains("score=72", run.Show(0));
+        Assert.Contains("TutorialPanel [TutorialPanel]", run.Show(0));
+        // Two charges (30, 30+40): a ride costs the second grade's 40.
+        Assert.Contains("score=32", run.Show(1));
+        Assert.DoesNotContain("TutorialPanel", run.Show(1));
+        Assert.Contains("[Analytics] use_skate", run.Out);
+        Assert.Contains("PostEvent Play_Skate_Start", run.Out);
+        Assert.Contains("hold=trackA:Skate", run.Show(2));
+        Assert.Contains("size=18", run.Show(2));
+        Assert.True(PlayerY(run.Show(2)) > 10);
+        Assert.Contains("PostEvent Play_Skate_End", run.Out);
+        Assert.Contains("size=12", run.Show(3));
+        Assert.Contains(".tutorialOnSwipe\t1", run.Prefs);
+    }
+
+    [Fact]
+    public void TheBossClosesInWhileThePlayerIsSlowRushesAtTheLastStageAndARideDrivesItBack()
+    {
+        HostRun slow = HostRun.Start(ToLoop + "show;wait 2;show;wait 8", HostRun.Returning);
+        int far = Num(slow.Show(0), "label \"(\\d+)m\"");
+        Assert.True(Num(slow.Show(1), "label \"(\\d+)m\"") < far);
+        Assert.Contains("bossB [image]", slow.Show(0));
+        Assert.Contains("Hurt From MiniGame_Boss", slow.Out);
+
+        HostRun ride = HostRun.Start(ToLoop + Swipe + "wait 8;show", HostRun.Returning);
+        Assert.Contains("Change Boss to Low Speed", ride.Out);
+        Assert.Contains("label \"???\"", ride.Show(0));
+        Assert.DoesNotContain("Hurt From MiniGame_Boss", ride.Out);
+    }
+
+    [Fact]
+    public void PassingTheBestScoreBreaksTheRecordLineOnceAndShowsTheNewRecordBanner()
+    {
+        HostRun run = HostRun.Start(ToLoop + Swipe + "wait 3;show;wait 5;show", Records);
+        Assert.Contains("newRecordBanner \"你刷新了最佳纪录！\"", run.Show(0));
+        Assert.DoesNotContain("DLCBestScore", run.Show(1));
+        Assert.Single(Regex.Matches(run.Out, "DLCBestScore \\[DLCBestScore\\]"));
+    }
 
     [Fact]
     public void GameOverInTheLoopShowsTheBestBarThenTheCompleteScreenAndExitSavesTheScores()
     {
-        HostRun run = HostRun.Start(ToLoop + "wait 18;show;click tapButton;wait 1;show;click exitBtn;wait 2;show", HostRun.Returning);
+        HostRun run = HostRun.Start(ToLoop + "wait 14;show;click tapButton;wait 1;show;click exitBtn;wait 2;show", HostRun.Returning);
         Assert.Contains("Hurt From MiniGame_Boss", run.Out);
         Assert.Contains("DLCGameOver [DLCGameOver]", run.Show(0));
         Assert.Contains("continueBtn [button]", run.Show(1));
@@ -19,5 +93,31 @@ public class LoopJobsTests
         Assert.Contains("LaunchPanel [LaunchPanel]", run.Show(2));
         Assert.Contains(".dlcLastScore", run.Prefs);
         Assert.True(run.Saved(".playerVisitIndex", 3));
+    }
+
+    [Fact]
+    public void AStoryBoardRidesUpWhenGrippedAndTheLoopBoardKnocksCratesAway()
+    {
+        HostRun story = HostRun.Start("wait 1;click zoomIn;click continueBtn;wait 2.5;click axisButton;wait 0.3;show;wait 3;show",
+            HostRun.Returning, "Start,Start,Start,Skate,SkateMonkeys,Start");
+        Assert.Contains("hold=trackB:Skate", story.Show(0));
+        Assert.Contains("Achievement SlipOnSkate", story.Out);
+        Assert.True(PlayerY(story.Show(1)) > PlayerY(story.Show(0)) + 8);
+        Assert.Contains("SkateMonkeys", story.Show(1));
+
+        HostRun loop = HostRun.Start(ToLoop + "click skateBtn;wait 8", HostRun.Returning);
+        Assert.Equal(3, Regex.Matches(loop.Out, "PostEvent Play_PA_Enemy_Undead").Count);
+    }
+
+    [Fact]
+    public void TheBestScoreRisesOnlyWhenBeatenAndTheLastScoreIsAlwaysKept()
+    {
+        HostRun beaten = HostRun.Start(ToLoop + "wait 14", HostRun.Returning + "i .dlcBestScore 1\ni .dlcLastScore 0\n");
+        HostRun kept = HostRun.Start(ToLoop + "wait 14", Records);
+        int best = Num(beaten.Prefs, "\\.dlcBestScore\t(\\d+)");
+        Assert.True(best > 1);
+        Assert.True(beaten.Saved(".dlcLastScore", best));
+        Assert.True(kept.Saved(".dlcBestScore", 10));
+        Assert.True(kept.Saved(".dlcLastScore", best));
     }
 }
