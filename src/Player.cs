@@ -1140,6 +1140,7 @@ public class Player : MonoSingleton<Player>
 			{
 				trackB.AddForce(finalForce,ForceMode2D.Impulse);
 			}
+			finalForce = Vector2.zero;
 			isInImplusForce = false;
 		}
 
