@@ -34,7 +34,10 @@ static class EnemyBosses
 		e.hitable = false;
 		e.SE_enemy_hit = "Play_PA_Enemy_Undead";
 		e.OnDead.Add(On(bear, "Dead"));
-		Stun(body, 0.5f).OnDamage.Add(On(bear, "Hurt"));
+		e.OnColliderPlayer.Add(On(bear, "StopAndAttack")); // meeting a head mid-dash, it stops and strikes
+		// Its hurt reaction sits ahead of the stun, so a killing hit plays hurt and then the death (OnDead) overrides it.
+		body.AddComponent<AcceptDamageEntity>().OnDamage.Add(On(bear, "Hurt"));
+		Stun(body, 0.5f);
 		CircleCollider2D weapon = body.AddComponent<CircleCollider2D>();
 		weapon.isTrigger = true;
 		weapon.radius = 1.6f;
@@ -66,7 +69,7 @@ static class EnemyBosses
 		king.moveParticle = At("Speed", root, 0, 0, typeof(ParticleSystem));
 		GameObject body = Body("KingBody", root, 0, 0, 1, "idle");
 		body.AddComponent<FlipFace>();
-		body.AddComponent<Face>().faceAxis = AxisDirection.DOWN;
+		body.AddComponent<Face>().faceAxis = AxisDirection.UP;
 		EnemyEntity e = BossBody(body, 2, a);
 		e.OnDead.Add(On(king, "Escape"));
 		Stun(body, 0.5f, 100).OnDamage.Add(On(king, "Hurt"));

@@ -25,6 +25,15 @@ static class EnemySegments
 		}
 	}
 
+	// A boss arena closed all round: the segment's side terrain, a ceiling under its exit, a floor below the entrance
+	// and the sides down to it.
+	static void Arena(SegmentBuilder b)
+	{
+		EnemyBosses.Wall(b.Objs, 0, 10.5f, 12, 1);
+		EnemyBosses.Wall(b.Objs, 0, -3.5f, 14, 1);
+		foreach (int x in SegmentBuilder.Sides) EnemyBosses.Wall(b.Objs, x * 6.5f, -1.5f, 1, 4);
+	}
+
 	public static void Register()
 	{
 		// A bee coming for the player: hit it twice to kill it; its death reveals a hidden way up.
@@ -74,18 +83,20 @@ static class EnemySegments
 		Segments.Register("BearBoss", 10, b =>
 		{
 			EnemyBosses.Bear(b.Objs, 0, 6, new Assets());
-			EnemyBosses.Wall(b.Objs, 0, 10.5f, 12, 1);
+			Arena(b);
 		}, boss: true);
 		Segments.Register("HedgehogKing", 10, b =>
 		{
 			PathNode exit;
-			PathMap map = EnemyBosses.Nodes(b.Objs, 0, 0, out exit, -3, 6, 3, 6, 3, 8, -3, 8, 0, 12);
-			EnemyBosses.King(b.Objs, -3, 6, new Assets(), map, exit);
+			PathMap map = EnemyBosses.Nodes(b.Objs, 0, 0, out exit, -1.5f, 1, 1.5f, 1, 1.5f, 3, -1.5f, 3, 0, 12);
+			EnemyBosses.King(b.Objs, -1.5f, 1, new Assets(), map, exit);
+			Arena(b);
 		}, boss: true);
 		Segments.Register("HedgehogQueen", 10, b =>
 		{
 			EnemyBosses.Queen(b.Objs, 0, 6, new Assets());
-			EnemyBosses.Wall(b.Objs, 0, 10.5f, 12, 1, true);
+			Arena(b);
+			foreach (int x in SegmentBuilder.Sides) EnemyBosses.Wall(b.Objs, x * 3.2f, 0.5f, 1, 1.5f, true);
 		}, boss: true);
 	}
 }

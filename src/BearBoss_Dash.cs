@@ -43,7 +43,7 @@ public class BearBoss_Dash : State<BearBoss_Dash>
             curDir = from - to;
             curDir.z = 0f;
         }
-        direction = curDir.normalized;
+        direction = -curDir.normalized;
 
         duration = new Counter(curDir.magnitude / speed);
         duration.Clamp();

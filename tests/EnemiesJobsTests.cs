@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -92,25 +93,59 @@ public class EnemiesJobsTests
         Assert.DoesNotContain("enemy KingBody", nest.Show(2));
     }
 
-    [Fact]
-    public void BossesFightFromTheirStates()
+    // Nine hearts: a boss fight costs a few.
+    static HostRun Boss(string segment, string script)
     {
-        // Left alone, the bear dashes, warns and strikes, then stands stunned: only then do hits count (no "undead" mark).
-        HostRun bear = Run("BearBoss", "wait 1.5;show;wait 7;show;wait 1;show;wait 1.5;show");
-        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=down", bear.Show(0));
-        Assert.Contains("Hurt From BearBossBody", bear.Out);
-        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=readyfire", bear.Show(1));
-        Assert.Contains("PostEvent Play_SpurPipe_Hit", bear.Out);
-        Assert.Contains("anim=fire", bear.Show(2));
-        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 anim=stun", bear.Show(3));
-        // Hit while it dashes, the bear only clangs.
-        HostRun hit = Run("BearBoss", "wait 0.5;wait 0.7;click axisButton;wait 0.7;click axisButton;wait 0.7;click axisButton;wait 0.7;click axisButton;show");
-        Assert.Contains("PostEvent Play_PA_Enemy_Undead", hit.Out);
-        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead", hit.Show());
+        return HostRun.Start(Play + "wait 0.5;click axisButton;" + script, Save.Replace("hp 3", "hp 9"), segment + ",Exit");
+    }
 
-        HostRun king = Run("HedgehogKing", "wait 12");
-        Assert.Matches("Move From Node0 .*To Node", king.Out);
-        Assert.True(Count(king.Out, "Move From") >= 2);
+    [Fact]
+    public void EachBossFightsFallsAndIsCleared()
+    {
+        // The bear stops at the gripping head, strikes and stands stunned: a tap then hurts it; the second stun's tap kills it.
+        HostRun bear = Boss("BearBoss", "wait 4.8;click axisButton;wait 0.3;show;wait 4.4;click axisButton;wait 0.3;show;wait 3;show");
+        Assert.Contains("Hurt From Strike", bear.Out);
+        Assert.Contains("enemy BearBossBody hp=1/2 bar=0.50 undead anim=hurt", bear.Show(0));
+        Assert.Contains("enemy BearBossBody hp=0/2 anim=die", bear.Show(1));
+        Assert.Contains("Achievement KillBearBoss (Achievement) Progressed", bear.Out);
+        Cleared(bear, "BearBossBody");
+
+        // The king shoots (the heads knock the spikes back), is hurt and shields (hits then blocked), rolls shielded to other nodes and at zero escapes.
+        HostRun king = Boss("HedgehogKing", string.Concat(Enumerable.Repeat("wait 0.5;click axisButton;wait 0.5;show;", 24)));
+        Assert.Contains("PostEvent Play_Arrow_Repulse", king.Out);
+        Assert.Contains("enemy KingBody hp=1/2 bar=0.50 undead anim=hurt at (-1.5,1.0)", king.Out);
+        Assert.Contains("PostEvent Play_PA_Block", king.Out);
+        Assert.Matches(@"KingBody hp=1/2 bar=0.50 undead anim=roll at \(-?[\d.]+,[\d.]+\)", king.Out);
+        Assert.Contains("HedgehogKing Escape", king.Out);
+        Assert.Contains("enemy KingBody hp=0/2 anim=roll", king.Out);
+        Cleared(king, "KingBody");
+
+        // The queen rolls into a spike pillar and is stunned near the entrance; hit there twice she dies.
+        HostRun queen = Boss("HedgehogQueen", "wait 11.3;show;click axisButton;wait 3.2;click axisButton;wait 1;show;wait 6.35;click axisButton;wait 1;show");
+        Assert.Contains("enemy QueenBody hp=2/2 bar=1.00 anim=stun", queen.Show(0));
+        Assert.Contains("enemy QueenBody hp=1/2 bar=0.50 undead anim=roll", queen.Show(1));
+        Assert.Contains("Achievement KillHedgeBoss (Achievement) Progressed", queen.Out);
+        Cleared(queen, "QueenBody");
+    }
+
+    // The boss is gone, the end music plays and the clear unlocks a story chapter.
+    static void Cleared(HostRun run, string body)
+    {
+        Assert.DoesNotContain("enemy " + body, run.Show());
+        Assert.Contains("SetSwitch Map_List Boss_End", run.Out);
+        Assert.Contains("nameLabel \"解锁了新的故事章节！\"", run.Out);
+    }
+
+    [Fact]
+    public void TheBearIdlesDashesWarnsStrikesAndIsStunnedOnlyThenTakingHits()
+    {
+        // Dash (down) at the gripping head, stop, ready, strike, stun, idle: the bar's undead mark is off only in the stun;
+        // a hit while it readies clangs and leaves the bar full.
+        HostRun bear = Boss("BearBoss", "wait 1.2;show;wait 0.4;show;wait 0.8;show;wait 0.5;click axisButton;wait 0.1;show;wait 2;show;wait 2.5;show");
+        string[] anims = { "undead anim=down", "undead anim=readystop", "undead anim=readyfire", "undead anim=readyfire", "anim=stun", "undead anim=idle" };
+        for (int i = 0; i < anims.Length; i++) Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 " + anims[i], bear.Show(i));
+        Assert.Contains("PostEvent Play_PA_Enemy_Undead", bear.Out);
+        Assert.Contains("PostEvent Play_SpurPipe_Hit", bear.Out);
     }
 
     // An enemy whose face points up (Face UP takes hits from above) with a stun of one second.
