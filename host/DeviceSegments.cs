@@ -16,10 +16,12 @@ static class DeviceSegments
 		Segments.Register("Spikes", 8, Spikes);
 		Segments.Register("Volley", 8, Volley);
 		Segments.Register("Bricks", 8, Bricks);
+		Segments.Register("Doorway", 8, Doorway);
 		Segments.Register("Logic", 8, Logic);
 	}
 
-	// For `show`: each switcher in play with its state on, and each device, its tilt in degrees, "lit" while a head is over it and "punched" while its
+	// For `show`: each switcher in play with its state on, each door (shut or open, the way it goes, and its leaf's
+	// offset from the shut pose), and each device, its tilt in degrees, "lit" while a head is over it and "punched" while its
 	// "Body" is punched by a grip.
 	public static void Show()
 	{
@@ -28,6 +30,8 @@ static class DeviceSegments
 		{
 			Switcher sw = go.activeInHierarchy ? go.GetComponent<Switcher>() : null;
 			if (sw != null) all.Add(go.name.Replace("(Clone)", "") + " " + (sw.isState1 ? sw.state1 : sw.state2).name);
+			Door door = go.activeInHierarchy ? go.GetComponent<Door>() : null;
+			if (door != null) all.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Door {0} {1:0.00}", door.isClosed ? "shut" : "open", door.firstState.localPosition.x));
 			Device d = go.activeInHierarchy ? go.GetComponent<Device>() : null;
 			if (d == null) continue;
 			float z = ((go.transform.localEulerAngles.z % 360 + 540) % 360) - 180;
@@ -221,21 +225,6 @@ static class DeviceSegments
 		lilies.state2 = b.Sticker("LilyShut", -1.6f, 1.2f, 1f, 1f).gameObject;
 		lilies.state2.GetComponent<Sticker>().canStick = false;
 
-		// A door sliding open when a head comes near and shut when it leaves; bumping it while it shuts holds it back.
-		Door door = SegmentBuilder.Add("Door", b.Objs, 0, 4.6f).AddComponent<Door>();
-		door.SE_openDoor = "Play_Door_Open";
-		door.SE_closeDoor = "Play_Door_Close";
-		GameObject leaf = SegmentBuilder.Add("Leaf", door.gameObject, 0, 0, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(DoorDetector));
-		leaf.layer = LayerMask.NameToLayer("Terrain");
-		leaf.GetComponent<Rigidbody2D>().isKinematic = true;
-		leaf.GetComponent<BoxCollider2D>().size = new Vector2(1.6f, 0.3f);
-		door.firstState = leaf.transform;
-		door.secondState = SegmentBuilder.Add("OpenPose", door.gameObject, 1.8f, 0).transform;
-		door.OnOpened.Add(On(door, "ChangeToOpposide"));
-		TriggerArea near = Zone(b.Objs, "DoorSensor", 0, 3.6f, 1.2f, false);
-		near.OnEntered.Add(On(door, "Open"));
-		near.OnPlayerFullyLeaved.Add(On(door, "Close"));
-
 		// A spinning door: a bar turning round its middle, sounding while on screen.
 		GameObject spin = Rig(b.Objs, "SpinDoor", -2.8f, 4.2f);
 		Windmill turn = spin.AddComponent<Windmill>();
@@ -309,6 +298,25 @@ static class DeviceSegments
 
 		// Food drawn to the player.
 		b.Group("MagnetFood", -1.6f, 3f, FoodType.Both, SegmentBuilder.Ring(3, 0.5f, 90)).magnet = true;
+	}
+
+	// A gate over the entrance sliding open each time a head comes near and shutting each time one leaves; a head in
+	// its way while it shuts holds it back (its DoorDetector hands the bump to the Door).
+	static void Doorway(SegmentBuilder b)
+	{
+		Glass(b, 8);
+		Door door = SegmentBuilder.Add("Door", b.Objs, 0, -1).AddComponent<Door>();
+		door.SE_openDoor = "Play_Door_Open";
+		door.SE_closeDoor = "Play_Door_Close";
+		GameObject leaf = SegmentBuilder.Add("Leaf", door.gameObject, 0, 0, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(DoorDetector));
+		leaf.layer = LayerMask.NameToLayer("Terrain");
+		leaf.GetComponent<Rigidbody2D>().isKinematic = true;
+		leaf.GetComponent<BoxCollider2D>().size = new Vector2(3, 0.4f);
+		door.firstState = leaf.transform;
+		door.secondState = SegmentBuilder.Add("OpenPose", door.gameObject, 3, 0).transform;
+		TriggerArea near = Zone(b.Objs, "DoorSensor", 0, 0, 1.6f, false);
+		near.OnEntered.Add(On(door, "Open"));
+		near.OnLeaved.Add(On(door, "Close"));
 	}
 
 	// ---- 3. hazards ----
@@ -480,7 +488,9 @@ static class DeviceSegments
 
 	// ---- 4. bricks ----
 
-	static Brick Brick<T>(SegmentBuilder b, string name, float x, float y, int hits) where T : Brick
+	// A brick at (x, y) whose top a head grips (w by h, the brick's size unless given); the grip is part of the whole
+	// brick, so a broken brick can no longer be held.
+	static Brick Brick<T>(SegmentBuilder b, string name, float x, float y, int hits, float w = 1.1f, float h = 1.1f) where T : Brick
 	{
 		GameObject go = Rig(b.Objs, name, x, y);
 		go.layer = LayerMask.NameToLayer("Entity");
@@ -492,7 +502,7 @@ static class DeviceSegments
 		brick.SE_brick_hit = "Play_" + name + "_Hit";
 		brick.SE_brick_broken = "Play_" + name + "_Broken";
 		brick.particle = Particle("Dust", null);
-		Sticker top = Grip(go, "Top", 0, 0, 1.1f, 1.1f);
+		Sticker top = Grip(brick.normalState, "Top", 0, 0, w, h, go.GetComponent<Rigidbody2D>());
 		top.OnSticked.Add(On(brick, "Break"));
 		AcceptDamageEntity hit = go.AddComponent<AcceptDamageEntity>();
 		hit.OnDamage.Add(On(brick, "Break"));
@@ -502,26 +512,36 @@ static class DeviceSegments
 	static void Bricks(SegmentBuilder b)
 	{
 		Glass(b, 8);
+		b.Objs.transform.Find("Glass").GetComponent<BoxCollider2D>().size = new Vector2(SegmentBuilder.Width, 20);
 		GameObject fish = SegmentBuilder.Food(null, FoodType.Cat, 0, 0).gameObject;
 		GameObject bone = SegmentBuilder.Food(null, FoodType.Dog, 0, 0).gameObject;
 
-		// A brick taking three hits, dropping a fish on each of the first two and two bones when it breaks.
+		// Two dog slabs across the entrance, one over the other, broken only by a grip: the dog, the head swinging
+		// first, breaks the upper one and is rewarded with bones; the cat, swinging next, breaks the lower one and
+		// gets nothing.
+		for (int i = 0; i < 2; i++)
+		{
+			var dog = (TypeBrick)Brick<TypeBrick>(b, "DogSlab", 0, -0.7f, 1, SegmentBuilder.Width, 6);
+			dog.transform.localPosition += Vector3.forward * (i - 2);
+			UnityEngine.Object.DestroyImmediate(dog.GetComponent<AcceptDamageEntity>());
+			dog.type = FoodType.Dog;
+			dog.bonusType = BonusType.Drops;
+			dog.brokenDropList.Add(new DropItem { item = bone, probability = 1 });
+		}
+
+		// Under them, a brick taking three hits, dropping a fish on each of the first two and two bones when it breaks.
 		Brick brick = Brick<Brick>(b, "Brick", 1.6f, 1.2f, 3);
 		brick.hitDropList.Add(new DropItem { item = fish, probability = 1 });
 		brick.brokenDropList.Add(new DropItem { item = bone, probability = 1 });
 		brick.brokenMinDropCount = brick.brokenMaxDropCount = 2;
 
-		// Bricks of a food type: the cat's pays score, the dog's drops bones, the both-kind one a heart.
+		// Bricks of a food type: the cat's pays score, the both-kind one a heart.
 		var cat = (TypeBrick)Brick<TypeBrick>(b, "CatBrick", -1.6f, 1.2f, 1);
 		cat.type = FoodType.Cat;
-		var dog = (TypeBrick)Brick<TypeBrick>(b, "DogBrick", -1.6f, 2.8f, 1);
-		dog.type = FoodType.Dog;
-		dog.bonusType = BonusType.Drops;
-		dog.brokenDropList.Add(new DropItem { item = bone, probability = 1 });
 		var heart = (TypeBrick)Brick<TypeBrick>(b, "HeartBrick", 0, 2.8f, 1);
 		heart.type = FoodType.Both;
 		heart.bonusType = BonusType.Hitpoint;
-		foreach (TypeBrick t in new[] { cat, dog, heart })
+		foreach (TypeBrick t in b.Objs.GetComponentsInChildren<TypeBrick>())
 		{
 			t.brokenUnRightState = B.Go("Wrong", t.gameObject, typeof(SpriteRenderer));
 			t.SE_tapRight = "Play_Brick_Right";

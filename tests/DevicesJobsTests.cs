@@ -13,7 +13,7 @@ public class DevicesJobsTests
     // Menu, start, then taps every gap seconds with a rest of 6 s after every rest-th one, each followed by `show`.
     static HostRun Play(string segment, string gap, int rest, int taps = 40)
     {
-        var s = new StringBuilder("wait 1;click zoomIn;click startBtn;wait 1.5;click axisButton;wait 0.3;");
+        var s = new StringBuilder("wait 1;click zoomIn;click startBtn;wait 1.5;click axisButton;wait 0.3;show;");
         for (int i = 1; i <= taps; i++)
             s.Append("click axisButton;wait " + gap + ";show;" + (i % rest == 0 ? "wait 6;" : ""));
         return HostRun.Start(s.ToString(), Save, segment + ",Exit");
@@ -22,6 +22,13 @@ public class DevicesJobsTests
     static void Has(HostRun run, params string[] lines)
     {
         foreach (string l in lines) Assert.Contains(l, run.Out);
+    }
+
+    // Each tap with what it played and the `show` after it: a tap grips at most once, within 0.3 s, so the show after
+    // a tap names the head that gripped then.
+    static string[] Taps(HostRun run)
+    {
+        return run.Out.Split("> click axisButton").Skip(1).ToArray();
     }
 
     static int[] Order(HostRun run, params string[] lines)
@@ -75,12 +82,25 @@ public class DevicesJobsTests
     {
         HostRun run = Play("Ground", "0.3", 8);
         Has(run, "Play_Umbrella_Alert", "Play_Umbrella_Attack", "Play_Fork_Shake", "Play_Fork_Attack", "Lilies LilyOpen",
-            "Lilies LilyShut", "Play_Door_Open", "Play_SpinDoor_Loop", ":Stick1", ":Lift", ":Gust", "Play_Wind_Blow",
+            "Lilies LilyShut", "Play_SpinDoor_Loop", ":Stick1", ":Lift", ":Gust", "Play_Wind_Blow",
             "Play_Ice_Stick", "Play_Ice_Slide", "timeScale=0.00", "Play_Ice_Stop");
         // The wind blows a head that comes in reach once, not every frame.
         Assert.Single(run.Out.Split("PostEvent Play_Wind_Blow").Skip(1));
         // The magnet's food homes in on the player before it has left the entrance: the whole group eaten.
         Assert.Contains("Achievement CollectCookie", run.Out.Substring(0, run.Out.IndexOf("  player pos")));
+        // The gate opens as a head comes near and shuts as one leaves; a head in its way holds the shutting leaf
+        // back: two shows in one shutting (no opening between) where the leaf, not yet home, has not moved on.
+        HostRun door = Play("Doorway", "0.3", 6);
+        Has(door, "Play Audio Play_Door_Open", "Play Audio Play_Door_Close");
+        var gate = System.Text.RegularExpressions.Regex.Matches(door.Out, @"PostEvent Play_Door_Open|Door shut (\d+\.\d+)");
+        bool held = false;
+        for (int i = 1; i < gate.Count; i++)
+            if (gate[i].Groups[1].Success && gate[i - 1].Groups[1].Success)
+            {
+                float before = float.Parse(gate[i - 1].Groups[1].Value), after = float.Parse(gate[i].Groups[1].Value);
+                held |= before > 0 && after >= before;
+            }
+        Assert.True(held);
     }
 
     [Fact]
@@ -103,7 +123,11 @@ public class DevicesJobsTests
     {
         HostRun run = Play("Bricks", "0.4", 6);
         Has(run, "Play_Brick_Hit", "Achievement BreakBrick", "Play_Brick_Broken", "Play_CatBrick_Broken",
-            "Play_HeartBrick_Broken", "Play_Brick_Right", "Play_Brick_Wrong", "Play_Recover", " giant", "Play_Eat");
+            "Play_HeartBrick_Broken", "Play_Recover", " giant", "Play_Eat");
+        // The dog slabs: the dog (trackB) gripping one is rewarded, the cat (trackA) is not; both happen.
+        var slabs = Taps(run).Where(t => t.Contains("Play Audio Play_DogSlab_Broken"))
+            .Select(t => (t.Contains("Play Audio Play_Brick_Right") ? "right " : "wrong ") + t.Substring(t.IndexOf(" hold=") + 6).Split(':')[0]).ToList();
+        Assert.Equal(new[] { "right trackB", "wrong trackA" }, slabs);
     }
 
     [Fact]
