@@ -19,7 +19,6 @@ namespace UnityEngine
 		static readonly List<Behaviour> toStart = new List<Behaviour>();
 		static readonly List<Coroutine> routines = new List<Coroutine>();
 		static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
-		static readonly List<Action> hooks = new List<Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static List<GameObject> dormant;
 		static int assetDepth, frame, nextScene = -1;
@@ -33,8 +32,6 @@ namespace UnityEngine
 		public static void RegisterScene(int buildIndex, string name, Action build) { scenes[buildIndex] = (name, build); }
 
 		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
-
-		public static void AddFrameHook(Action hook) { hooks.Add(hook); }
 
 		public static void LoadFirstScene() { LoadScene(scenes.Keys.Min()); }
 
@@ -58,11 +55,6 @@ namespace UnityEngine
 			Input.BeginFrame();
 			RunStarts();
 			Broadcast("Update");
-			foreach (var h in hooks.ToArray())
-			{
-				try { h(); }
-				catch (Exception e) { Console.Error.WriteLine(e); }
-			}
 			RunCoroutines(false);
 			Broadcast("LateUpdate");
 			RunCoroutines(true);

@@ -14,7 +14,7 @@ namespace UnityEngine.EventSystems
 		public static void Down(GameObject go, Vector2 screenPos)
 		{
 			current = new PointerEventData { position = screenPos, pressPosition = screenPos };
-			Input.mousePosition = screenPos;
+			Input.SetPointer(screenPos, true);
 			pressed = Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
 			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(current));
 		}
@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
 		public static void Up(GameObject go, Vector2 screenPos, Vector2 pressPos)
 		{
 			current.position = screenPos;
-			Input.mousePosition = screenPos;
+			Input.SetPointer(screenPos, false);
 			current.pressPosition = pressPos;
 			current.delta = screenPos - pressPos;
 			var target = pressed ?? Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
 		public static int NameToLayer(string name) { return name == null ? -1 : Array.IndexOf(names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
 
 		public static int GetMask(params string[] layerNames)
 		{
