@@ -149,7 +149,7 @@ static class DeviceSegments
 		tap.OnReleased.Add(On(mill, "Activate"));
 	}
 
-	// A zone around (x, y) reacting to the heads (the Default layer).
+	// A zone around (x, y) reacting to the heads (the Player layer).
 	static TriggerArea Zone(GameObject parent, string name, float x, float y, float r, bool once = true)
 	{
 		GameObject go = SegmentBuilder.Add(name, parent, x, y, typeof(Rigidbody2D), typeof(CircleCollider2D));
@@ -158,7 +158,7 @@ static class DeviceSegments
 		go.GetComponent<CircleCollider2D>().radius = r;
 		go.layer = LayerMask.NameToLayer("Ignore Raycast");
 		TriggerArea t = go.AddComponent<TriggerArea>();
-		t.interactiveLayer = LayerMask.GetMask("Default");
+		t.interactiveLayer = LayerMask.GetMask("Player");
 		t.onlyExcuteOnce = once;
 		return t;
 	}
@@ -282,7 +282,7 @@ static class DeviceSegments
 		windGo.layer = LayerMask.NameToLayer("Ignore Raycast");
 		Wind wind = windGo.AddComponent<Wind>();
 		wind.range = windGo.AddComponent<Range>();
-		wind.range.interactiveLayer = LayerMask.GetMask("Default");
+		wind.range.interactiveLayer = LayerMask.GetMask("Player");
 		wind.constant = true;
 		wind.SE_open_wind = "Play_Wind_Open";
 		GameObject gust = B.Go("Gust", null, typeof(Rigidbody2D), typeof(CircleCollider2D));
@@ -340,7 +340,7 @@ static class DeviceSegments
 		go.GetComponent<Rigidbody2D>().isKinematic = true;
 		go.GetComponent<CircleCollider2D>().isTrigger = true;
 		RangeDamage d = go.AddComponent<RangeDamage>();
-		d.interactiveLayer = LayerMask.GetMask("Default", "Entity");
+		d.interactiveLayer = LayerMask.GetMask("Player", "Entity");
 		d.startRadius = r0;
 		d.endRadius = r1;
 		d.durationTime = time;
@@ -442,7 +442,7 @@ static class DeviceSegments
 			sensor.GetComponent<CircleCollider2D>().radius = 6;
 			sensor.layer = LayerMask.NameToLayer("Ignore Raycast");
 			gun.range = sensor.GetComponent<Range>();
-			gun.range.interactiveLayer = LayerMask.GetMask("Default");
+			gun.range.interactiveLayer = LayerMask.GetMask("Player");
 			gun.prepareTime = 1 + i;
 			gun.cdTime = 6;
 			gun.storageTime = 0.5f;
@@ -606,7 +606,7 @@ static class DeviceSegments
 		trail.render = B.Go("Line", trail.gameObject, typeof(LineRenderer)).GetComponent<LineRenderer>();
 		trail.dotRadius = 0.3f;
 		trail.dotExistTime = 3;
-		trail.interactiveLayer = LayerMask.GetMask("Default");
+		trail.interactiveLayer = LayerMask.GetMask("Player");
 		DynamicPathProduce drop = ball.AddComponent<DynamicPathProduce>();
 		drop.path = trail;
 		drop.rate = 0.2f;

@@ -7,7 +7,7 @@ using UnityEngine;
 static class EnemyKinds
 {
 	// The layers a sensor reacts to: the player's heads.
-	public static int Heads = LayerMask.GetMask("Default");
+	public static int Heads = LayerMask.GetMask("Player");
 
 	public static GameObject At(string name, GameObject parent, float x, float y, params Type[] types)
 	{

@@ -44,16 +44,18 @@ static class GameScene
 	}
 
 	// The project's 2D collision matrix: a head's "Hook" (Sticker) meets only stickers (OnlySticker), the chain's
-	// links do not meet each other, OnlyTerrain meets only the terrain.
+	// links do not meet each other, OnlyTerrain meets only the terrain, OnlyPlayer only the heads (Player).
 	static void Layers()
 	{
 		int sticker = LayerMask.NameToLayer("Sticker"), only = LayerMask.NameToLayer("OnlySticker");
 		int chain = LayerMask.NameToLayer("Chain"), onlyTerrain = LayerMask.NameToLayer("OnlyTerrain");
+		int onlyPlayer = LayerMask.NameToLayer("OnlyPlayer"), player = LayerMask.NameToLayer("Player");
 		for (int i = 0; i < 32; i++)
 		{
 			Physics2D.IgnoreLayerCollision(sticker, i, i != only);
 			Physics2D.IgnoreLayerCollision(only, i, i != sticker);
 			Physics2D.IgnoreLayerCollision(onlyTerrain, i, i != LayerMask.NameToLayer("Terrain") && i != LayerMask.NameToLayer("Wall"));
+			Physics2D.IgnoreLayerCollision(onlyPlayer, i, i != player);
 		}
 		Physics2D.IgnoreLayerCollision(chain, chain);
 	}

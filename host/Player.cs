@@ -90,6 +90,7 @@ static class PlayerRig
 	{
 		GameObject g = B.Go(name, player, typeof(Rigidbody2D), typeof(CircleCollider2D));
 		g.transform.localPosition = new Vector3(0, y, 0);
+		g.layer = LayerMask.NameToLayer("Player");
 		Rigidbody2D rb = Body(g, 1f);
 		Header h = g.AddComponent<Header>();
 		h.isLocked = locked;

@@ -249,13 +249,13 @@ class SegmentBuilder
 		return p;
 	}
 
-	// The giant's mushroom: a zone whose first head in (on the Default layer) calls GiantBrick.Giant.
+	// The giant's mushroom: a zone whose first head in (on the Player layer) calls GiantBrick.Giant.
 	public TriggerArea Giant(string name, float x, float y)
 	{
 		TriggerArea zone = Add(name, x, y, typeof(CircleCollider2D), typeof(GiantBrick)).AddComponent<TriggerArea>();
 		zone.GetComponent<CircleCollider2D>().isTrigger = true;
 		zone.GetComponent<CircleCollider2D>().radius = 0.4f;
-		zone.interactiveLayer = LayerMask.GetMask("Default");
+		zone.interactiveLayer = LayerMask.GetMask("Player");
 		zone.OnEntered.Add(new EventDelegate(zone.GetComponent<GiantBrick>(), "Giant"));
 		return zone;
 	}

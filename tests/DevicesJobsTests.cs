@@ -52,7 +52,7 @@ public class DevicesJobsTests
     [Fact]
     public void GrippingEachStickyDeviceBrightensPunchesAndSoundsIt()
     {
-        HostRun run = Play("Sticky", "0.3", 6);
+        HostRun run = Play("Sticky", "0.35", 6);
         Has(run, "Play_Bob_Stick", "Achievement StickBob", ":Bob", "Play_Chop_Stick", ":Chopstick",
             "Play_Windmill_Stick", ":Windmill", "Play_Step_Stick", "Play_PA_Ground", ":FloatingStep");
         List<string> devices = Devices(run);
@@ -90,7 +90,7 @@ public class DevicesJobsTests
         Assert.Contains("Achievement CollectCookie", run.Out.Substring(0, run.Out.IndexOf("  player pos")));
         // The gate opens as a head comes near and shuts as one leaves; a head in its way holds the shutting leaf
         // back: two shows in one shutting (no opening between) where the leaf, not yet home, has not moved on.
-        HostRun door = Play("Doorway", "0.3", 6);
+        HostRun door = Play("Doorway", "0.25", 6);
         Has(door, "Play Audio Play_Door_Open", "Play Audio Play_Door_Close");
         var gate = System.Text.RegularExpressions.Regex.Matches(door.Out, @"PostEvent Play_Door_Open|Door shut (\d+\.\d+)");
         bool held = false;
@@ -112,7 +112,7 @@ public class DevicesJobsTests
         // A giant knocks the crate away; the saw hits its post; a tap over the thorns hurts.
         Has(Play("Crate", "0.3", 6, 16), "Play_Bigger", "Play_Post_Hit", "Play_PA_Enemy_Undead");
         Has(Play("Spikes", "0.3", 6, 4), "Hurt From Thorns");
-        HostRun volley = HostRun.Start("wait 1;click zoomIn;click startBtn;wait 3.5;" + string.Concat(Enumerable.Repeat("click axisButton;wait 0.3;show;", 24)),
+        HostRun volley = HostRun.Start("wait 1;click zoomIn;click startBtn;wait 2.5;" + string.Concat(Enumerable.Repeat("click axisButton;wait 0.3;show;", 24)),
             Save, "Volley,Exit");
         Has(volley, "Play_Arrow_Fire", "Play_Shell_Fire", "Play_Boomerang_Fire", "Play_Flak_Fire", "Hurt From ", " dead",
             "Play_Flak_Knocked", "Play_FlakGun_Hit");
@@ -121,7 +121,7 @@ public class DevicesJobsTests
     [Fact]
     public void BricksBreakOverTheirHitsAndRewardTheMatchingHead()
     {
-        HostRun run = Play("Bricks", "0.4", 6);
+        HostRun run = Play("Bricks", "0.3", 6);
         Has(run, "Play_Brick_Hit", "Achievement BreakBrick", "Play_Brick_Broken", "Play_CatBrick_Broken",
             "Play_HeartBrick_Broken", "Play_Recover", " giant", "Play_Eat");
         // The dog slabs: the dog (trackB) gripping one is rewarded, the cat (trackA) is not; both happen.
@@ -166,7 +166,7 @@ public class DevicesJobsTests
     [Fact]
     public void BrickDropsOnEachHitButTheLastWhichBreaksIt()
     {
-        HostRun run = Play("Bricks", "0.4", 6);
+        HostRun run = Play("Bricks", "0.3", 6);
         string before = run.Out.Substring(0, run.Out.IndexOf("Play Audio Play_Brick_Broken"));
         Assert.Equal(2, before.Split("Play Audio Play_Brick_Hit").Length - 1);
         Assert.True(run.Out.IndexOf("Achievement BreakBrick") < run.Out.IndexOf("Play Audio Play_Brick_Broken"));

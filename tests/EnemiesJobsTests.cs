@@ -102,8 +102,9 @@ public class EnemiesJobsTests
     [Fact]
     public void EachBossFightsFallsAndIsCleared()
     {
-        // The bear stops at the gripping head, strikes and stands stunned: a tap then hurts it; the second stun's tap kills it.
-        HostRun bear = Boss("BearBoss", "wait 4.8;click axisButton;wait 0.3;show;wait 4.4;click axisButton;wait 0.3;show;wait 3;show");
+        // The bear stops at the gripping head, strikes and stands stunned: a tap then hurts it; a tap moves the player
+        // on, the next strike hurts the player and the second stun's tap kills the bear.
+        HostRun bear = Boss("BearBoss", "wait 4.8;click axisButton;wait 0.3;show;wait 1.6;click axisButton;wait 2.6;click axisButton;wait 0.3;show;wait 3;show");
         Assert.Contains("Hurt From Strike", bear.Out);
         Assert.Contains("enemy BearBossBody hp=1/2 bar=0.50 undead anim=hurt", bear.Show(0));
         Assert.Contains("enemy BearBossBody hp=0/2 anim=die", bear.Show(1));
@@ -121,7 +122,7 @@ public class EnemiesJobsTests
         Cleared(king, "KingBody");
 
         // The queen rolls into a spike pillar and is stunned near the entrance; hit there twice she dies.
-        HostRun queen = Boss("HedgehogQueen", "wait 11.3;show;click axisButton;wait 3.2;click axisButton;wait 1;show;wait 6.35;click axisButton;wait 1;show");
+        HostRun queen = Boss("HedgehogQueen", "wait 5.1;show;click axisButton;wait 0.3;click axisButton;wait 1;show;wait 4.4;click axisButton;wait 1;show");
         Assert.Contains("enemy QueenBody hp=2/2 bar=1.00 anim=stun", queen.Show(0));
         Assert.Contains("enemy QueenBody hp=1/2 bar=0.50 undead anim=roll", queen.Show(1));
         Assert.Contains("Achievement KillHedgeBoss (Achievement) Progressed", queen.Out);

@@ -57,7 +57,7 @@ public class StoryJobsTests
     [Fact]
     public void ATapGripsWithTheSwingingHeadCombosSpeedUpAndNothingToGripIsAMiss()
     {
-        HostRun run = HostRun.Start(NewPlayer + Tap + "show;wait 1.2667;" + Tap + "wait 0.4;show;wait 1.4;" + Taps(3) + "wait 1;show", null, "Grip");
+        HostRun run = HostRun.Start(NewPlayer + Tap + "show;wait 1.2667;" + Tap + "wait 0.4;show;wait 2.3;" + Taps(3) + "wait 1;show", null, "Grip");
         Assert.Contains("grade=1 hold=trackB:Moss", run.Show(0));
         Assert.Contains("[Wwise] PostEvent Play_Miss", run.Out);
         Assert.Contains("effects FootPrintx2 Ban", run.Show(1));

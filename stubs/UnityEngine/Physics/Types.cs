@@ -12,7 +12,7 @@ namespace UnityEngine
 		public int value;
 
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-			"Terrain", "Wall", "Entity", "Flying", "Grass", "Decorate", "Sticker", "OnlySticker", "OnlyTerrain", "OnlyPlayer", "Chain" };
+			"Terrain", "Wall", "Entity", "Flying", "Grass", "Decorate", "Sticker", "OnlySticker", "OnlyTerrain", "OnlyPlayer", "Chain", "Player" };
 
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
