@@ -85,6 +85,14 @@ static class EnemySegments
 			EnemyBosses.Bear(b.Objs, 0, 6, new Assets());
 			Arena(b);
 		}, boss: true);
+		// The bear's lair with a ledge between it and the floor the player grips: its dash ends at the ledge (it
+		// idles there) and its next dashes, each first 0.2 s heedless of walls, edge it on through.
+		Segments.Register("BearLedge", 10, b =>
+		{
+			EnemyBosses.Bear(b.Objs, 0, 6, new Assets());
+			Arena(b);
+			EnemyBosses.Wall(b.Objs, 0, 2.5f, 3, 0.6f);
+		}, boss: true);
 		Segments.Register("HedgehogKing", 10, b =>
 		{
 			PathNode exit;

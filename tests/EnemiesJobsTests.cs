@@ -147,6 +147,12 @@ public class EnemiesJobsTests
         for (int i = 0; i < anims.Length; i++) Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 " + anims[i], bear.Show(i));
         Assert.Contains("PostEvent Play_PA_Enemy_Undead", bear.Out);
         Assert.Contains("PostEvent Play_SpurPipe_Hit", bear.Out);
+
+        // With a ledge between it and the gripping head, its dash ends above the ledge: it idles there, then dashes again.
+        HostRun ledge = Boss("BearLedge", "wait 1.6;show;wait 0.8;show");
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=idle at (0.0,4.5)", ledge.Show(0));
+        Assert.Contains("enemy BearBossBody hp=2/2 bar=1.00 undead anim=down at (0.0,4.2)", ledge.Show(1));
+        Assert.DoesNotContain("Hurt From", ledge.Out);
     }
 
     // An enemy whose face points up (Face UP takes hits from above) with a stun of one second.
