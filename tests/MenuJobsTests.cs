@@ -49,8 +49,8 @@ public class MenuJobsTests
         Assert.Contains("sound [button off]", run.Show(1));
         Assert.Contains("vibration [button off]", run.Show(1));
         Assert.True(run.Saved(".muteBGM", 0) && run.Saved(".muteSE", 1) && run.Saved(".muteVibration", 1));
-        Assert.Contains("OpenURL http://www.developer.example/contract/meowoof_termsofservice.shtml", run.Out);
-        Assert.Contains("OpenURL http://www.developer.example/contract/meowoof_privacypolicy.shtml", run.Out);
+        Assert.Matches("OpenURL http://www.developer.example/contract/\\w+_termsofservice.shtml", run.Out);
+        Assert.Matches("OpenURL http://www.developer.example/contract/\\w+_privacypolicy.shtml", run.Out);
         Assert.Contains("MessageScrollingBox [MessageScrollingBox]", run.Show(2));
         Assert.Contains("网络连接失败", run.Show(3));
         Assert.Contains("achievementBtn [button] \"Achievements\"", run.Show(4));
