@@ -176,11 +176,10 @@ static class EnemyKinds
 		archer.OnShoot.Add(On(bear, "Fire"));
 		archer.OnLeaved.Add(On(bear, "Idle"));
 		GameObject balloon = Body("Balloon", root, 0, 1.6f, 0.6f, "balloon");
-		EnemyEntity b = Enemy(balloon, 1, a, false);
-		b.damage = 0;
-		b.OnDead.Add(On(bear, "Explode"));
-		b.OnDead.Add(On(bear, "Drop"));
-		balloon.AddComponent<DesctructEntity>();
+		Enemy(balloon, 1, a, false).damage = 0;
+		DesctructEntity pop = balloon.AddComponent<DesctructEntity>();
+		pop.OnDestruct.Add(On(bear, "Explode"));
+		pop.OnDestruct.Add(On(bear, "Drop"));
 		return bear;
 	}
 
@@ -225,17 +224,21 @@ static class EnemyKinds
 		return archer;
 	}
 
-	// A rat that runs away from a head in its sensor, kept inside its loop of waypoints.
+	// A rat that runs away from a head in its sensor, kept inside its loop of waypoints; its Tail creature plays the
+	// fast run and the fear on the eye's animator while it flees.
 	public static EscapeEntity Rat(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Rat", parent, x, y, typeof(Creature), typeof(EscapeEntity));
+		GameObject root = At("Rat", parent, x, y, typeof(Tail), typeof(EscapeEntity));
 		EscapeEntity rat = root.GetComponent<EscapeEntity>();
-		rat.entity = Body("RatBody", root, 0, 0, 0.5f, "idle");
+		rat.entity = Body("RatBody", root, 0, 0, 0.5f, "slow");
 		rat.sensor = Sensor("Range", rat.entity, 0, 0, 3);
 		rat.path = Path(root, null, 1, -3, -1.5f, 3, -1.5f, 3, 1.5f, -3, 1.5f);
 		rat.speed = 3;
 		rat.tail = At("Tail", rat.entity, -0.5f, 0);
-		Creature c = root.GetComponent<Creature>();
+		At("Eye", rat.entity, 0.3f, 0.2f, typeof(Animator), typeof(Eye));
+		Tail c = root.GetComponent<Tail>();
+		rat.OnEscape.Add(On(c, "Escape"));
+		rat.OnIdle.Add(On(c, "Idle"));
 		EnemyEntity e = Enemy(rat.entity, 1, a);
 		e.OnDead.Add(On(c, "Dead"));
 		Stun(rat.entity, 0.5f);

@@ -67,8 +67,12 @@ static class EnemySegments
 			Rat(b.Objs, 3, 2, a);
 			Flyer(b.Objs, -0.5f, -2.2f, a);
 		});
-		// A snail walking above the entrance.
-		Segments.Register("Snail", 6, b => Snail(b.Objs, 0, 0.3f, new Assets()));
+		// A snail walking above the entrance, under a roof that closes the segment, so its launched shell ends on terrain.
+		Segments.Register("Snail", 6, b =>
+		{
+			Snail(b.Objs, 0, 0.3f, new Assets());
+			b.Wall("Roof", 0, 5, SegmentBuilder.Width, 1);
+		});
 		Segments.Register("Moles", 6, b => Moles(b.Objs, 0, 2.5f, new Assets()));
 		Segments.Register("Frog", 6, b => Frog(b.Objs, 2.5f, 2, new Assets()));
 		// The monkey king on his throne, a door of forks and a live wire.

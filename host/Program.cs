@@ -75,13 +75,28 @@ static class Program
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
-	// NAME is an object's name, or the end of its path ("OptionPanel/backBtn").
+	// NAME is an object's name, or the end of its path ("OptionPanel/backBtn"); NAME#N the N-th of them (from 1) in the
+	// order `show` lists them.
 	static GameObject Find(string name)
 	{
+		int n = 1, at = name.LastIndexOf('#');
+		if (at > 0 && int.TryParse(name.Substring(at + 1), out int k))
+		{
+			name = name.Substring(0, at);
+			n = k;
+		}
+		var found = new List<GameObject>();
 		foreach (GameObject go in Engine.AllObjects)
-			if (go && go.activeInHierarchy && go.transform is RectTransform && (go.name == name || name.Contains("/") && Path(go).EndsWith("/" + name)))
-				return go;
-		return null;
+			if (go && go.transform.parent == null) Find(go.transform, name, found);
+		return n >= 1 && n <= found.Count ? found[n - 1] : null;
+	}
+
+	static void Find(Transform tr, string name, List<GameObject> found)
+	{
+		GameObject go = tr.gameObject;
+		if (!go.activeSelf) return;
+		if (tr is RectTransform && (go.name == name || name.Contains("/") && Path(go).EndsWith("/" + name))) found.Add(go);
+		for (int i = 0; i < tr.childCount; i++) Find(tr.GetChild(i), name, found);
 	}
 
 	static string Path(GameObject go)

@@ -50,6 +50,13 @@ public class EnemiesJobsTests
         Assert.Contains("Bear Fire", archers.Out);
         Assert.Contains("Bear Idle 1", archers.Out);
         Assert.Contains("PostEvent Play_Turret_Fire", archers.Out);
+        // A head knocks an arrow back into the balloon: it pops, and the bear is hurt, drops and is gone.
+        HostRun popped = Run("Archers", "wait 1.6;click axisButton;wait 0.4;click axisButton;wait 0.4;click axisButton;wait 1;click axisButton;wait 1.2;"
+            + "click axisButton;wait 0.8;click axisButton;wait 1.1;click axisButton;wait 0.5;click axisButton;wait 0.7;click axisButton;wait 0.9;click axisButton;wait 3;show");
+        Assert.Contains("PostEvent Play_Arrow_Repulse", popped.Out);
+        Assert.Contains("Bear Hurt 1", popped.Out);
+        Assert.Contains("Bear Droped", popped.Out);
+        Assert.DoesNotContain("BearBody", popped.Show());
 
         HostRun frog = Run("Frog", "wait 6");
         Assert.Contains("PostEvent Play_Bomb_Trigger", frog.Out);
@@ -69,13 +76,14 @@ public class EnemiesJobsTests
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(2));
         Assert.DoesNotContain("at (1.0,-2.2)", flyer.Show(3));
 
-        // The snail retracts at the first hit; a second hit while it hides launches its shell.
+        // The snail retracts at the first hit; a second hit while it hides launches its shell, which explodes on the terrain.
         HostRun snail = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 0.6;click axisButton;"
             + "wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2;show");
         Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retract", snail.Show(0));
         Assert.Contains("enemy SnailBody hp=1/3 bar=0.33 anim=roll", snail.Show(1));
         Assert.Contains("PostEvent Play_Shell_Hit", snail.Out);
-        Assert.Matches(@"enemy SnailBody hp=1/3 bar=0.33 anim=roll at \(\d+\.\d,\d+\.\d\)", snail.Show(2));
+        Assert.Contains("PostEvent Play_Shell_Explode", snail.Out);
+        Assert.DoesNotContain("SnailBody", snail.Show(2));
 
         // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
         HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
