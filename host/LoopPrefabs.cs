@@ -115,13 +115,9 @@ static class LoopPrefabs
 		EnemyEntity e = Enemy(root, 1);
 		root.GetComponent<Boss>().stageTwo = true;
 		Skeleton(root, "idle");
-		Range range = B.Go("Range", root, typeof(CircleCollider2D), typeof(Range)).GetComponent<Range>();
-		range.GetComponent<CircleCollider2D>().radius = 40;
-		range.GetComponent<CircleCollider2D>().isTrigger = true;
-		range.interactiveLayer = LayerMask.GetMask("Sticker");
 		root.AddComponent<Bee>();
 		ChaseEntity chase = root.AddComponent<ChaseEntity>();
-		chase.range = range;
+		chase.range = EnemyKinds.Sensor("Range", root, 0, 0, 40);
 		chase.chasingSpeed = 3;
 		chase.force = 40;
 		return root;

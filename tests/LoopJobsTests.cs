@@ -1,4 +1,6 @@
+using System;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -20,6 +22,23 @@ public class LoopJobsTests
     static float PlayerY(string show)
     {
         return float.Parse(Regex.Match(show, @"player pos=\([-\d.]+,([-\d.]+)\)").Groups[1].Value, CultureInfo.InvariantCulture);
+    }
+
+    static float[] At(string show, string pattern)
+    {
+        return Regex.Match(show, pattern).Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    static float[] BossAt(string show)
+    {
+        return At(show, @"enemy MiniGame_Boss .* at \(([-\d.]+),([-\d.]+)\)");
+    }
+
+    // From the boss to the middle of the heads (the player's pos), which is at most half the chain from either head.
+    static float BossToPlayer(string show)
+    {
+        float[] b = BossAt(show), p = At(show, @"player pos=\(([-\d.]+),([-\d.]+)\)");
+        return MathF.Sqrt((b[0] - p[0]) * (b[0] - p[0]) + (b[1] - p[1]) * (b[1] - p[1]));
     }
 
     [Fact]
@@ -61,11 +80,21 @@ public class LoopJobsTests
     [Fact]
     public void TheBossClosesInWhileThePlayerIsSlowRushesAtTheLastStageAndARideDrivesItBack()
     {
-        HostRun slow = HostRun.Start(ToLoop + "show;wait 2;show;wait 8", HostRun.Returning);
+        HostRun slow = HostRun.Start(ToLoop + "show;wait 2;show;" + string.Concat(Enumerable.Repeat("wait 0.05;show;", 160)), HostRun.Returning);
         int far = Num(slow.Show(0), "label \"(\\d+)m\"");
         Assert.True(Num(slow.Show(1), "label \"(\\d+)m\"") < far);
         Assert.Contains("bossB [image]", slow.Show(0));
-        Assert.Contains("Hurt From MiniGame_Boss", slow.Out);
+        // The boss comes up from below the view and closes in on the heads; it hurts when it touches one
+        // (under 3: its 1.2 and a head's 0.5, half the chain's 1.4, a show's step).
+        int hurt = slow.Out.IndexOf("Hurt From MiniGame_Boss");
+        Assert.True(hurt > 0);
+        string[] chase = slow.Out.Substring(0, hurt).Split("> show\n").Where(b => b.Contains("enemy MiniGame_Boss")).ToArray();
+        Assert.True(chase.Length > 20);
+        float[] view = At(chase[0], @"camera pos=\([-\d.]+,([-\d.]+)\) size=([\d.]+)");
+        Assert.True(BossAt(chase[0])[1] < view[0] - view[1]);
+        Assert.True(BossToPlayer(chase[0]) > 12);
+        for (int i = 10; i < chase.Length; i += 10) Assert.True(BossToPlayer(chase[i]) < BossToPlayer(chase[i - 10]));
+        Assert.True(BossToPlayer(chase[^1]) < 3);
 
         HostRun ride = HostRun.Start(ToLoop + Swipe + "wait 8;show", HostRun.Returning);
         Assert.Contains("Change Boss to Low Speed", ride.Out);
