@@ -560,9 +560,10 @@ static class DeviceSegments
 		Glass(b, 8);
 		b.Sticker("Ledge", 0, 1.6f, 3f, 1f);
 
-		// The hall round the entrance: entering it sends a game event; both heads in it tick the timer; a head held
-		// in it shows the signs one by one; leaving it logs; both heads out of it return the camera.
-		TriggerArea hall = Zone(b.Objs, "Hall", 0, 0.6f, 2f);
+		// The hall round the ledge, out of reach of where the player enters: entering it sends a game event; both heads
+		// in it tick the timer; a head held in it shows the signs one by one; leaving it logs; both heads out of it
+		// return the camera.
+		TriggerArea hall = Zone(b.Objs, "Hall", 0, 2.5f, 1.6f);
 		GameEventDispatcher call = hall.gameObject.AddComponent<GameEventDispatcher>();
 		call.dispatchOn = GameEventType.Part_Common_FlagDisappear;
 		Timer timer = hall.gameObject.AddComponent<Timer>();

@@ -138,6 +138,10 @@ public class DevicesJobsTests
             "Dispatch Event Part_L08_SmallBeeDead", "Trigger::Sticked In", "Trigged", "Camera Control Recover",
             "Play_UI_Hidden", "Achievement CompleteMission");
         Assert.Contains(run.Out.Split('\n'), l => l.StartsWith("  camera ") && float.Parse(l.Substring(l.IndexOf("size=") + 5)) > 13.5f);
+        // The hall is out of reach of the entrance: the goal is reached by play, not before the first tap.
+        string before = run.Out.Substring(0, run.Out.IndexOf("> click axisButton"));
+        Assert.DoesNotContain("Achievement CompleteMission", before);
+        Assert.DoesNotContain("Show Progress", before);
     }
 
     // ---- the rules beneath ----
@@ -147,7 +151,7 @@ public class DevicesJobsTests
     {
         HostRun run = Play("Logic", "0.3", 8, 36);
         int[] at = Order(run, "Dispatch Event Part_Common_FlagDisappear", "Trigger::Sticked In", "Trigger::Leaved", "Trigger::Fully Leaved");
-        Assert.True(at[0] >= 0 && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
+        Assert.True(at[0] > run.Out.IndexOf("> click axisButton") && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
         Assert.DoesNotContain("Trigger::", run.Out.Substring(at[3] + 21));
         Assert.DoesNotContain("Dispatch Event Part_Common_FlagDisappear", run.Out.Substring(at[3]));
     }
