@@ -25,20 +25,15 @@ public class EventDelegate {
 			m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
 			return true;
 		}
-		Debug.LogError("Could not find method '" + methodName + "' on " + target.GetType());
+		Debug.LogError(target.GetType().Name + " has no method " + methodName + "() to call");
 		return false;
 	}
 
 	public static void Execute(List<EventDelegate> list) {
 		if (list == null) return;
-		for (int i = 0; i < list.Count; ) {
-			EventDelegate del = list[i];
-			if (del != null) {
-				del.Execute();
-				if (i >= list.Count) break;
-				if (list[i] != del) continue;
-			}
-			++i;
+		// Each one that was there at the start runs once, unless a handler before it took it out.
+		foreach (EventDelegate del in list.ToArray()) {
+			if (del != null && list.Contains(del)) del.Execute();
 		}
 	}
 }

@@ -300,7 +300,7 @@ namespace UnityEngine
 		{
 			if (!owner.go.Live)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError(owner.name + " is not active: its coroutine does not run");
 				return null;
 			}
 			var c = new Coroutine { owner = owner };

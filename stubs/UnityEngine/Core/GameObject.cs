@@ -147,7 +147,7 @@ namespace UnityEngine
 		{
 			bool got = false;
 			for (var t = tr; t != null; t = t.parentT) got |= Engine.Send(t.go, methodName, value);
-			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("Neither " + name + " nor its parents answer " + methodName);
 		}
 	}
 }
