@@ -101,7 +101,6 @@ static class SystemUI
 		p.totalValue = B.Text("totalValue", g);
 		p.continueBtn = B.Button("continueBtn", g, "BUTTON_CONTINUE");
 		p.shopBtn = B.Button("shopBtn", g, "BUTTON_SHOP");
-		p.rankBtn = B.Button("rankBtn", g, "BUTTON_RANK");
 	}
 
 	// The shop's row template: the rows are copies of it, one a PowerUpManager item.
@@ -156,6 +155,5 @@ static class SystemUI
 		p.bestValue = B.Text("bestValue", g);
 		p.timeValue = B.Text("timeValue", g);
 		p.exitBtn = B.Button("exitBtn", g, "BUTTON_EXIT");
-		p.rankBtn = B.Button("rankBtn", g, "BUTTON_RANK");
 	}
 }

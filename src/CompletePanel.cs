@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Camp screen after a stretch: the food, time and score recorded for the camp and the run's
 /// total. fromUI marks a return from the shop, which shows it again without replaying the fanfare.
-/// Continue reloads the level at the camp; the shop and the leaderboard open over it.
+/// Continue reloads the level at the camp; the shop opens over it.
 /// </summary>
 public class CompletePanel : Panel<CompletePanel>
 {
@@ -16,7 +16,6 @@ public class CompletePanel : Panel<CompletePanel>
     public Text totalValue;
     public Button continueBtn;
     public Button shopBtn;
-    public Button rankBtn;
 
     public override void Init()
     {
@@ -26,7 +25,6 @@ public class CompletePanel : Panel<CompletePanel>
         Singleton<GameEventSystem>.GetInstance().AddEventListener(SystemEventType.HideComplete, Hide);
         EventTriggerListener.Get(continueBtn.gameObject).onUp += OnContinue;
         EventTriggerListener.Get(shopBtn.gameObject).onUp += OnShop;
-        EventTriggerListener.Get(rankBtn.gameObject).onUp += OnRank;
     }
 
     void OnDestroy()
@@ -35,7 +33,6 @@ public class CompletePanel : Panel<CompletePanel>
         Singleton<GameEventSystem>.GetInstance().RemoveEventListener(SystemEventType.HideComplete, Hide);
         EventTriggerListener.Get(continueBtn.gameObject).onUp -= OnContinue;
         EventTriggerListener.Get(shopBtn.gameObject).onUp -= OnShop;
-        EventTriggerListener.Get(rankBtn.gameObject).onUp -= OnRank;
     }
 
     public override void Show()
@@ -73,20 +70,5 @@ public class CompletePanel : Panel<CompletePanel>
     {
         MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowShop);
-    }
-
-    void OnRank(GameObject go)
-    {
-        MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
-        if (Application.internetReachability == NetworkReachability.NotReachable)
-        {
-            MonoSingleton<MessageBox>.GetInstance().Display(Singleton<TextManager>.GetInstance().GetText("text_069"), OnCancel, string.Empty);
-            return;
-        }
-        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowLeaderBoard);
-    }
-
-    void OnCancel()
-    {
     }
 }

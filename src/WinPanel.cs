@@ -12,7 +12,6 @@ public class WinPanel : Panel<WinPanel>
     public Text bestValue;
     public Text timeValue;
     public Button exitBtn;
-    public Button rankBtn;
 
     public override void Init()
     {
@@ -20,14 +19,12 @@ public class WinPanel : Panel<WinPanel>
         gameObject.SetActive(false);
         Singleton<GameEventSystem>.GetInstance().AddEventListener(SystemEventType.GameWin, Show);
         EventTriggerListener.Get(exitBtn.gameObject).onUp += OnExit;
-        EventTriggerListener.Get(rankBtn.gameObject).onUp += OnRank;
     }
 
     void OnDestroy()
     {
         Singleton<GameEventSystem>.GetInstance().RemoveEventListener(SystemEventType.GameWin, Show);
         EventTriggerListener.Get(exitBtn.gameObject).onUp -= OnExit;
-        EventTriggerListener.Get(rankBtn.gameObject).onUp -= OnRank;
     }
 
     public override void Show()
@@ -48,20 +45,5 @@ public class WinPanel : Panel<WinPanel>
         MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
         Hide();
         SceneManager.LoadScene(1);
-    }
-
-    void OnRank(GameObject go)
-    {
-        MonoSingleton<SoundManager>.GetInstance().PlayUIClick();
-        if (Application.internetReachability == NetworkReachability.NotReachable)
-        {
-            MonoSingleton<MessageBox>.GetInstance().Display(Singleton<TextManager>.GetInstance().GetText("text_069"), OnCancel, string.Empty);
-            return;
-        }
-        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowLeaderBoard);
-    }
-
-    void OnCancel()
-    {
     }
 }
