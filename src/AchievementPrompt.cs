@@ -46,7 +46,10 @@ public class AchievementPrompt : Panel<AchievementPrompt>
 
     void Clear()
     {
-        for (int i = 0; i < rows.Count; i++) rows[i].gameObject.SetActive(false);
+        for (int i = 0; i < rows.Count; i++)
+        {
+            rows[i].gameObject.SetActive(false);
+        }
     }
 
     void OnShowAchievement(GameEvent evt)
@@ -58,36 +61,71 @@ public class AchievementPrompt : Panel<AchievementPrompt>
         {
             Row(i).SetData(Singleton<TextManager>.GetInstance().GetText(achievements[i].title), achievements[i].IsComplete() ? achievements[i].difficulty : -3);
         }
-        if (countLabel) countLabel.text = Singleton<AchievementManager>.GetInstance().GetCompletedAchievementCnt() + "/" + achievements.Count;
+        if (countLabel)
+        {
+            countLabel.text = Singleton<AchievementManager>.GetInstance().GetCompletedAchievementCnt() + "/" + achievements.Count;
+        }
         closeBtn.gameObject.SetActive(true);
         Show();
     }
 
+    int FreeRow()
+    {
+        for (int i = 0; i < rows.Count; i++)
+        {
+            if (!rows[i].gameObject.activeSelf)
+            {
+                return i;
+            }
+        }
+        return rows.Count;
+    }
+
     public void DisplayPrompt(int grade, string key)
     {
-        if (listing) return;
-        int free = rows.FindIndex(r => !r.gameObject.activeSelf);
-        PromptItem row = Row(free < 0 ? rows.Count : free);
+        if (listing)
+        {
+            return;
+        }
+        PromptItem row = Row(FreeRow());
         timers[rows.IndexOf(row)] = promptTime;
         row.SetData(Singleton<TextManager>.GetInstance().GetText(key), grade);
         row.transform.SetAsLastSibling();
-        if (countLabel) countLabel.text = string.Empty;
+        if (countLabel)
+        {
+            countLabel.text = string.Empty;
+        }
         closeBtn.gameObject.SetActive(false);
         Show();
     }
 
     void Update()
     {
-        if (listing) return;
+        if (listing)
+        {
+            return;
+        }
         bool any = false;
         for (int i = 0; i < rows.Count; i++)
         {
-            if (!rows[i].gameObject.activeSelf) continue;
+            if (!rows[i].gameObject.activeSelf)
+            {
+                continue;
+            }
             timers[i] -= Time.deltaTime;
-            if (timers[i] <= 0) rows[i].gameObject.SetActive(false);
-            else any = true;
+            if (timers[i] <= 0)
+            {
+                rows[i].gameObject.SetActive(false);
+            }
+            else
+            {
+                any = true;
+            }
         }
-        if (!any) Hide();
+        if (!any)
+        {
+            Hide();
+        }
     }
 
     public override void Hide()

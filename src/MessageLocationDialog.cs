@@ -36,21 +36,38 @@ public class MessageLocationDialog : MonoSingleton<MessageLocationDialog>
         EventTriggerListener.Get(thirdBtn.gameObject).onDown -= OnThird;
     }
 
-    void OnFirst(GameObject go) { Choose(0); }
-    void OnSecond(GameObject go) { Choose(1); }
-    void OnThird(GameObject go) { Choose(2); }
+    void OnFirst(GameObject go)
+    {
+        Choose(0);
+    }
+
+    void OnSecond(GameObject go)
+    {
+        Choose(1);
+    }
+
+    void OnThird(GameObject go)
+    {
+        Choose(2);
+    }
 
     void Choose(int i)
     {
         MonoSingleton<SoundManager>.GetInstance().PlayUIConfirm();
         Action action = actions[i];
         Hide();
-        if (action != null) action();
+        if (action != null)
+        {
+            action();
+        }
     }
 
     void OnHrefClick(string id)
     {
-        if (_onHyperlink != null) _onHyperlink(id);
+        if (_onHyperlink != null)
+        {
+            _onHyperlink(id);
+        }
     }
 
     public void Hide()
@@ -64,7 +81,10 @@ public class MessageLocationDialog : MonoSingleton<MessageLocationDialog>
         actions[1] = second;
         actions[2] = third;
         _onHyperlink = hyperlinkCallback;
-        if (titleLabel) titleLabel.text = title;
+        if (titleLabel)
+        {
+            titleLabel.text = title;
+        }
         textLabel.text = msg;
         SetLabel(firstBtn, szFirst);
         SetLabel(secondBtn, szSecond);

@@ -31,14 +31,20 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
         {
             string[] pair = entry.Split(':');
             int level;
-            if (pair.Length == 2 && int.TryParse(pair[1], out level)) levels[pair[0]] = level;
+            if (pair.Length == 2 && int.TryParse(pair[1], out level))
+            {
+                levels[pair[0]] = level;
+            }
         }
     }
 
     void Start()
     {
         Player player = MonoSingleton<Player>.GetInstance();
-        if (player == null) return;
+        if (player == null)
+        {
+            return;
+        }
         Apply(player);
         // The saved heart slots stay as loaded; a purchase would open all of them.
         int slots = player.maxHitPoint;
@@ -49,7 +55,10 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
     public static void Clear()
     {
         Singleton<GameStatus>.GetInstance().powerUpData = string.Empty;
-        if (GetInstance()) GetInstance().levels.Clear();
+        if (GetInstance())
+        {
+            GetInstance().levels.Clear();
+        }
     }
 
     public void Save()
@@ -57,7 +66,10 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
         StringBuilder sb = new StringBuilder();
         foreach (KeyValuePair<string, int> pair in levels)
         {
-            if (sb.Length > 0) sb.Append('|');
+            if (sb.Length > 0)
+            {
+                sb.Append('|');
+            }
             sb.Append(pair.Key).Append(':').Append(pair.Value);
         }
         Singleton<GameStatus>.GetInstance().powerUpData = sb.ToString();
@@ -66,7 +78,15 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
 
     List<PowerUpItem> Group(string group)
     {
-        return items.FindAll(i => i.group == group);
+        List<PowerUpItem> options = new List<PowerUpItem>();
+        foreach (PowerUpItem item in items)
+        {
+            if (item.group == group)
+            {
+                options.Add(item);
+            }
+        }
+        return options;
     }
 
     int Level(string group)
@@ -79,7 +99,10 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
     {
         List<PowerUpItem> options = Group(group);
         float sum = 0;
-        for (int i = 0; i < Level(group) && i < options.Count; i++) sum += options[i].value;
+        for (int i = 0; i < Level(group) && i < options.Count; i++)
+        {
+            sum += options[i].value;
+        }
         return sum;
     }
 
@@ -101,7 +124,10 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
         List<string> seen = new List<string>();
         foreach (PowerUpItem item in items)
         {
-            if (seen.Contains(item.group)) continue;
+            if (seen.Contains(item.group))
+            {
+                continue;
+            }
             seen.Add(item.group);
             List<PowerUpItem> options = Group(item.group);
             result.Add(options[Mathf.Min(Level(item.group), options.Count - 1)]);
@@ -158,7 +184,10 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
 
     public void PowerUp(PowerUpItem item)
     {
-        if (Singleton<ScoreManager>.GetInstance().score < item.cost || IsGainedItemMax(item)) return;
+        if (Singleton<ScoreManager>.GetInstance().score < item.cost || IsGainedItemMax(item))
+        {
+            return;
+        }
         Player player = MonoSingleton<Player>.GetInstance();
         if (item.group == HP)
         {
@@ -186,14 +215,17 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
     {
         foreach (PowerUpItem item in GetCurrentShopingItems())
         {
-            if (item.group != HP && !IsGainedItemMax(item) && Singleton<ScoreManager>.GetInstance().score >= item.cost) return true;
+            if (item.group != HP && !IsGainedItemMax(item) && Singleton<ScoreManager>.GetInstance().score >= item.cost)
+            {
+                return true;
+            }
         }
         return false;
     }
 
     public bool CanAffordHP()
     {
-        PowerUpItem hp = items.Find(i => i.group == HP);
-        return hp != null && Singleton<ScoreManager>.GetInstance().score >= hp.cost;
+        List<PowerUpItem> hp = Group(HP);
+        return hp.Count > 0 && Singleton<ScoreManager>.GetInstance().score >= hp[0].cost;
     }
 }

@@ -15,7 +15,13 @@ public class Spawner : MonoBehaviour
 	/// </summary>
 	public void Check()
 	{
-		spawned.RemoveAll(o => o == null);
+		for (int i = spawned.Count - 1; i >= 0; i--)
+		{
+			if (spawned[i] == null)
+			{
+				spawned.RemoveAt(i);
+			}
+		}
 	}
 
 	public GameObject ExcuteImmediately()
