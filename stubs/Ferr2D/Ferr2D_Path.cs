@@ -1,11 +1,8 @@
-// Stand-in for Ferr2D's path component; the terrain mesh and its checker texture are art, so a half-grid move only shifts the texture offset.
+// Stand-in for Ferr2D's path component; the terrain mesh and its checker texture are art, so a half-grid move has nothing to shift here.
 using UnityEngine;
 
 public class Ferr2D_Path : MonoBehaviour {
-	public Vector2 gridOffset;
-
 	public void MoveHalfGrid(Vector2 dir) {
-		gridOffset += dir * 0.5f;
 	}
 }
 

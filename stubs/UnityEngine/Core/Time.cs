@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const float Frame = 1f / 60f;
-		internal static double now, fixedNow, realNow;
+		internal static double now, fixedNow;
 		internal static bool inFixed;
 		static float scale = 1f, fixedStep = 0.02f;
 
@@ -14,12 +14,10 @@ namespace UnityEngine
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = Math.Max(0.0001f, value); } }
 		internal static float time => (float)(inFixed ? fixedNow : now);
-		internal static float unscaledDeltaTime => Frame;
 
 		internal static void Advance()
 		{
 			now += Frame * scale;
-			realNow += Frame;
 		}
 	}
 }

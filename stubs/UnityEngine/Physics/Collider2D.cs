@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider2D and its shapes (circle, box, capsule, polygon by its bounds, edge).
+// Stand-in for Unity's Collider2D and its shapes (circle, box, capsule, polygon by its bounds).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -94,16 +94,6 @@ namespace UnityEngine
 				hi = new Vector2(System.MathF.Max(hi.x, p.x), System.MathF.Max(hi.y, p.y));
 			}
 			if (points.Length > 0) into.Add(new Shape2D(0f, lo, new Vector2(hi.x, lo.y), hi, new Vector2(lo.x, hi.y)));
-		}
-	}
-
-	public class EdgeCollider2D : Collider2D
-	{
-		public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-
-		internal override void Build(List<Shape2D> into)
-		{
-			for (int i = 0; i + 1 < points.Length; i++) into.Add(new Shape2D(0f, P(points[i]), P(points[i + 1])));
 		}
 	}
 }

@@ -1,15 +1,11 @@
-// Stand-in for Unity's Animator (keeps the parameters set on it; no state machine runs).
-using System.Collections.Generic;
+// Stand-in for Unity's Animator: no state machine runs, so the parameters set on it go nowhere.
 
 namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly HashSet<string> triggers = new HashSet<string>();
-
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public void SetTrigger(string name) { triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public void SetBool(string name, bool value) { }
+		public void SetTrigger(string name) { }
+		public void ResetTrigger(string name) { }
 	}
 }

@@ -1,15 +1,12 @@
-// Stand-in for Unity's Material and MaterialPropertyBlock (hold the properties set on them).
+// Stand-in for Unity's Material (shading is art, so what is set on it goes nowhere) and MaterialPropertyBlock (holds the properties set on it).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Material : Object
 	{
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-
-		public void SetColor(string name, Color value) { colors[name] = value; }
-		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
+		public void SetColor(string name, Color value) { }
+		public void SetTextureOffset(string name, Vector2 value) { }
 	}
 
 	public class MaterialPropertyBlock
