@@ -45,7 +45,10 @@ public class ComicPanel : Panel<ComicPanel>
 
     void OnTap(GameObject go)
     {
-        if (loading) return;
+        if (loading)
+        {
+            return;
+        }
         page++;
         if (page < pages.Count)
         {

@@ -18,11 +18,17 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IPointer
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (onDown != null) onDown(gameObject);
+        if (onDown != null)
+        {
+            onDown(gameObject);
+        }
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (onUp != null) onUp(gameObject);
+        if (onUp != null)
+        {
+            onUp(gameObject);
+        }
     }
 }

@@ -15,6 +15,9 @@ public class ExText : Text, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         Match m = href.Match(text ?? string.Empty);
-        if (m.Success) onHrefClick.Invoke(m.Groups[1].Value);
+        if (m.Success)
+        {
+            onHrefClick.Invoke(m.Groups[1].Value);
+        }
     }
 }

@@ -42,13 +42,25 @@ public class LeaderBoardPanel : Panel<LeaderBoardPanel>
     void Display(string title, int rank, int score)
     {
         Show();
-        if (titleLabel) titleLabel.text = Singleton<TextManager>.GetInstance().GetText(title);
+        if (titleLabel)
+        {
+            titleLabel.text = Singleton<TextManager>.GetInstance().GetText(title);
+        }
         string name = Singleton<GameStatus>.GetInstance().playerDisplayName;
-        if (string.IsNullOrEmpty(name)) name = Singleton<TextManager>.GetInstance().GetText("LEADERBOARD_YOU");
+        if (string.IsNullOrEmpty(name))
+        {
+            name = Singleton<TextManager>.GetInstance().GetText("LEADERBOARD_YOU");
+        }
         for (int i = 0; i < items.Count; i++)
         {
-            if (i == 0) items[i].SetData(name, rank, score, true);
-            else items[i].SetEmpty();
+            if (i == 0)
+            {
+                items[i].SetData(name, rank, score, true);
+            }
+            else
+            {
+                items[i].SetEmpty();
+            }
         }
     }
 }

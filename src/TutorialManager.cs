@@ -31,7 +31,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 
     public void ProcessTap()
     {
-        if (mode != Mode.Move) return;
+        if (mode != Mode.Move)
+        {
+            return;
+        }
         if (step == 0 || ++taps >= moveTaps)
         {
             ForwardStep();
@@ -46,7 +49,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
             Singleton<GameStatus>.GetInstance().Save();
             return;
         }
-        if (mode != Mode.Move) return;
+        if (mode != Mode.Move)
+        {
+            return;
+        }
         step++;
         if (step == 1)
         {
@@ -79,7 +85,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     {
         if (mode == Mode.Move)
         {
-            if (step == 0) HideLoading();
+            if (step == 0)
+            {
+                HideLoading();
+            }
             Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideTutorialMove);
         }
         else if (mode == Mode.Attack)
@@ -90,14 +99,20 @@ public class TutorialManager : MonoSingleton<TutorialManager>
         {
             UnSwitchSwipeTutorial();
         }
-        if (Panel<TutorialPanel>.GetInstance()) Panel<TutorialPanel>.GetInstance().Hide();
+        if (Panel<TutorialPanel>.GetInstance())
+        {
+            Panel<TutorialPanel>.GetInstance().Hide();
+        }
         mode = Mode.None;
         inTutorial = false;
     }
 
     public void SwitchAttackTutorial(Transform target)
     {
-        if (mode != Mode.None) return;
+        if (mode != Mode.None)
+        {
+            return;
+        }
         mode = Mode.Attack;
         inTutorial = true;
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowTutorialAttack);
@@ -105,7 +120,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 
     public void UnSwitchAttackTutorial()
     {
-        if (mode != Mode.Attack) return;
+        if (mode != Mode.Attack)
+        {
+            return;
+        }
         mode = Mode.None;
         inTutorial = false;
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideTutorialAttack);
@@ -113,7 +131,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 
     public void SwitchSwipeTutorial()
     {
-        if (mode != Mode.None) return;
+        if (mode != Mode.None)
+        {
+            return;
+        }
         mode = Mode.Swipe;
         inTutorial = true;
         Panel<TutorialPanel>.GetInstance().Show();
@@ -123,7 +144,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 
     public void UnSwitchSwipeTutorial()
     {
-        if (mode != Mode.Swipe) return;
+        if (mode != Mode.Swipe)
+        {
+            return;
+        }
         mode = Mode.None;
         inTutorial = false;
         Panel<TutorialPanel>.GetInstance().Hide();

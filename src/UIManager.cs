@@ -12,7 +12,10 @@ public class UIManager : MonoSingleton<UIManager>
     public override void Init()
     {
         base.Init();
-        if (uiCamera == null) uiCamera = GetComponentInChildren<Camera>();
+        if (uiCamera == null)
+        {
+            uiCamera = GetComponentInChildren<Camera>();
+        }
     }
 
     static bool Open(Component c)
@@ -35,20 +38,44 @@ public class UIManager : MonoSingleton<UIManager>
     public static bool ProcessExit()
     {
         MessageLocationDialog location = MonoSingleton<MessageLocationDialog>.GetInstance();
-        if (Open(location)) { location.Hide(); return true; }
+        if (Open(location))
+        {
+            location.Hide();
+            return true;
+        }
         MessageBox box = MonoSingleton<MessageBox>.GetInstance();
-        if (Open(box)) { Cancel(box.gameObject, box.cancelBtn); return true; }
+        if (Open(box))
+        {
+            Cancel(box.gameObject, box.cancelBtn);
+            return true;
+        }
         MessageScrollingBox scrolling = MonoSingleton<MessageScrollingBox>.GetInstance();
-        if (Open(scrolling)) { Cancel(scrolling.gameObject, scrolling.cancelBtn); return true; }
-        if (Open(Panel<MaxPanel>.GetInstance())) { Panel<MaxPanel>.GetInstance().Hide(); return true; }
+        if (Open(scrolling))
+        {
+            Cancel(scrolling.gameObject, scrolling.cancelBtn);
+            return true;
+        }
+        if (Open(Panel<MaxPanel>.GetInstance()))
+        {
+            Panel<MaxPanel>.GetInstance().Hide();
+            return true;
+        }
         if (Open(Panel<PausePanel>.GetInstance()))
         {
             Singleton<GameFrameWork>.GetInstance().ResumeGame();
             Panel<PausePanel>.GetInstance().Hide();
             return true;
         }
-        if (Open(Panel<OptionPanel>.GetInstance())) { Panel<OptionPanel>.GetInstance().Hide(); return true; }
-        if (Open(Panel<StoryPanel>.GetInstance())) { Panel<StoryPanel>.GetInstance().Hide(); return true; }
+        if (Open(Panel<OptionPanel>.GetInstance()))
+        {
+            Panel<OptionPanel>.GetInstance().Hide();
+            return true;
+        }
+        if (Open(Panel<StoryPanel>.GetInstance()))
+        {
+            Panel<StoryPanel>.GetInstance().Hide();
+            return true;
+        }
         if (Open(Panel<AchievementPrompt>.GetInstance()) && Panel<AchievementPrompt>.GetInstance().listing)
         {
             Panel<AchievementPrompt>.GetInstance().Hide();
