@@ -11,8 +11,8 @@ public class LoginManager : Singleton<LoginManager> {
 
 	public bool Valide { get; private set; }
 	public string CharacterID { get { return string.Empty; } }
-	public int DLC_Position { get; private set; }
-	public int DLC_LastPosition { get; private set; }
+	public int DLC_Position { get { return 0; } }
+	public int DLC_LastPosition { get { return 0; } }
 
 	public void Tick() { Valide = true; }
 	public bool NeedLogin() { return true; }
@@ -22,7 +22,7 @@ public class LoginManager : Singleton<LoginManager> {
 	public void LoginQQ() { FailLogin("QQ"); }
 	public void LoginWechat() { FailLogin("Wechat"); }
 	public void Logout() { Debug.Log("[Login] Logout: not signed in"); }
-	public void MarkRead() { DLC_LastPosition = DLC_Position; }
+	public void MarkRead() { }
 
 	void FailLogin(string service) {
 		Debug.Log("[Login] " + service + " sign-in unavailable");

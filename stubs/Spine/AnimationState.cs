@@ -4,9 +4,8 @@ using System.Collections.Generic;
 
 namespace Spine {
 	public class Animation {
-		public const float PlaceholderDuration = 1f;
 		public string name;
-		public float duration = PlaceholderDuration;
+		public float duration = 1f;
 	}
 
 	public class TrackEntry {

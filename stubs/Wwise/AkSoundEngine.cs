@@ -2,19 +2,22 @@
 using UnityEngine;
 
 public enum AKRESULT {
-	AK_NotImplemented = 0,
-	AK_Success = 1,
-	AK_Fail = 2,
+	AK_Success,
+	AK_Fail,
 }
 
 public static class AkSoundEngine {
 	internal static bool initialized;
 	static uint lastPlayingID;
 
-	public static AKRESULT LoadBank(string name, int memPoolId, out uint bankID) {
-		bankID = initialized ? (uint)name.GetHashCode() : 0;
-		Debug.Log("[Wwise] LoadBank " + name);
+	static AKRESULT Result() {
 		return initialized ? AKRESULT.AK_Success : AKRESULT.AK_Fail;
+	}
+
+	public static AKRESULT LoadBank(string name, int memPoolId, out uint bankID) {
+		bankID = initialized ? 1u : 0u;
+		Debug.Log("[Wwise] LoadBank " + name);
+		return Result();
 	}
 
 	public static uint PostEvent(string eventName, GameObject gameObject) {
@@ -24,24 +27,20 @@ public static class AkSoundEngine {
 
 	public static AKRESULT SetSwitch(string switchGroup, string switchState, GameObject gameObject) {
 		Debug.Log("[Wwise] SetSwitch " + switchGroup + " " + switchState);
-		return initialized ? AKRESULT.AK_Success : AKRESULT.AK_Fail;
+		return Result();
 	}
 
-	public static AKRESULT SetRTPCValue(string name, float value) {
-		return initialized ? AKRESULT.AK_Success : AKRESULT.AK_Fail;
+	public static void SetRTPCValue(string name, float value) {
 	}
 
-	public static AKRESULT SetRTPCValue(string name, float value, GameObject gameObject) {
-		return SetRTPCValue(name, value);
+	public static void SetRTPCValue(string name, float value, GameObject gameObject) {
 	}
 
-	public static AKRESULT Suspend() {
+	public static void Suspend() {
 		Debug.Log("[Wwise] Suspend");
-		return AKRESULT.AK_Success;
 	}
 
-	public static AKRESULT WakeupFromSuspend() {
+	public static void WakeupFromSuspend() {
 		Debug.Log("[Wwise] WakeupFromSuspend");
-		return AKRESULT.AK_Success;
 	}
 }
