@@ -13,9 +13,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (var c in enabledCameras)
-					if (c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
-				return null;
+				return enabledCameras.Find(c => c.gameObject.tag == "MainCamera");
 			}
 		}
 
@@ -44,8 +42,8 @@ namespace UnityEngine
 			return new Ray(ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0.3f)), transform.rotation * Vector3.forward);
 		}
 
-		void OnEnable() { if (!enabledCameras.Contains(this)) enabledCameras.Add(this); }
+		void OnEnable() { enabledCameras.Add(this); }
 
-		void OnDisable() { enabledCameras.RemoveAll(c => ReferenceEquals(c, this)); }
+		void OnDisable() { enabledCameras.Remove(this); }
 	}
 }

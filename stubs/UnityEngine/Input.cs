@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { Escape = 27 }
+	public enum KeyCode { Escape }
 
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		static bool pointerHeld, pointerPending, pointerDown;
 
-		public static bool multiTouchEnabled = true;
+		public static bool multiTouchEnabled;
 		public static Vector3 mousePosition;
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static int targetFrameRate { get; set; } = -1;
+		public static int targetFrameRate;
 		public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
 
 		public static void Quit() { Engine.RequestQuit(); }
@@ -13,23 +13,20 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable }
 
 	public static class Screen
 	{
 		public static int width => 750;
 		public static int height => 1334;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout;
 	}
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1, SystemSetting = -2;
+		public const int NeverSleep = 1;
 	}
-}
 
-namespace UnityEngine
-{
 	// Stand-in for Unity's Handheld (the phone's vibration motor, a device): logs.
 	public static class Handheld
 	{

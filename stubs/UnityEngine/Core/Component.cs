@@ -1,4 +1,4 @@
-// Stand-in for Unity's Component, Behaviour (enabled) and MonoBehaviour (coroutines).
+// Stand-in for Unity's Component (SendMessageUpwards), Behaviour (enabled) and MonoBehaviour (coroutines).
 using System;
 using System.Collections;
 
@@ -19,11 +19,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+		public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
-			go.SendMessageUpwards(methodName, value, options);
+			for (var t = transform; t != null; t = t.parentT) Engine.Send(t.go, methodName, value);
 		}
 	}
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
+		static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 		static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -29,7 +29,7 @@ namespace UnityEngine
 
 		public static List<GameObject> AllObjects => objects.FindAll(g => !g.destroyed);
 
-		public static void RegisterScene(int buildIndex, string name, Action build) { scenes[buildIndex] = (name, build); }
+		public static void RegisterScene(int buildIndex, string name, Action build) { scenes[buildIndex] = build; }
 
 		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
 
@@ -94,17 +94,12 @@ namespace UnityEngine
 
 		static void LoadScene(int index)
 		{
-			if (!scenes.TryGetValue(index, out var scene))
-			{
-				Debug.LogError("Scene with build index " + index + " couldn't be loaded");
-				return;
-			}
 			foreach (var g in objects.ToArray())
 				if (!g.destroyed && g.tr.parentT == null && !g.keep) DestroyNow(g);
 			doomed.RemoveAll(d => !d.obj);
-			activeScene = new Scene { buildIndex = index, name = scene.name };
+			activeScene = new Scene { buildIndex = index };
 			var born = dormant = new List<GameObject>();
-			try { scene.build(); }
+			try { scenes[index](); }
 			finally { dormant = null; }
 			foreach (var g in born) g.pending = false;
 			foreach (var g in born) Activate(g);
@@ -275,7 +270,7 @@ namespace UnityEngine
 			return methods[(type, name)] = m;
 		}
 
-		static void Call(Component c, string message, object arg = null)
+		internal static void Call(Component c, string message, object arg = null)
 		{
 			var m = Method(c.GetType(), message);
 			if (m == null) return;
@@ -283,17 +278,11 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
 		}
 
-		internal static bool Send(GameObject g, string message, object arg)
+		internal static void Send(GameObject g, string message, object arg)
 		{
-			if (!g.activeInHierarchy) return false;
-			bool got = false;
+			if (!g.activeInHierarchy) return;
 			foreach (var c in g.comps.ToArray())
-				if (!c.destroyed && Method(c.GetType(), message) != null)
-				{
-					got = true;
-					Call(c, message, arg);
-				}
-			return got;
+				if (!c.destroyed) Call(c, message, arg);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

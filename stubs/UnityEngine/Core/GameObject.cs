@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject: active state, layer, tag, components, Find and SendMessageUpwards.
+// Stand-in for Unity's GameObject: active state, layer, tag, components and Find.
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +13,7 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
+		public GameObject() : this("GameObject") { }
 
 		public GameObject(string name, params Type[] components) : this(name, true)
 		{
@@ -98,11 +98,11 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>()
 		{
-			var l = Up<T>(false, true);
+			var l = Up<T>(true);
 			return l.Count > 0 ? l[0] : default;
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Up<T>(includeInactive, false).ToArray(); }
+		public T[] GetComponentsInParent<T>() { return Up<T>(false).ToArray(); }
 
 		List<T> Down<T>(bool all, bool one)
 		{
@@ -126,11 +126,11 @@ namespace UnityEngine
 			}
 		}
 
-		List<T> Up<T>(bool all, bool one)
+		List<T> Up<T>(bool one)
 		{
 			var l = new List<T>();
 			for (var t = tr; t != null; t = t.parentT)
-				if (all || t.go.ActiveChain)
+				if (t.go.ActiveChain)
 					foreach (var c in t.go.comps)
 						if (c is T x) { l.Add(x); if (one) return l; }
 			return l;
@@ -141,13 +141,6 @@ namespace UnityEngine
 			foreach (var g in Engine.objects)
 				if (g.name == name && !g.destroyed && g.activeInHierarchy) return g;
 			return null;
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool got = false;
-			for (var t = tr; t != null; t = t.parentT) got |= Engine.Send(t.go, methodName, value);
-			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("Neither " + name + " nor its parents answer " + methodName);
 		}
 	}
 }

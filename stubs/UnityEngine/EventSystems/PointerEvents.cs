@@ -1,14 +1,9 @@
-// Stand-in for Unity's EventSystems pointer handler interfaces and pointer event data.
+// Stand-in for Unity's EventSystems pointer handler interfaces and pointer event data (the game reads none of its fields).
 namespace UnityEngine.EventSystems
 {
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 
-	public class PointerEventData
-	{
-		public Vector2 position;
-		public Vector2 pressPosition;
-		public Vector2 delta;
-	}
+	public class PointerEventData { }
 }

@@ -6,35 +6,28 @@ namespace UnityEngine.EventSystems
 {
 	public static class UIInput
 	{
-		static PointerEventData current = new PointerEventData();
 		static GameObject pressed;
 
 		// As Unity's ExecuteEvents: the event goes to the nearest object, from go up its parents, with an
 		// enabled handler, and to every handler component on that object.
 		public static void Down(GameObject go, Vector2 screenPos)
 		{
-			current = new PointerEventData { position = screenPos, pressPosition = screenPos };
 			Input.SetPointer(screenPos, true);
 			pressed = Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
-			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(current));
+			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(new PointerEventData()));
 		}
 
 		public static void Up(GameObject go, Vector2 screenPos, Vector2 pressPos)
 		{
-			current.position = screenPos;
 			Input.SetPointer(screenPos, false);
-			current.pressPosition = pressPos;
-			current.delta = screenPos - pressPos;
 			var target = pressed ?? Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
 			pressed = null;
-			Send<IPointerUpHandler>(target, h => h.OnPointerUp(current));
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(new PointerEventData()));
 		}
 
 		public static void Click(GameObject go)
 		{
-			var data = current;
-			current = new PointerEventData();
-			Send<IPointerClickHandler>(Handler<IPointerClickHandler>(go), h => h.OnPointerClick(data));
+			Send<IPointerClickHandler>(Handler<IPointerClickHandler>(go), h => h.OnPointerClick(new PointerEventData()));
 		}
 
 		static List<T> Handlers<T>(GameObject go) where T : class

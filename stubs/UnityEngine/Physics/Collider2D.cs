@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		internal bool Live => this != null && enabled && gameObject.activeInHierarchy;
 
-		void OnEnable() { if (!all.Contains(this)) all.Add(this); }
+		void OnEnable() { all.Add(this); }
 
 		void OnDisable() { all.Remove(this); }
 	}

@@ -43,7 +43,7 @@ namespace UnityEngine
 			return m_ConnectedBody != null ? (Vector2)m_ConnectedBody.transform.TransformPoint(m_ConnectedAnchor) : m_ConnectedAnchor;
 		}
 
-		void OnEnable() { if (!all.Contains(this)) all.Add(this); }
+		void OnEnable() { all.Add(this); }
 
 		void OnDisable() { all.Remove(this); }
 	}

@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			public Collider2D a, b;
 			public bool trigger;
-			public Vector2 normal, point, relative;
+			public Vector2 normal, point;
 		}
 
 		static Dictionary<Pair, Hit> touching = new Dictionary<Pair, Hit>();
@@ -60,8 +60,8 @@ namespace UnityEngine
 				b.start = b.position;
 				if (b.Dynamic)
 				{
-					b.velocity = (b.velocity + (gravity * b.gravityScale + b.force * b.InvMass) * step + b.impulse * b.InvMass) / (1f + b.drag * step);
-					b.angularVelocity = b.freezeRotation ? 0f : b.angularVelocity / (1f + b.angularDrag * step);
+					b.velocity = b.velocity + (gravity * b.gravityScale + b.force * b.InvMass) * step + b.impulse * b.InvMass;
+					b.angularVelocity = b.freezeRotation ? 0f : b.angularVelocity / (1f + Rigidbody2D.AngularDrag * step);
 				}
 				b.force = b.impulse = Vector2.zero;
 			}
@@ -147,7 +147,7 @@ namespace UnityEngine
 						if (da && Vector2.Dot(va, n) < 0f) ra.velocity = va - n * Vector2.Dot(va, n);
 						if (db && Vector2.Dot(vb, n) > 0f) rb.velocity = vb - n * Vector2.Dot(vb, n);
 					}
-					now[new Pair(a, b)] = new Hit { a = a, b = b, trigger = trigger, normal = n, point = point, relative = vb - va };
+					now[new Pair(a, b)] = new Hit { a = a, b = b, trigger = trigger, normal = n, point = point };
 				}
 			var old = touching;
 			touching = now;
@@ -166,21 +166,10 @@ namespace UnityEngine
 				Deliver(t.b, "OnTrigger" + kind + "2D", t.a);
 				return;
 			}
-			Deliver(t.a, "OnCollision" + kind + "2D", new Collision2D { collider = t.b, relativeVelocity = t.relative,
+			Deliver(t.a, "OnCollision" + kind + "2D", new Collision2D { collider = t.b,
 				contacts = new[] { new ContactPoint2D { point = t.point, normal = t.normal } } });
-			Deliver(t.b, "OnCollision" + kind + "2D", new Collision2D { collider = t.a, relativeVelocity = -t.relative,
+			Deliver(t.b, "OnCollision" + kind + "2D", new Collision2D { collider = t.a,
 				contacts = new[] { new ContactPoint2D { point = t.point, normal = -t.normal } } });
-		}
-
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-
-		static MethodInfo Find(Type type, string name)
-		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
-			for (var t = type; t != null && m == null; t = t.BaseType)
-				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-			return methods[(type, name)] = m;
 		}
 
 		static void Deliver(Collider2D c, string message, object arg)
@@ -191,12 +180,7 @@ namespace UnityEngine
 			{
 				if (go == null || !go.activeInHierarchy) continue;
 				foreach (var b in go.GetComponents<Behaviour>())
-				{
-					var m = Find(b.GetType(), message);
-					if (m == null || b == null || !go.activeInHierarchy) continue;
-					try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-					catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
-				}
+					if (b != null && go.activeInHierarchy) Engine.Call(b, message, arg);
 			}
 		}
 

@@ -8,8 +8,10 @@ namespace UnityEngine
 		internal static readonly List<Rigidbody2D> all = new List<Rigidbody2D>();
 
 		public RigidbodyType2D bodyType;
-		public float mass = 1f, drag, angularDrag = 0.05f, gravityScale = 1f;
-		public bool freezeRotation, simulated = true;
+		internal const float AngularDrag = 0.05f;
+
+		public float mass = 1f, gravityScale = 1f;
+		public bool freezeRotation;
 
 		public Vector2 velocity { get; set; }
 		public float angularVelocity { get; set; }
@@ -40,7 +42,7 @@ namespace UnityEngine
 
 		internal bool Dynamic => bodyType == RigidbodyType2D.Dynamic;
 		internal float InvMass => Dynamic && mass > 0f ? 1f / mass : 0f;
-		internal bool Live => this != null && simulated && gameObject.activeInHierarchy;
+		internal bool Live => this != null && gameObject.activeInHierarchy;
 
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
 		{
@@ -51,7 +53,7 @@ namespace UnityEngine
 
 		public void MoveRotation(float angle) { moveRot = angle; hasTurn = true; }
 
-		void Awake() { if (!all.Contains(this)) all.Add(this); }
+		void Awake() { all.Add(this); }
 
 		void OnDestroy() { all.Remove(this); }
 	}

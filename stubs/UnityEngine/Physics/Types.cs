@@ -3,9 +3,9 @@ using System;
 
 namespace UnityEngine
 {
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
+	public enum ForceMode2D { Force, Impulse }
 
 	public struct LayerMask
 	{
@@ -44,7 +44,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider;
-		public Vector2 relativeVelocity;
 		public ContactPoint2D[] contacts;
 
 		public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;

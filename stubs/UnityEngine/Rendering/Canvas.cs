@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas and CanvasGroup (hold their settings; nothing is drawn).
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
 	public class Canvas : Behaviour
 	{
