@@ -29,13 +29,13 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		[SerializeField] bool m_Enabled = true;
+		[SerializeField] bool isEnabled = true;
 		internal bool enabledSent, started;
 
 		public bool enabled
 		{
-			get { return m_Enabled; }
-			set { if (m_Enabled != value) { m_Enabled = value; Engine.EnabledChanged(this); } }
+			get { return isEnabled; }
+			set { if (isEnabled != value) { isEnabled = value; Engine.EnabledChanged(this); } }
 		}
 	}
 

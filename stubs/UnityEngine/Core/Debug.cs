@@ -5,9 +5,9 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
+		public static void Log(object message) { Console.WriteLine(message); }
 
-		public static void LogError(object message) { Console.WriteLine("Error: " + (message ?? "Null")); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal bool activeSelf0 = true, isAsset, pending, keep;
 
 		public int layer;
-		public string tag = "Untagged";
+		public string tag;
 
 		public GameObject() : this("GameObject") { }
 
@@ -48,7 +48,7 @@ namespace UnityEngine
 		{
 			if (tr != null && type.IsInstanceOfType(tr)) return tr;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+				if (!r.type.IsAbstract && GetComponent(r.type) == null) AddComponent(r.type);
 			var c = AddComponentRaw(type);
 			Engine.Added(c);
 			return c;

@@ -7,22 +7,22 @@ namespace UnityEngine
 	{
 		internal static readonly List<Joint2D> all = new List<Joint2D>();
 
-		[SerializeField] Rigidbody2D m_ConnectedBody;
-		[SerializeField] Vector2 m_ConnectedAnchor;
+		[SerializeField] Rigidbody2D otherBody;
+		[SerializeField] Vector2 otherAnchor;
 		public Vector2 anchor;
 
 		internal bool configured;
 
 		public Rigidbody2D connectedBody
 		{
-			get => m_ConnectedBody;
-			set { m_ConnectedBody = value; configured = false; }
+			get => otherBody;
+			set { otherBody = value; configured = false; }
 		}
 
 		public Vector2 connectedAnchor
 		{
-			get => m_ConnectedAnchor;
-			set { m_ConnectedAnchor = value; configured = true; }
+			get => otherAnchor;
+			set { otherAnchor = value; configured = true; }
 		}
 
 		internal virtual bool AutoAnchor => false;
@@ -37,10 +37,10 @@ namespace UnityEngine
 			if (!configured && AutoAnchor)
 			{
 				Vector2 w = transform.TransformPoint(anchor);
-				m_ConnectedAnchor = m_ConnectedBody != null ? (Vector2)m_ConnectedBody.transform.InverseTransformPoint(w) : w;
+				otherAnchor = otherBody != null ? (Vector2)otherBody.transform.InverseTransformPoint(w) : w;
 				configured = true;
 			}
-			return m_ConnectedBody != null ? (Vector2)m_ConnectedBody.transform.TransformPoint(m_ConnectedAnchor) : m_ConnectedAnchor;
+			return otherBody != null ? (Vector2)otherBody.transform.TransformPoint(otherAnchor) : otherAnchor;
 		}
 
 		void OnEnable() { all.Add(this); }

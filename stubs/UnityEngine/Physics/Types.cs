@@ -11,7 +11,8 @@ namespace UnityEngine
 	{
 		public int value;
 
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+		// The game's layers by number; only the ones it names.
+		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null,
 			"Terrain", "Wall", "Entity", "Flying", "Grass", "Decorate", "Sticker", "OnlySticker", "OnlyTerrain", "OnlyPlayer", "Chain", "Player" };
 
 		public static implicit operator int(LayerMask m) { return m.value; }

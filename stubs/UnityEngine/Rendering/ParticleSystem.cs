@@ -3,21 +3,20 @@ namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
-		[SerializeField] bool m_PlayOnAwake = true;
-		[SerializeField] bool m_Loop = true;
-		[SerializeField] float m_Duration = 5f;
-		[SerializeField] MinMaxCurve m_StartRotation;
-		[SerializeField] MinMaxCurve m_RateOverTime = 10f;
+		// A system that does not loop counts as playing for this long after it starts.
+		const float RunTime = 5f;
+
+		[SerializeField] bool looping = true;
 		bool playing;
 		float startTime;
 
 		public MainModule main => new MainModule(this);
-		public EmissionModule emission => new EmissionModule(this);
-		public bool isPlaying => playing && (m_Loop || Time.time - startTime < m_Duration);
+		public EmissionModule emission => new EmissionModule();
+		public bool isPlaying => playing && (looping || Time.time - startTime < RunTime);
 
 		void Awake()
 		{
-			if (m_PlayOnAwake) Play(false);
+			Play(false);
 		}
 
 		ParticleSystem[] Systems(bool withChildren)
@@ -44,22 +43,19 @@ namespace UnityEngine
 		{
 			readonly ParticleSystem system;
 			internal MainModule(ParticleSystem system) { this.system = system; }
-			public bool loop { get { return system.m_Loop; } set { system.m_Loop = value; } }
-			public MinMaxCurve startRotation { get { return system.m_StartRotation; } set { system.m_StartRotation = value; } }
+			public bool loop { get { return system.looping; } set { system.looping = value; } }
+			public MinMaxCurve startRotation;
 		}
 
 		public struct EmissionModule
 		{
-			readonly ParticleSystem system;
-			internal EmissionModule(ParticleSystem system) { this.system = system; }
-			public MinMaxCurve rateOverTime { get { return system.m_RateOverTime; } set { system.m_RateOverTime = value; } }
+			public MinMaxCurve rateOverTime;
 		}
 
 		public struct MinMaxCurve
 		{
 			public float constant;
-			public MinMaxCurve(float constant) { this.constant = constant; }
-			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve { constant = constant }; }
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material[] materials = new Material[0];
-		MaterialPropertyBlock propertyBlock;
 
 		public Material material
 		{
@@ -14,7 +13,7 @@ namespace UnityEngine
 			set { materials = new[] { value }; }
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { propertyBlock = properties; }
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -31,15 +30,15 @@ namespace UnityEngine
 		public float endWidth = 1f;
 		public float widthMultiplier = 1f;
 		public AnimationCurve widthCurve;
-		[SerializeField] Vector3[] m_Positions = new Vector3[2];
+		[SerializeField] Vector3[] points = new Vector3[2];
 
 		public int positionCount
 		{
-			get { return m_Positions.Length; }
-			set { Array.Resize(ref m_Positions, value); }
+			get { return points.Length; }
+			set { Array.Resize(ref points, value); }
 		}
 
-		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 	}
 
 	public class TrailRenderer : Renderer

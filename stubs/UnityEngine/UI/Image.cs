@@ -4,12 +4,12 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		[SerializeField] float m_FillAmount = 1f;
+		[SerializeField] float fill = 1f;
 
 		public float fillAmount
 		{
-			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp01(value); }
+			get { return fill; }
+			set { fill = Mathf.Clamp01(value); }
 		}
 	}
 }

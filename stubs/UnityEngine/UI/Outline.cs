@@ -3,6 +3,6 @@ namespace UnityEngine.UI
 {
 	public class Outline : MonoBehaviour
 	{
-		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
+		public Color effectColor;
 	}
 }
