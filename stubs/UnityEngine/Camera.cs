@@ -39,7 +39,7 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 screen)
 		{
-			return new Ray(ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0.3f)), transform.rotation * Vector3.forward);
+			return new Ray(ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f)), transform.rotation * Vector3.forward);
 		}
 
 		void OnEnable() { enabledCameras.Add(this); }

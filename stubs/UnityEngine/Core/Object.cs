@@ -40,10 +40,6 @@ namespace UnityEngine
 			if (go) go.keep = true;
 		}
 
-		public static Object Instantiate(Object original) { return Clone(original, null, false); }
-
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, parent != null); }
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, parent != null); }

@@ -10,22 +10,18 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent
 	{
-		List<UnityAction> calls;
-		List<UnityAction> Calls => calls ?? (calls = new List<UnityAction>());
-		public void AddListener(UnityAction call) { Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { Calls.Remove(call); }
-		public void RemoveAllListeners() { Calls.Clear(); }
-		public void Invoke() { foreach (var call in Calls.ToArray()) call(); }
+		readonly List<UnityAction> calls = new List<UnityAction>();
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void Invoke() { foreach (var call in calls.ToArray()) call(); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0>
 	{
-		List<UnityAction<T0>> calls;
-		List<UnityAction<T0>> Calls => calls ?? (calls = new List<UnityAction<T0>>());
-		public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
-		public void RemoveAllListeners() { Calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var call in Calls.ToArray()) call(arg0); }
+		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke(T0 arg0) { foreach (var call in calls.ToArray()) call(arg0); }
 	}
 }
