@@ -117,7 +117,7 @@ namespace UnityEngine
 			else
 			{
 				var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
-				if (File.Exists(file)) a = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+				if (File.Exists(file)) a = new TextAsset(File.ReadAllText(file));
 			}
 			if (a != null) assets[path] = a;
 			return a;

@@ -22,8 +22,6 @@ namespace UnityEngine
 			else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (ignored[layer1] & 1 << layer2) != 0; }
-
 		struct Pair : IEquatable<Pair>
 		{
 			public readonly object a, b;
@@ -132,7 +130,7 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger, da = ra != null && ra.Dynamic, db = rb != null && rb.Dynamic;
 					if (trigger ? !(ra != null && ra.bodyType != RigidbodyType2D.Static || rb != null && rb.bodyType != RigidbodyType2D.Static)
 						: !(da || db) || ra != null && rb != null && joined.Contains(new Pair(ra, rb))) continue;
-					if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
+					if ((ignored[a.gameObject.layer] & 1 << b.gameObject.layer) != 0) continue;
 					float sep = Shape2D.Separation(a.pieces, b.pieces, out Vector2 n, out Vector2 point);
 					if (sep > (trigger ? 0f : Slop)) continue;
 					Vector2 va = ra != null ? ra.velocity : Vector2.zero, vb = rb != null ? rb.velocity : Vector2.zero;
