@@ -2,12 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public static partial class Physics2D
+	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 
