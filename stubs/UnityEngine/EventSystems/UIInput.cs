@@ -34,11 +34,8 @@ namespace UnityEngine.EventSystems
 		{
 			var list = new List<T>();
 			if (go == null || !go.activeInHierarchy) return list;
-			foreach (var c in go.GetComponents<Component>())
-			{
-				var b = c as Behaviour;
-				if (c is T && (b == null || b.enabled)) list.Add(c as T);
-			}
+			foreach (var b in go.GetComponents<Behaviour>())
+				if (b is T h && b.enabled) list.Add(h);
 			return list;
 		}
 

@@ -47,7 +47,7 @@ namespace UnityEngine
 			return new List<T>(all);
 		}
 
-		public static void Simulate(float step)
+		internal static void Simulate(float step)
 		{
 			var bodies = Alive(Rigidbody2D.all).Where(b => b.Live && b.bodyType != RigidbodyType2D.Static).ToList();
 			var joints = Alive(Joint2D.all).Where(j => j.Live).ToList();

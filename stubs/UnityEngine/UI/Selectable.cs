@@ -17,7 +17,7 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-		public virtual void OnPointerClick(PointerEventData eventData)
+		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (interactable) onClick.Invoke();
 		}
@@ -27,7 +27,7 @@ namespace UnityEngine.UI
 	{
 		public bool isOn = true;
 
-		public virtual void OnPointerClick(PointerEventData eventData)
+		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (interactable) isOn = !isOn;
 		}
