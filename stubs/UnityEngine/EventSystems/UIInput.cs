@@ -6,46 +6,36 @@ namespace UnityEngine.EventSystems
 {
 	public static class UIInput
 	{
-		static PointerEventData current = new PointerEventData();
 		static GameObject pressed;
 
 		// As Unity's ExecuteEvents: the event goes to the nearest object, from go up its parents, with an
 		// enabled handler, and to every handler component on that object.
 		public static void Down(GameObject go, Vector2 screenPos)
 		{
-			current = new PointerEventData { position = screenPos, pressPosition = screenPos };
 			Input.SetPointer(screenPos, true);
 			pressed = Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
-			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(current));
+			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(new PointerEventData()));
 		}
 
 		public static void Up(GameObject go, Vector2 screenPos, Vector2 pressPos)
 		{
-			current.position = screenPos;
 			Input.SetPointer(screenPos, false);
-			current.pressPosition = pressPos;
-			current.delta = screenPos - pressPos;
 			var target = pressed ?? Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go);
 			pressed = null;
-			Send<IPointerUpHandler>(target, h => h.OnPointerUp(current));
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(new PointerEventData()));
 		}
 
 		public static void Click(GameObject go)
 		{
-			var data = current;
-			current = new PointerEventData();
-			Send<IPointerClickHandler>(Handler<IPointerClickHandler>(go), h => h.OnPointerClick(data));
+			Send<IPointerClickHandler>(Handler<IPointerClickHandler>(go), h => h.OnPointerClick(new PointerEventData()));
 		}
 
 		static List<T> Handlers<T>(GameObject go) where T : class
 		{
 			var list = new List<T>();
 			if (go == null || !go.activeInHierarchy) return list;
-			foreach (var c in go.GetComponents<Component>())
-			{
-				var b = c as Behaviour;
-				if (c is T && (b == null || b.enabled)) list.Add(c as T);
-			}
+			foreach (var b in go.GetComponents<Behaviour>())
+				if (b is T h && b.enabled) list.Add(h);
 			return list;
 		}
 

@@ -2,12 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public static partial class Physics2D
+	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 
@@ -21,8 +20,6 @@ namespace UnityEngine
 			if (ignore) { ignored[layer1] |= 1 << layer2; ignored[layer2] |= 1 << layer1; }
 			else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
 		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (ignored[layer1] & 1 << layer2) != 0; }
 
 		struct Pair : IEquatable<Pair>
 		{
@@ -39,7 +36,7 @@ namespace UnityEngine
 		{
 			public Collider2D a, b;
 			public bool trigger;
-			public Vector2 normal, point, relative;
+			public Vector2 normal, point;
 		}
 
 		static Dictionary<Pair, Hit> touching = new Dictionary<Pair, Hit>();
@@ -50,7 +47,7 @@ namespace UnityEngine
 			return new List<T>(all);
 		}
 
-		public static void Simulate(float step)
+		internal static void Simulate(float step)
 		{
 			var bodies = Alive(Rigidbody2D.all).Where(b => b.Live && b.bodyType != RigidbodyType2D.Static).ToList();
 			var joints = Alive(Joint2D.all).Where(j => j.Live).ToList();
@@ -60,8 +57,8 @@ namespace UnityEngine
 				b.start = b.position;
 				if (b.Dynamic)
 				{
-					b.velocity = (b.velocity + (gravity * b.gravityScale + b.force * b.InvMass) * step + b.impulse * b.InvMass) / (1f + b.drag * step);
-					b.angularVelocity = b.freezeRotation ? 0f : b.angularVelocity / (1f + b.angularDrag * step);
+					b.velocity = b.velocity + (gravity * b.gravityScale + b.force * b.InvMass) * step + b.impulse * b.InvMass;
+					b.angularVelocity = b.freezeRotation ? 0f : b.angularVelocity / (1f + Rigidbody2D.AngularDrag * step);
 				}
 				b.force = b.impulse = Vector2.zero;
 			}
@@ -132,7 +129,7 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger, da = ra != null && ra.Dynamic, db = rb != null && rb.Dynamic;
 					if (trigger ? !(ra != null && ra.bodyType != RigidbodyType2D.Static || rb != null && rb.bodyType != RigidbodyType2D.Static)
 						: !(da || db) || ra != null && rb != null && joined.Contains(new Pair(ra, rb))) continue;
-					if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
+					if ((ignored[a.gameObject.layer] & 1 << b.gameObject.layer) != 0) continue;
 					float sep = Shape2D.Separation(a.pieces, b.pieces, out Vector2 n, out Vector2 point);
 					if (sep > (trigger ? 0f : Slop)) continue;
 					Vector2 va = ra != null ? ra.velocity : Vector2.zero, vb = rb != null ? rb.velocity : Vector2.zero;
@@ -147,7 +144,7 @@ namespace UnityEngine
 						if (da && Vector2.Dot(va, n) < 0f) ra.velocity = va - n * Vector2.Dot(va, n);
 						if (db && Vector2.Dot(vb, n) > 0f) rb.velocity = vb - n * Vector2.Dot(vb, n);
 					}
-					now[new Pair(a, b)] = new Hit { a = a, b = b, trigger = trigger, normal = n, point = point, relative = vb - va };
+					now[new Pair(a, b)] = new Hit { a = a, b = b, trigger = trigger, normal = n, point = point };
 				}
 			var old = touching;
 			touching = now;
@@ -166,21 +163,10 @@ namespace UnityEngine
 				Deliver(t.b, "OnTrigger" + kind + "2D", t.a);
 				return;
 			}
-			Deliver(t.a, "OnCollision" + kind + "2D", new Collision2D { collider = t.b, relativeVelocity = t.relative,
+			Deliver(t.a, "OnCollision" + kind + "2D", new Collision2D { collider = t.b,
 				contacts = new[] { new ContactPoint2D { point = t.point, normal = t.normal } } });
-			Deliver(t.b, "OnCollision" + kind + "2D", new Collision2D { collider = t.a, relativeVelocity = -t.relative,
+			Deliver(t.b, "OnCollision" + kind + "2D", new Collision2D { collider = t.a,
 				contacts = new[] { new ContactPoint2D { point = t.point, normal = -t.normal } } });
-		}
-
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-
-		static MethodInfo Find(Type type, string name)
-		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
-			for (var t = type; t != null && m == null; t = t.BaseType)
-				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-			return methods[(type, name)] = m;
 		}
 
 		static void Deliver(Collider2D c, string message, object arg)
@@ -191,12 +177,7 @@ namespace UnityEngine
 			{
 				if (go == null || !go.activeInHierarchy) continue;
 				foreach (var b in go.GetComponents<Behaviour>())
-				{
-					var m = Find(b.GetType(), message);
-					if (m == null || b == null || !go.activeInHierarchy) continue;
-					try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-					catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
-				}
+					if (b != null && go.activeInHierarchy) Engine.Call(b, message, arg);
 			}
 		}
 

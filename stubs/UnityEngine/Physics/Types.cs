@@ -3,15 +3,16 @@ using System;
 
 namespace UnityEngine
 {
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
+	public enum ForceMode2D { Force, Impulse }
 
 	public struct LayerMask
 	{
 		public int value;
 
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+		// The game's layers by number; only the ones it names.
+		static readonly string[] names = { "Default", null, "Ignore Raycast", null, null, null, null, null,
 			"Terrain", "Wall", "Entity", "Flying", "Grass", "Decorate", "Sticker", "OnlySticker", "OnlyTerrain", "OnlyPlayer", "Chain", "Player" };
 
 		public static implicit operator int(LayerMask m) { return m.value; }
@@ -44,7 +45,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider;
-		public Vector2 relativeVelocity;
 		public ContactPoint2D[] contacts;
 
 		public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;
