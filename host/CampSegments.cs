@@ -47,19 +47,10 @@ static class CampSegments
 	static void Lair(SegmentBuilder b)
 	{
 		b.Sticker("Rocks", 0, 1.5f, 8, 2);
-		GameObject cub = b.Add("BossCub", 1.5f, 2.2f, typeof(Rigidbody2D), typeof(CircleCollider2D));
-		cub.layer = LayerMask.NameToLayer("Entity");
-		cub.GetComponent<Rigidbody2D>().isKinematic = true;
-		cub.GetComponent<CircleCollider2D>().radius = 0.6f;
-		Spine(cub, "idle", true);
-		EnemyEntity e = cub.AddComponent<EnemyEntity>();
-		e.hitPoint = 2;
+		GameObject cub = EnemyKinds.Body("BossCub", b.Objs, 1.5f, 2.2f, 0.6f, "idle");
+		EnemyEntity e = EnemyKinds.Enemy(cub, 2, null);
 		e.damage = 0;
-		e.showHpBar = true;
-		e.SE_enemy_hit = "Play_PA_Enemy";
-		AcceptDamageInDirection stun = cub.AddComponent<AcceptDamageInDirection>();
-		stun.time = 0.5f;
-		stun.frontDegree = 181;
+		EnemyKinds.Stun(cub, 0.5f);
 		e.OnDead.Add(new EventDelegate(cub.AddComponent<Boss>(), "ChangeStageTwo"));
 		b.Sticker("Ledge", 0, 4.5f, 8, 2);
 	}

@@ -80,7 +80,6 @@ static class CommonUI
 	static void AchievementPrompt(GameObject root)
 	{
 		AchievementPrompt p = B.UI<AchievementPrompt>("AchievementPrompt", root);
-		B.Text("title", p.gameObject, "ACHIEVEMENT_TITLE");
 		p.countLabel = B.Text("countLabel", p.gameObject);
 		p.closeBtn = B.Button("closeBtn", p.gameObject);
 		PromptItem item = B.UI<PromptItem>("promptItem", B.Rect("rows", p.gameObject).gameObject);

@@ -2,8 +2,8 @@
 // as a level designer would (Sticker and EventDelegate lists, TriggerArea events, game events, timers), around the
 // place the player enters (0, 0). Glass behind them cannot be gripped, so a tap holds on a device or waits for one.
 using System;
-using Spine.Unity;
 using UnityEngine;
+using static EnemyKinds;
 
 static class DeviceSegments
 {
@@ -41,11 +41,6 @@ static class DeviceSegments
 				+ (body && Mathf.Abs(body.localScale.x - 1) > 0.01f ? " punched" : ""));
 		}
 		if (all.Count > 0) Console.WriteLine("  devices " + string.Join(", ", all));
-	}
-
-	static EventDelegate On(MonoBehaviour target, string method)
-	{
-		return new EventDelegate(target, method);
 	}
 
 	// Glass over the whole segment, behind everything: a head cannot hold on it; moss where the player enters.
@@ -182,11 +177,7 @@ static class DeviceSegments
 
 		// A lift going up 1.5 and back over 4 s; it rests at the top and the bottom (stages 2 and 4 of the mask) and
 		// can be held only on its way up and at the top (stages 1 and 2).
-		GameObject liftGo = SegmentBuilder.Add("Lift", b.Objs, 1.6f, 1.4f, typeof(Rigidbody2D), typeof(BoxCollider2D));
-		liftGo.layer = LayerMask.NameToLayer("OnlySticker");
-		liftGo.GetComponent<BoxCollider2D>().size = new Vector2(1.2f, 0.6f);
-		liftGo.AddComponent<Sticker>();
-		Platform lift = liftGo.AddComponent<Platform>();
+		Platform lift = b.Sticker("Lift", 1.6f, 1.4f, 1.2f, 0.6f).gameObject.AddComponent<Platform>();
 		lift.axis = Vector2.up;
 		lift.vibrateTime = 4;
 		lift.vibrateDistance = 1.5f;
@@ -256,10 +247,8 @@ static class DeviceSegments
 		}
 
 		// Ice: held, it slides off the way the heads point, twice, with the slow-motion hint the first two times.
-		GameObject iceGo = SegmentBuilder.Add("Ice", b.Objs, -0.4f, 2.0f, typeof(Rigidbody2D), typeof(BoxCollider2D));
-		iceGo.layer = LayerMask.NameToLayer("OnlySticker");
-		iceGo.GetComponent<BoxCollider2D>().size = new Vector2(1.4f, 0.6f);
-		Sticker iceGrip = iceGo.AddComponent<Sticker>();
+		Sticker iceGrip = b.Sticker("Ice", -0.4f, 2.0f, 1.4f, 0.6f);
+		GameObject iceGo = iceGrip.gameObject;
 		SlipEntity ice = iceGo.AddComponent<SlipEntity>();
 		ice.time = 1;
 		ice.speed = 0.08f;
@@ -297,7 +286,7 @@ static class DeviceSegments
 		wind.sticker = gust;
 
 		// Food drawn to the player.
-		b.Group("MagnetFood", -1.6f, 3f, FoodType.Both, SegmentBuilder.Ring(3, 0.5f, 90)).magnet = true;
+		b.Group("MagnetFood", -1.6f, 3f, FoodType.Both, SegmentBuilder.Ring(3, 0.5f)).magnet = true;
 	}
 
 	// A gate over the entrance sliding open each time a head comes near and shutting each time one leaves; a head in
@@ -324,29 +313,15 @@ static class DeviceSegments
 	// A body on the Entity layer, solid, that hits push about (a RepulseEntity sounding when hit).
 	static GameObject Dummy(GameObject parent, string name, float x, float y, bool dynamic)
 	{
-		GameObject go = SegmentBuilder.Add(name, parent, x, y, typeof(Rigidbody2D), typeof(CircleCollider2D));
-		go.layer = LayerMask.NameToLayer("Entity");
-		go.GetComponent<Rigidbody2D>().bodyType = dynamic ? RigidbodyType2D.Dynamic : RigidbodyType2D.Kinematic;
-		go.GetComponent<Rigidbody2D>().gravityScale = 0;
-		go.GetComponent<CircleCollider2D>().radius = 0.4f;
-		RepulseEntity r = go.AddComponent<RepulseEntity>();
-		r.SE_onRepulse = "Play_" + name + "_Hit";
+		GameObject go = Body(name, parent, x, y, 0.4f, null, dynamic);
+		go.AddComponent<RepulseEntity>().SE_onRepulse = "Play_" + name + "_Hit";
 		return go;
 	}
 
 	static RangeDamage Blast(GameObject parent, float r0, float r1, float time)
 	{
-		GameObject go = SegmentBuilder.Add("Blast", parent, 0, 0, typeof(Rigidbody2D), typeof(CircleCollider2D));
-		go.GetComponent<Rigidbody2D>().isKinematic = true;
-		go.GetComponent<CircleCollider2D>().isTrigger = true;
-		RangeDamage d = go.AddComponent<RangeDamage>();
-		d.interactiveLayer = LayerMask.GetMask("Player", "Entity");
-		d.startRadius = r0;
-		d.endRadius = r1;
-		d.durationTime = time;
+		RangeDamage d = EnemyKinds.Blast("Blast", parent, r0, r1, time);
 		d.excuteOnce = true;
-		d.particle = Particle("Fire", go);
-		d.hint = B.Go("Ring", go, typeof(SpriteRenderer));
 		return d;
 	}
 
@@ -407,8 +382,7 @@ static class DeviceSegments
 	{
 		Glass(b, 8);
 		b.Giant("Mushroom", 1.0f, -1.0f);
-		GameObject crate = Dummy(b.Objs, "Crate", 2.4f, 0.4f, false);
-		UnityEngine.Object.DestroyImmediate(crate.GetComponent<RepulseEntity>());
+		GameObject crate = Body("Crate", b.Objs, 2.4f, 0.4f, 0.4f, null);
 		DeviceRepulseEntity knock = crate.AddComponent<DeviceRepulseEntity>();
 		knock.particle = Particle("Splinters", null);
 		GameObject feel = SegmentBuilder.Add("Feel", crate, 0, 0, typeof(CircleCollider2D), typeof(DeviceRepulseDetector));
@@ -436,13 +410,7 @@ static class DeviceSegments
 			GameObject root = SegmentBuilder.Add(kinds[i] + "Turret", b.Objs, -3f + 2f * i, 4f, typeof(Creature));
 			GameObject body = Dummy(root, kinds[i] + "Gun", 0, 0, false);
 			ArcherEntity gun = body.AddComponent<ArcherEntity>();
-			GameObject sensor = SegmentBuilder.Add("Range", root, 0, 0, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Range));
-			sensor.GetComponent<Rigidbody2D>().isKinematic = true;
-			sensor.GetComponent<CircleCollider2D>().isTrigger = true;
-			sensor.GetComponent<CircleCollider2D>().radius = 6;
-			sensor.layer = LayerMask.NameToLayer("Ignore Raycast");
-			gun.range = sensor.GetComponent<Range>();
-			gun.range.interactiveLayer = LayerMask.GetMask("Player");
+			gun.range = Sensor("Range", root, 0, 0, 6);
 			gun.prepareTime = 1 + i;
 			gun.cdTime = 6;
 			gun.storageTime = 0.5f;
@@ -453,12 +421,8 @@ static class DeviceSegments
 
 	static GameObject Projectile(string kind)
 	{
-		GameObject go = B.Go(kind, null, typeof(Rigidbody2D), typeof(CircleCollider2D));
-		go.layer = LayerMask.NameToLayer("Entity");
-		go.GetComponent<Rigidbody2D>().isKinematic = true;
-		go.GetComponent<Rigidbody2D>().gravityScale = 0;
+		GameObject go = Body(kind, null, 0, 0, 0.3f, null);
 		go.GetComponent<CircleCollider2D>().isTrigger = true;
-		go.GetComponent<CircleCollider2D>().radius = 0.3f;
 		ProjectileEntity p;
 		switch (kind)
 		{

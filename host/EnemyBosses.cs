@@ -2,6 +2,7 @@
 // hit point bar and off-screen arrow, placed at (x, y) under a segment's parent object.
 using UnityEngine;
 using static EnemyKinds;
+using static SegmentBuilder;
 
 static class EnemyBosses
 {
@@ -20,7 +21,7 @@ static class EnemyBosses
 	// then stands stunned, the only time a hit hurts it.
 	public static BearBoss Bear(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("BearBoss", parent, x, y, typeof(BearBoss));
+		GameObject root = Add("BearBoss", parent, x, y, typeof(BearBoss));
 		BearBoss bear = root.GetComponent<BearBoss>();
 		bear.idleTime = 1;
 		bear.stunTime = 3;
@@ -44,11 +45,11 @@ static class EnemyBosses
 		bear.weaponCollider = weapon;
 		bear.rangeDamage = Blast("Strike", body, 1, 3, 0.4f, false);
 		bear.attackRange = Sensor("AttackRange", body, 0, 0, 3.5f);
-		bear.hint = At("Warning", body, 0, 2, typeof(SpriteRenderer));
+		bear.hint = Add("Warning", body, 0, 2, typeof(SpriteRenderer));
 		bear.hint.SetActive(false);
-		bear.stunParticle = At("StunStars", body, 0, 1.5f, typeof(ParticleSystem));
+		bear.stunParticle = Add("StunStars", body, 0, 1.5f, typeof(ParticleSystem));
 		bear.stunParticle.SetActive(false);
-		bear.attackParticle = At("Dust", body, 0, 0, typeof(ParticleSystem));
+		bear.attackParticle = Add("Dust", body, 0, 0, typeof(ParticleSystem));
 		return bear;
 	}
 
@@ -56,7 +57,7 @@ static class EnemyBosses
 	// after a hurt, and at zero hit points rolls away to the exit node.
 	public static HedgehogKing King(GameObject parent, float x, float y, Assets a, PathMap map, PathNode exit)
 	{
-		GameObject root = At("HedgehogKing", parent, x, y, typeof(Hedgehog), typeof(HedgehogKing), typeof(PathEntity));
+		GameObject root = Add("HedgehogKing", parent, x, y, typeof(Hedgehog), typeof(HedgehogKing), typeof(PathEntity));
 		HedgehogKing king = root.GetComponent<HedgehogKing>();
 		king.stopTime = 4;
 		king.prepareTime = 0.5f;
@@ -66,14 +67,14 @@ static class EnemyBosses
 		path.exitNode = exit;
 		path.speed = 4;
 		path.exitSpeed = 7;
-		king.moveParticle = At("Speed", root, 0, 0, typeof(ParticleSystem));
+		king.moveParticle = Add("Speed", root, 0, 0, typeof(ParticleSystem));
 		GameObject body = Body("KingBody", root, 0, 0, 1, "idle");
 		body.AddComponent<FlipFace>();
 		body.AddComponent<Face>().faceAxis = AxisDirection.UP;
 		EnemyEntity e = BossBody(body, 2, a);
 		e.OnDead.Add(On(king, "Escape"));
 		Stun(body, 0.5f, 100).OnDamage.Add(On(king, "Hurt"));
-		ArcherEntity archer = At("Spikes", root, 0, 0, typeof(ArcherEntity)).GetComponent<ArcherEntity>();
+		ArcherEntity archer = Add("Spikes", root, 0, 0, typeof(ArcherEntity)).GetComponent<ArcherEntity>();
 		archer.range = Sensor("Range", root, 0, 0, 8);
 		archer.bodyGameObject = body;
 		archer.prepareTime = 0.5f;
@@ -88,9 +89,9 @@ static class EnemyBosses
 	// A path map of nodes linked in a ring, plus an exit node linked to the first.
 	public static PathMap Nodes(GameObject parent, float x, float y, out PathNode exit, params float[] xy)
 	{
-		PathMap map = At("PathMap", parent, x, y, typeof(PathMap)).GetComponent<PathMap>();
+		PathMap map = Add("PathMap", parent, x, y, typeof(PathMap)).GetComponent<PathMap>();
 		var nodes = new System.Collections.Generic.List<PathNode>();
-		for (int i = 0; i + 1 < xy.Length; i += 2) nodes.Add(At("Node" + nodes.Count, map.gameObject, xy[i], xy[i + 1], typeof(PathNode)).GetComponent<PathNode>());
+		for (int i = 0; i + 1 < xy.Length; i += 2) nodes.Add(Add("Node" + nodes.Count, map.gameObject, xy[i], xy[i + 1], typeof(PathNode)).GetComponent<PathNode>());
 		exit = nodes[nodes.Count - 1];
 		exit.canReach = false;
 		for (int i = 0; i < nodes.Count - 1; i++)
@@ -108,7 +109,7 @@ static class EnemyBosses
 	// hurt only while stunned, and shields after a hurt.
 	public static HedgehogQueen Queen(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("HedgehogQueen", parent, x, y, typeof(Hedgehog), typeof(HedgehogQueen));
+		GameObject root = Add("HedgehogQueen", parent, x, y, typeof(Hedgehog), typeof(HedgehogQueen));
 		HedgehogQueen queen = root.GetComponent<HedgehogQueen>();
 		queen.moveSpeed = 4;
 		queen.bounceTime = 0.5f;
@@ -121,16 +122,16 @@ static class EnemyBosses
 		e.OnDead.Add(On(queen, "Dead"));
 		e.OnDead.Add(On(root.GetComponent<Hedgehog>(), "Hide"));
 		Stun(body, 0.5f).OnDamage.Add(On(queen, "Hurt"));
-		queen.stunParticle = At("StunStars", body, 0, 1.5f, typeof(ParticleSystem));
-		queen.shadowState = At("ShieldShadow", root, 0, 0, typeof(SpriteRenderer));
-		queen.moveParticle = At("Speed", root, 0, 0, typeof(ParticleSystem));
+		queen.stunParticle = Add("StunStars", body, 0, 1.5f, typeof(ParticleSystem));
+		queen.shadowState = Add("ShieldShadow", root, 0, 0, typeof(SpriteRenderer));
+		queen.moveParticle = Add("Speed", root, 0, 0, typeof(ParticleSystem));
 		return queen;
 	}
 
 	// A wall: a static box on the Wall layer; a damage device when it hurts what rolls into it.
 	public static GameObject Wall(GameObject parent, float x, float y, float w, float h, bool damage = false)
 	{
-		GameObject go = At(damage ? "SpikeWall" : "Wall", parent, x, y, typeof(BoxCollider2D));
+		GameObject go = Add(damage ? "SpikeWall" : "Wall", parent, x, y, typeof(BoxCollider2D));
 		go.layer = LayerMask.NameToLayer("Wall");
 		go.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
 		if (damage) go.AddComponent<DamageDevice>();

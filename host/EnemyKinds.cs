@@ -1,20 +1,13 @@
 // Builders for the enemy kinds: each places one enemy, with its bodies, ranges, paths and EventDelegate
 // wiring, at (x, y) under a segment's parent object. Art is a placeholder skeleton.
-using System;
 using Spine.Unity;
 using UnityEngine;
+using static SegmentBuilder;
 
 static class EnemyKinds
 {
 	// The layers a sensor reacts to: the player's heads.
 	public static int Heads = LayerMask.GetMask("Player");
-
-	public static GameObject At(string name, GameObject parent, float x, float y, params Type[] types)
-	{
-		GameObject go = B.Go(name, parent, types);
-		go.transform.localPosition = new Vector3(x, y, 0);
-		return go;
-	}
 
 	public static EventDelegate On(MonoBehaviour target, string method)
 	{
@@ -31,7 +24,7 @@ static class EnemyKinds
 	// A body on the Entity layer: a rigidbody without gravity and a solid circle.
 	public static GameObject Body(string name, GameObject parent, float x, float y, float r, string anim, bool dynamic = false)
 	{
-		GameObject go = At(name, parent, x, y, typeof(Rigidbody2D), typeof(CircleCollider2D));
+		GameObject go = Add(name, parent, x, y, typeof(Rigidbody2D), typeof(CircleCollider2D));
 		go.layer = LayerMask.NameToLayer("Entity");
 		Rigidbody2D rb = go.GetComponent<Rigidbody2D>();
 		rb.bodyType = dynamic ? RigidbodyType2D.Dynamic : RigidbodyType2D.Kinematic;
@@ -50,7 +43,7 @@ static class EnemyKinds
 
 	public static Range Sensor(string name, GameObject parent, float x, float y, float r)
 	{
-		GameObject go = Own(At(name, parent, x, y, typeof(CircleCollider2D), typeof(Range)));
+		GameObject go = Own(Add(name, parent, x, y, typeof(CircleCollider2D), typeof(Range)));
 		go.layer = LayerMask.NameToLayer("Ignore Raycast");
 		CircleCollider2D c = go.GetComponent<CircleCollider2D>();
 		c.isTrigger = true;
@@ -62,22 +55,22 @@ static class EnemyKinds
 
 	public static RangeDamage Blast(string name, GameObject parent, float r0, float r1, float time, bool enemies = true)
 	{
-		GameObject go = Own(At(name, parent, 0, 0, typeof(CircleCollider2D), typeof(RangeDamage)));
+		GameObject go = Own(Add(name, parent, 0, 0, typeof(CircleCollider2D), typeof(RangeDamage)));
 		go.GetComponent<CircleCollider2D>().isTrigger = true;
 		RangeDamage d = go.GetComponent<RangeDamage>();
 		d.interactiveLayer = Heads | (enemies ? LayerMask.GetMask("Entity") : 0);
 		d.startRadius = r0;
 		d.endRadius = r1;
 		d.durationTime = time;
-		d.particle = At("particle", go, 0, 0, typeof(ParticleSystem));
-		d.hint = At("hint", go, 0, 0, typeof(SpriteRenderer));
+		d.particle = Add("particle", go, 0, 0, typeof(ParticleSystem));
+		d.hint = Add("hint", go, 0, 0, typeof(SpriteRenderer));
 		return d;
 	}
 
 	// A loop of points around the parent's origin.
 	public static CPC_WayPoint Path(GameObject parent, Transform mover, float time, params float[] xy)
 	{
-		CPC_WayPoint p = At("Path", parent, 0, 0, typeof(CPC_WayPoint)).GetComponent<CPC_WayPoint>();
+		CPC_WayPoint p = Add("Path", parent, 0, 0, typeof(CPC_WayPoint)).GetComponent<CPC_WayPoint>();
 		for (int i = 0; i + 1 < xy.Length; i += 2) p.points.Add(new CPC_Point { position = new Vector3(xy[i], xy[i + 1], 0) });
 		p.selectedCamera = mover;
 		p.looped = true;
@@ -109,7 +102,7 @@ static class EnemyKinds
 		s.time = time;
 		s.frontDegree = degree;
 		s.SE_hitOutDirection = "Play_PA_Block";
-		s.stunPartilce = At("stun", body, 0, 1, typeof(ParticleSystem));
+		s.stunPartilce = Add("stun", body, 0, 1, typeof(ParticleSystem));
 		return s;
 	}
 
@@ -135,12 +128,12 @@ static class EnemyKinds
 	// Its hurt reaction sits on a plain AcceptDamageEntity ahead of the stun, so a killing hit plays hurt, then the death.
 	public static Bee Bee(GameObject parent, float x, float y, Assets a, string name = "Bee", float range = 4, int hp = 2)
 	{
-		GameObject root = At(name, parent, x, y, typeof(Bee), typeof(ChaseEntity));
+		GameObject root = Add(name, parent, x, y, typeof(Bee), typeof(ChaseEntity));
 		Bee bee = root.GetComponent<Bee>();
 		ChaseEntity chase = root.GetComponent<ChaseEntity>();
 		GameObject body = Body(name + "Body", root, 0, 0, 0.6f, "idle", true);
 		body.AddComponent<FlipFace>();
-		At("Shadow", body, 0, -1, typeof(Shadow));
+		Add("Shadow", body, 0, -1, typeof(Shadow));
 		Path(root, body.transform, 6, 0, 0, 1.5f, 0.5f, 0, 1, -1.5f, 0.5f).playOnAwake = true;
 		chase.range = Sensor("Range", root, 0, 0, range);
 		chase.chasingSpeed = 3;
@@ -157,13 +150,13 @@ static class EnemyKinds
 	// A bear held up by a balloon: its archer shoots arrows at a head in range; popping the balloon drops it.
 	public static Bear BalloonBear(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("BalloonBear", parent, x, y, typeof(Bear));
+		GameObject root = Add("BalloonBear", parent, x, y, typeof(Bear));
 		Bear bear = root.GetComponent<Bear>();
 		GameObject body = Body("BearBody", root, 0, 0, 0.8f, "airidle1");
 		Enemy(body, 1, null, false).hitable = false;
 		body.AddComponent<FlipFace>();
-		At("Shadow", body, 0, -2, typeof(Shadow));
-		ArcherEntity archer = At("Archer", root, 0, 0, typeof(ArcherEntity)).GetComponent<ArcherEntity>();
+		Add("Shadow", body, 0, -2, typeof(Shadow));
+		ArcherEntity archer = Add("Archer", root, 0, 0, typeof(ArcherEntity)).GetComponent<ArcherEntity>();
 		archer.range = Sensor("Range", root, 0, 0, 7);
 		archer.bodyGameObject = body;
 		archer.prepareTime = 0.5f;
@@ -202,7 +195,7 @@ static class EnemyKinds
 	// A turret archer whose shells explode at their range's end or on terrain once their grace time ran out.
 	public static ArcherEntity Turret(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Turret", parent, x, y, typeof(Creature));
+		GameObject root = Add("Turret", parent, x, y, typeof(Creature));
 		GameObject body = Body("TurretBody", root, 0, 0, 0.7f, "idle");
 		Enemy(body, 2, a);
 		Stun(body, 1);
@@ -218,7 +211,7 @@ static class EnemyKinds
 		BulletExplodeEntity s = shell.AddComponent<BulletExplodeEntity>();
 		s.speed = 4;
 		s.maxDistance = 8;
-		s.body = At("shellBody", shell, 0, 0, typeof(SpriteRenderer));
+		s.body = Add("shellBody", shell, 0, 0, typeof(SpriteRenderer));
 		s.rangeDamage = Blast("Blast", shell, 0.5f, 1.5f, 0.3f);
 		archer.bullets.Add(new DropItem { item = shell, probability = 1 });
 		return archer;
@@ -228,14 +221,14 @@ static class EnemyKinds
 	// fast run and the fear on the eye's animator while it flees.
 	public static EscapeEntity Rat(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Rat", parent, x, y, typeof(Tail), typeof(EscapeEntity));
+		GameObject root = Add("Rat", parent, x, y, typeof(Tail), typeof(EscapeEntity));
 		EscapeEntity rat = root.GetComponent<EscapeEntity>();
 		rat.entity = Body("RatBody", root, 0, 0, 0.5f, "slow");
 		rat.sensor = Sensor("Range", rat.entity, 0, 0, 3);
 		rat.path = Path(root, null, 1, -3, -1.5f, 3, -1.5f, 3, 1.5f, -3, 1.5f);
 		rat.speed = 3;
-		rat.tail = At("Tail", rat.entity, -0.5f, 0);
-		At("Eye", rat.entity, 0.3f, 0.2f, typeof(Animator), typeof(Eye));
+		rat.tail = Add("Tail", rat.entity, -0.5f, 0);
+		Add("Eye", rat.entity, 0.3f, 0.2f, typeof(Animator), typeof(Eye));
 		Tail c = root.GetComponent<Tail>();
 		rat.OnEscape.Add(On(c, "Escape"));
 		rat.OnIdle.Add(On(c, "Idle"));
@@ -248,7 +241,7 @@ static class EnemyKinds
 	// A flyer on a loop path; a stun pauses its path and it resumes from where it was knocked to.
 	public static FlyingEntity Flyer(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Flyer", parent, x, y, typeof(Creature), typeof(FlyingEntity));
+		GameObject root = Add("Flyer", parent, x, y, typeof(Creature), typeof(FlyingEntity));
 		FlyingEntity fly = root.GetComponent<FlyingEntity>();
 		fly.body = Body("FlyerBody", root, 0, 0, 0.6f, "fly");
 		fly.body.AddComponent<FlipFace>();
@@ -264,7 +257,7 @@ static class EnemyKinds
 	// A mole field: rounds of moles popping up at random holes, hiding again when hit or when their time ends.
 	public static HideGroup Moles(GameObject parent, float x, float y, Assets a)
 	{
-		HideGroup group = At("MoleField", parent, x, y, typeof(HideGroup)).GetComponent<HideGroup>();
+		HideGroup group = Add("MoleField", parent, x, y, typeof(HideGroup)).GetComponent<HideGroup>();
 		group.minAppearEntityInRound = 1;
 		group.maxAppearEntityInRound = 2;
 		group.roundCircleTime = 4;
@@ -272,7 +265,7 @@ static class EnemyKinds
 		group.spawnedEntityExistTime = 3;
 		GameObject mole = Mole(a);
 		for (int i = 0; i < 3; i++)
-			At("Hole" + i, group.gameObject, (i - 1) * 2f, 0, typeof(Spawner)).GetComponent<Spawner>().prefab = mole;
+			Add("Hole" + i, group.gameObject, (i - 1) * 2f, 0, typeof(Spawner)).GetComponent<Spawner>().prefab = mole;
 		return group;
 	}
 
@@ -286,7 +279,7 @@ static class EnemyKinds
 		hide.SE_on_show = "Play_Mole_Show";
 		hide.OnAppear.Add(On(mole, "Appear"));
 		hide.OnLeave.Add(On(mole, "Leave"));
-		GameObject body = At("Body", root, 0, 0, typeof(Rigidbody2D), typeof(CapsuleCollider2D));
+		GameObject body = Add("Body", root, 0, 0, typeof(Rigidbody2D), typeof(CapsuleCollider2D));
 		body.layer = LayerMask.NameToLayer("Entity");
 		body.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		Skin(body, "born");
@@ -301,20 +294,19 @@ static class EnemyKinds
 	// past unRevertbleTime it counts down and explodes once.
 	public static SenserBombEntity Frog(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Frog", parent, x, y, typeof(Frog), typeof(SenserBombEntity));
+		GameObject root = Add("Frog", parent, x, y, typeof(Frog), typeof(SenserBombEntity));
 		Frog frog = root.GetComponent<Frog>();
 		SenserBombEntity bomb = root.GetComponent<SenserBombEntity>();
 		GameObject body = Body("FrogBody", root, 0, 0, 0.7f, "idle");
 		frog.normalState = body;
-		frog.dangerState = At("Danger", root, 0, 0);
 		EnemyEntity e = Enemy(body, 2, a);
 		e.destructOnDead = false;
 		e.OnDead.Add(On(frog, "Dead"));
 		Stun(body, 1);
 		bomb.sensor = Sensor("Range", root, 0, 0, 3.5f);
 		bomb.rangeDamage = Blast("Explosion", root, 1, 3, 0.5f);
-		bomb.hint = At("hint", root, 0, 1.2f, typeof(SpriteRenderer));
-		bomb.activeState = At("ActiveState", root, 0, 0);
+		bomb.hint = Add("hint", root, 0, 1.2f, typeof(SpriteRenderer));
+		bomb.activeState = Add("ActiveState", root, 0, 0);
 		bomb.particle = a.dead;
 		bomb.storageTime = 3;
 		bomb.unRevertbleTime = 1.5f;
@@ -331,16 +323,16 @@ static class EnemyKinds
 	// A snail walking its waypoints: a hit makes it retract, a second hit while retracted launches its shell.
 	public static Snail Snail(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Snail", parent, x, y, typeof(Snail));
+		GameObject root = Add("Snail", parent, x, y, typeof(Snail));
 		Snail snail = root.GetComponent<Snail>();
 		snail.randomRevert = false;
-		WayPointEntity walk = At("Walk", root, 0, 0, typeof(WayPointEntity)).GetComponent<WayPointEntity>();
+		WayPointEntity walk = Add("Walk", root, 0, 0, typeof(WayPointEntity)).GetComponent<WayPointEntity>();
 		GameObject body = Body("SnailBody", root, 0, 0, 0.6f, "work");
 		walk.body = body;
 		walk.path = Path(walk.gameObject, null, 6, -1.5f, 0, 1.5f, 0);
 		walk.path.looped = false;
 		walk.path.revertOnComplete = true;
-		At("Shadow", body, 0, -0.6f, typeof(Shadow));
+		Add("Shadow", body, 0, -0.6f, typeof(Shadow));
 		Enemy(body, 3, a).damage = 0;
 		AcceptDamageInDirection s = Stun(body, 0.5f);
 		s.OnDamage.Add(On(snail, "Hit"));
@@ -356,7 +348,7 @@ static class EnemyKinds
 	// The monkey king on his throne shoots; at his death he drops his hat and an angry monkey jumps out.
 	public static MonkeyKing MonkeyKing(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("MonkeyKing", parent, x, y, typeof(MonkeyKing));
+		GameObject root = Add("MonkeyKing", parent, x, y, typeof(MonkeyKing));
 		MonkeyKing king = root.GetComponent<MonkeyKing>();
 		GameObject body = Body("Archer", root, 0, 0, 0.8f, "idle");
 		Enemy(body, 1, a);
@@ -368,10 +360,10 @@ static class EnemyKinds
 		archer.prepareTime = 1;
 		archer.cdTime = 3;
 		body.GetComponent<EnemyEntity>().OnDead.Add(On(king, "DropHat"));
-		king.hat = At("Hat", root, 0, 1, typeof(Animator));
+		king.hat = Add("Hat", root, 0, 1, typeof(Animator));
 		king.hat.SetActive(false);
-		king.jumpPosition = At("JumpTo", root, 3, 0);
-		king.spawner = At("Spawner", root, 0, 0, typeof(Spawner)).GetComponent<Spawner>();
+		king.jumpPosition = Add("JumpTo", root, 3, 0);
+		king.spawner = Add("Spawner", root, 0, 0, typeof(Spawner)).GetComponent<Spawner>();
 		king.spawner.prefab = AngryMonkey(a);
 		return king;
 	}
@@ -398,14 +390,14 @@ static class EnemyKinds
 	// A door of forks that comes along its path when a head enters its zone and pauses after it hurts a head.
 	public static DangerDoor DangerDoor(GameObject parent, float x, float y)
 	{
-		GameObject root = At("DangerDoor", parent, x, y, typeof(DangerDoor), typeof(PathMoveEntity), typeof(Door));
+		GameObject root = Add("DangerDoor", parent, x, y, typeof(DangerDoor), typeof(PathMoveEntity), typeof(Door));
 		DangerDoor door = root.GetComponent<DangerDoor>();
 		door.SE_on_EnterView = "Play_DangerDoor_LP";
 		door.SE_on_LeaveView = "Stop_DangerDoor_LP";
 		Door d = root.GetComponent<Door>();
-		d.firstState = At("Closed", root, 0, 0, typeof(SpriteRenderer)).transform;
-		d.secondState = At("Open", root, 0, 2).transform;
-		door.forkGroup = At("Forks", root, 0, 0, typeof(Animator));
+		d.firstState = Add("Closed", root, 0, 0, typeof(SpriteRenderer)).transform;
+		d.secondState = Add("Open", root, 0, 2).transform;
+		door.forkGroup = Add("Forks", root, 0, 0, typeof(Animator));
 		GameObject fork = Body("Fork", door.forkGroup, 0, 0, 0.8f, null);
 		Enemy(fork, 1, null, false).hitable = false;
 		PathMoveEntity move = root.GetComponent<PathMoveEntity>();
@@ -414,7 +406,7 @@ static class EnemyKinds
 		move.path.looped = false;
 		move.path.revertOnComplete = true;
 		move.delay = 0.2f;
-		TriggerArea zone = At("Zone", root, -3, 0, typeof(BoxCollider2D), typeof(TriggerArea)).GetComponent<TriggerArea>();
+		TriggerArea zone = Add("Zone", root, -3, 0, typeof(BoxCollider2D), typeof(TriggerArea)).GetComponent<TriggerArea>();
 		zone.GetComponent<BoxCollider2D>().isTrigger = true;
 		zone.GetComponent<BoxCollider2D>().size = new Vector2(6, 4);
 		zone.interactiveLayer = Heads;
@@ -426,7 +418,7 @@ static class EnemyKinds
 	// A live wire: hurts a head that touches it, buzzes while on screen.
 	public static Electric Electric(GameObject parent, float x, float y)
 	{
-		GameObject root = At("Electric", parent, x, y, typeof(Electric));
+		GameObject root = Add("Electric", parent, x, y, typeof(Electric));
 		GameObject body = Body("Wire", root, 0, 0, 0.5f, null);
 		Enemy(body, 1, null, false).hitable = false;
 		return root.GetComponent<Electric>();
@@ -435,7 +427,7 @@ static class EnemyKinds
 	// A hidden patch of terrain that fades out and lets the player through when revealed.
 	public static AreaEntity Hidden(GameObject parent, float x, float y)
 	{
-		GameObject go = At("HiddenArea", parent, x, y, typeof(Ferr2DT_PathTerrain), typeof(MeshRenderer), typeof(PolygonCollider2D), typeof(AreaEntity));
+		GameObject go = Add("HiddenArea", parent, x, y, typeof(Ferr2DT_PathTerrain), typeof(MeshRenderer), typeof(PolygonCollider2D), typeof(AreaEntity));
 		go.layer = LayerMask.NameToLayer("Terrain");
 		go.GetComponent<MeshRenderer>().material = new Material { name = "Hidden" };
 		return go.GetComponent<AreaEntity>();
@@ -448,7 +440,7 @@ static class EnemyKinds
 		sign.AddComponent<PushEntity>().force = 2;
 		GameObject bush = Body("Bush", parent, x + 1.5f, y, 0.5f, null);
 		bush.AddComponent<ShakeEntity>();
-		At("leaves", bush, 0, 0, typeof(SpriteRenderer));
+		Add("leaves", bush, 0, 0, typeof(SpriteRenderer));
 		GameObject crate = Body("Crate", parent, x, y - 1.5f, 0.5f, null);
 		crate.AddComponent<Destructible2D.D2dDestructible>();
 		crate.AddComponent<BreakableEntity>();
@@ -460,7 +452,7 @@ static class EnemyKinds
 	// A block that knocks a head back and pushes back whatever hits it.
 	public static RepulseEntity Boulder(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Boulder", parent, x, y, typeof(Creature));
+		GameObject root = Add("Boulder", parent, x, y, typeof(Creature));
 		GameObject body = Body("BoulderBody", root, 0, 0, 0.7f, "idle");
 		Enemy(body, 3, a).OnDead.Add(On(root.GetComponent<Creature>(), "Dead"));
 		RepulseEntity r = body.AddComponent<RepulseEntity>();
@@ -473,7 +465,7 @@ static class EnemyKinds
 	// A beetle whose shell faces down: hits from above stun it, hits from below are blocked.
 	public static AcceptDamageInDirection Beetle(GameObject parent, float x, float y, Assets a)
 	{
-		GameObject root = At("Beetle", parent, x, y, typeof(Creature));
+		GameObject root = Add("Beetle", parent, x, y, typeof(Creature));
 		GameObject body = Body("BeetleBody", root, 0, 0, 0.7f, "idle");
 		body.AddComponent<Face>().faceAxis = AxisDirection.UP;
 		Enemy(body, 2, a).OnDead.Add(On(root.GetComponent<Creature>(), "Dead"));
@@ -484,12 +476,12 @@ static class EnemyKinds
 	// bee event whenever their count changes, and the king leaves once none is left.
 	public static BeeKing BeeKing(GameObject parent, float x, float y, Assets a)
 	{
-		BeeKing king = At("BeeKing", parent, x, y, typeof(BeeKing)).GetComponent<BeeKing>();
+		BeeKing king = Add("BeeKing", parent, x, y, typeof(BeeKing)).GetComponent<BeeKing>();
 		Enemy(Body("KingBody", king.gameObject, 0, 1.5f, 1, "idle"), 1, null, false).hitable = false;
-		GameObject small = At("SmallBee", At("Flying", king.gameObject, 0, 0), 0, 0);
+		GameObject small = Add("SmallBee", Add("Flying", king.gameObject, 0, 0), 0, 0);
 		Bee first = Bee(small, -2, -1, a, "SmallBee", 5, 1);
 		Bee(small, 2, -1, a, "SmallBee", 5, 1);
-		GameObject nest = At("Nest", king.gameObject, 0, 0, typeof(BoxCollider2D), typeof(AreaCounter), typeof(GameEventDispatcher));
+		GameObject nest = Add("Nest", king.gameObject, 0, 0, typeof(BoxCollider2D), typeof(AreaCounter), typeof(GameEventDispatcher));
 		nest.GetComponent<BoxCollider2D>().isTrigger = true;
 		nest.layer = LayerMask.NameToLayer("Wall");
 		nest.GetComponent<BoxCollider2D>().size = new Vector2(12, 10);

@@ -12,8 +12,8 @@ static class LoopPrefabs
 		Engine.RegisterPrefab("Prefabs/Entity/MiniGame/MiniGame_Boss", Boss);
 		Engine.RegisterPrefab("Prefabs/Entity/MiniGame/MiniGame_StageOne", StageOne);
 		Engine.RegisterPrefab("Prefabs/Entity/Skate02", () => Skate("Skate02", null).gameObject);
-		Engine.RegisterPrefab("Prefabs/Entity/Sign", () => Marker("Sign"));
-		Engine.RegisterPrefab("Prefabs/Entity/Cave", () => Marker("Cave"));
+		Engine.RegisterPrefab("Prefabs/Entity/Sign", () => B.Go("Sign", null));
+		Engine.RegisterPrefab("Prefabs/Entity/Cave", () => B.Go("Cave", null));
 		Engine.RegisterPrefab("Prefabs/Entity/Record", Record);
 	}
 
@@ -85,7 +85,6 @@ static class LoopPrefabs
 		GameObject g = p.gameObject;
 		p.banner = Skeleton(g, "idle", true);
 		p.banner.name = "banner";
-		B.Text("scoreTitle", g, "MENU_LOOP");
 		p.scoreValue = B.Text("scoreValue", g);
 		p.bestScoreValue = B.Text("bestScoreValue", g);
 		p.rankValue = B.Text("rankValue", g);
@@ -112,7 +111,7 @@ static class LoopPrefabs
 		body.freezeRotation = true;
 		root.GetComponent<CircleCollider2D>().radius = 1.2f;
 		root.GetComponent<CircleCollider2D>().isTrigger = true;
-		EnemyEntity e = Enemy(root, 1);
+		Enemy(root, 1);
 		root.GetComponent<Boss>().stageTwo = true;
 		Skeleton(root, "idle");
 		root.AddComponent<Bee>();
@@ -132,7 +131,7 @@ static class LoopPrefabs
 		return root;
 	}
 
-	static EnemyEntity Enemy(GameObject root, int damage)
+	static void Enemy(GameObject root, int damage)
 	{
 		EnemyEntity e = root.AddComponent<EnemyEntity>();
 		e.damage = damage;
@@ -143,7 +142,6 @@ static class LoopPrefabs
 		Boss boss = root.AddComponent<Boss>();
 		boss.isDLC = true;
 		boss.alwaysShow = true;
-		return e;
 	}
 
 	// A skateboard: the board body carries the sticker the locked head holds while it rides its path.
@@ -167,13 +165,6 @@ static class LoopPrefabs
 		car.SE_end_skate = "Play_Skate_End";
 		car.SE_lp_end_skate = "Play_Skate_LP_End";
 		return car;
-	}
-
-	static GameObject Marker(string name)
-	{
-		GameObject root = B.Go(name, null);
-		B.Go("Art", root, typeof(SpriteRenderer));
-		return root;
 	}
 
 	static GameObject Record()

@@ -85,7 +85,7 @@ static class Segments
 			fly.bonus = false;
 			FlyingFood path = fly.gameObject.AddComponent<FlyingFood>();
 			path.path = b.Path(fly.gameObject, 3, new Vector2(-3, 1.4f), new Vector2(3, 1.4f), new Vector2(3, -1.4f), new Vector2(-3, -1.4f));
-			GroupFood magnet = b.Group("MagnetFood", 0, 6, FoodType.Both, SegmentBuilder.Ring(3, 0.8f, 90));
+			GroupFood magnet = b.Group("MagnetFood", 0, 6, FoodType.Both, SegmentBuilder.Ring(3, 0.8f));
 			magnet.magnet = true;
 			magnet.bonus = false;
 			foreach (int x in SegmentBuilder.Sides) b.FoodBag("FoodBag", x * 4.7f, -0.4f, "Prefabs/Food/Drop");
@@ -106,7 +106,7 @@ static class Segments
 		Register("Thorns", 8, b => Thorns(b, false));
 		Register("Brambles", 8, b => Thorns(b, true));
 		Register("Exit", 4, b => { });
-		Engine.RegisterPrefab("Prefabs/Food/Drop", () => SegmentBuilder.Group(null, "DropFood", 0, 0, FoodType.Both, SegmentBuilder.Ring(3, 0.6f, 90)).gameObject);
+		Engine.RegisterPrefab("Prefabs/Food/Drop", () => SegmentBuilder.Group(null, "DropFood", 0, 0, FoodType.Both, SegmentBuilder.Ring(3, 0.6f)).gameObject);
 	}
 
 	static void Thorns(SegmentBuilder b, bool star)
@@ -176,13 +176,13 @@ class SegmentBuilder
 		return go;
 	}
 
-	// n points on a circle of radius r, the first at the given angle (degrees).
-	public static Vector2[] Ring(int n, float r, float degrees = 0)
+	// n points on a circle of radius r, the first at the top.
+	public static Vector2[] Ring(int n, float r)
 	{
 		var at = new Vector2[n];
 		for (int i = 0; i < n; i++)
 		{
-			float a = (degrees + 360f * i / n) * Mathf.Deg2Rad;
+			float a = (90 + 360f * i / n) * Mathf.Deg2Rad;
 			at[i] = new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * r;
 		}
 		return at;

@@ -45,7 +45,6 @@ static class SystemUI
 		p.maskBar = B.Image("maskBar", p.bgBar.gameObject);
 		p.fullBar = B.Image("fullBar", p.bgBar.gameObject).gameObject;
 		p.versionLabel = B.Text("versionLabel", g);
-		p.tapTutorial = B.Rect("tapTutorial", g);
 		p.iconRoot = B.Rect("energyIcon", g, -230, -600).gameObject;
 		p.normalIcon = B.Image("normalIcon", p.iconRoot);
 		p.exhastIcon = B.Image("exhaustIcon", p.iconRoot);
@@ -53,7 +52,6 @@ static class SystemUI
 		p.bgExhastColor = new Color(0.5f, 0.5f, 0.5f);
 		p.barFullBatteryColor = new Color(0.3f, 0.9f, 0.3f);
 		p.barLowBatteryColor = Color.red;
-		p.boostColor = new Color(1f, 0.9f, 0.2f);
 	}
 
 	// The food count, the hearts and the tired warning.
@@ -94,7 +92,6 @@ static class SystemUI
 	{
 		CompletePanel p = B.UI<CompletePanel>("CompletePanel", root);
 		GameObject g = p.gameObject;
-		B.Text("title", g, "COMPLETE_TITLE");
 		p.foodValue = B.Text("foodValue", g);
 		p.timeValue = B.Text("timeValue", g);
 		p.scoreValue = B.Text("scoreValue", g);
@@ -150,7 +147,6 @@ static class SystemUI
 	{
 		WinPanel p = B.UI<WinPanel>("WinPanel", root);
 		GameObject g = p.gameObject;
-		B.Text("title", g, "WIN_TITLE");
 		p.totalValue = B.Text("totalValue", g);
 		p.bestValue = B.Text("bestValue", g);
 		p.timeValue = B.Text("timeValue", g);

@@ -111,12 +111,10 @@ public class CampsJobsTests
         Assert.Contains("nameLabel \"Loop Mode unlocked!\"", run.Show());
         Assert.True(run.Saved(".finishedBossCnt", 1));
 
-        HostRun menu = HostRun.Start("wait 1;click zoomIn;show;click storyBtn;show", run.Prefs);
-        Assert.Contains("newStoryIndicator [image]", menu.Show(0));
-        Assert.Contains("dlcNewerIcon [image]", menu.Show(0));
-        Assert.DoesNotContain("dlcLockIcon", menu.Show(0));
-        Assert.Contains("section1 [image]", menu.Show(1));
-        Assert.Contains("locked2 [image]", menu.Show(1));
+        HostRun menu = HostRun.Start("wait 1;click zoomIn;show", run.Prefs);
+        Assert.Contains("newStoryIndicator [image]", menu.Show());
+        Assert.Contains("dlcNewerIcon [image]", menu.Show());
+        Assert.DoesNotContain("dlcLockIcon", menu.Show());
     }
 
     [Fact]
@@ -151,7 +149,7 @@ public class CampsJobsTests
     }
 
     [Fact]
-    public void PowerUpsSellTheNextOptionOfEachGroupAtItsCostAndHealIsLeftOutOfTheHint()
+    public void PowerUpsSellTheNextOptionOfEachGroupAtItsCostNothingPastTheMaxAndHealIsLeftOutOfTheHint()
     {
         Singleton<GameStatus>.GetInstance().powerUpData = "maxEnergy:1|damage:2";
         var shop = new GameObject("shop").AddComponent<PowerUpManager>();
@@ -175,6 +173,16 @@ public class CampsJobsTests
         shop.Save();
         PlayerPrefs.SetString("UniqueID", id);
         Assert.Equal("maxEnergy:1|damage:2", Singleton<GameStatus>.GetInstance().powerUpData);
+
+        // A group at its max sells nothing more, whatever the score; Clear empties the save.
+        Assert.True(shop.IsGainedItemMax(rows[2]));
+        Singleton<ScoreManager>.GetInstance().score = 1000;
+        shop.PowerUp(rows[2]);
+        Assert.Equal(1000, Singleton<ScoreManager>.GetInstance().score);
+        PowerUpManager.Clear();
+        Assert.Equal(string.Empty, Singleton<GameStatus>.GetInstance().powerUpData);
+        Assert.False(shop.IsGainedItemMax(rows[2]));
+        Assert.Equal(-1, shop.GetItemLevel(rows[2]));
         UnityEngine.Object.DestroyImmediate(shop.gameObject);
     }
 

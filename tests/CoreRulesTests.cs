@@ -103,19 +103,4 @@ public class CoreRulesTests
         Assert.Equal(0, reloaded.enemyKilled);
         Assert.Equal(1, reloaded.loopMode);
     }
-
-    [Fact]
-    public void MonoSingletonInitRunsInAwakeAndIsNullWhenAbsent()
-    {
-        Assert.Null(MonoSingleton<HUDRoot>.GetInstance());
-
-        var go = new GameObject("hurt");
-        go.AddComponent<UnityEngine.UI.Image>();
-        var panel = go.AddComponent<HurtPanel>();
-        Assert.Same(panel, MonoSingleton<HurtPanel>.GetInstance());
-        Assert.False(go.activeSelf);
-
-        Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.PlayerHurt);
-        Assert.True(go.activeSelf);
-    }
 }

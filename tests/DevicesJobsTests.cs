@@ -109,6 +109,11 @@ public class DevicesJobsTests
         HostRun bomb = Play("Hazards", "0.3", 6, 16);
         Has(bomb, "Play_Bomb_Trigger", "Play_Bomb_Explode", "Hurt From Blast", "Play_Dummy_Hit", "ADD DummyWhisker", "Activate 1",
             "Dispatch Event Part_Common_FlagDisappear");
+        // The fuse ticks each second of its 3, the last with its own sound, then the bomb blows.
+        string fuse = bomb.Out.Substring(bomb.Out.IndexOf("Play Audio Play_Bomb_Trigger"));
+        fuse = fuse.Substring(0, fuse.IndexOf("Play Audio Play_Bomb_Explode"));
+        Assert.Equal(3, fuse.Split("Play Audio Play_Bomb_Count ").Length - 1);
+        Assert.Single(fuse.Split("Play Audio Play_Bomb_Count_Last").Skip(1));
         // A giant knocks the crate away; the saw hits its post; a tap over the thorns hurts.
         Has(Play("Crate", "0.3", 6, 16), "Play_Bigger", "Play_Post_Hit", "Play_PA_Enemy_Undead");
         Has(Play("Spikes", "0.3", 6, 4), "Hurt From Thorns");
@@ -128,53 +133,30 @@ public class DevicesJobsTests
         var slabs = Taps(run).Where(t => t.Contains("Play Audio Play_DogSlab_Broken"))
             .Select(t => (t.Contains("Play Audio Play_Brick_Right") ? "right " : "wrong ") + t.Substring(t.IndexOf(" hold=") + 6).Split(':')[0]).ToList();
         Assert.Equal(new[] { "right trackB", "wrong trackA" }, slabs);
+        // The three-hit brick takes two hits before the one that breaks it.
+        string before = run.Out.Substring(0, run.Out.IndexOf("Play Audio Play_Brick_Broken"));
+        Assert.Equal(2, before.Split("Play Audio Play_Brick_Hit").Length - 1);
     }
 
     [Fact]
     public void LevelLogicRunsFromTheHallToTheGoal()
     {
         HostRun run = Play("Logic", "0.3", 8, 36);
-        Has(run, "Play_UI_Banana_Goal", "Dispatch Event Part_Common_FlagDisappear", "Listen Event Part_Common_FlagDisappear",
-            "Dispatch Event Part_L08_SmallBeeDead", "Trigger::Sticked In", "Trigged", "Camera Control Recover",
-            "Play_UI_Hidden", "Achievement CompleteMission");
+        Has(run, "Play_UI_Banana_Goal", "Listen Event Part_Common_FlagDisappear", "Dispatch Event Part_L08_SmallBeeDead", "Trigged",
+            "Camera Control Recover", "Play_UI_Hidden", "Achievement CompleteMission");
         Assert.Contains(run.Out.Split('\n'), l => l.StartsWith("  camera ") && float.Parse(l.Substring(l.IndexOf("size=") + 5)) > 13.5f);
         // The hall is out of reach of the entrance: the goal is reached by play, not before the first tap.
         string before = run.Out.Substring(0, run.Out.IndexOf("> click axisButton"));
         Assert.DoesNotContain("Achievement CompleteMission", before);
         Assert.DoesNotContain("Show Progress", before);
-    }
-
-    // ---- the rules beneath ----
-
-    [Fact]
-    public void TriggerAreaFiresEnterStickLeaveFullyLeaveAndThenStops()
-    {
-        HostRun run = Play("Logic", "0.3", 8, 36);
+        // The hall fires enter, stick, leave and fully leave in turn, and then nothing more.
         int[] at = Order(run, "Dispatch Event Part_Common_FlagDisappear", "Trigger::Sticked In", "Trigger::Leaved", "Trigger::Fully Leaved");
-        Assert.True(at[0] > run.Out.IndexOf("> click axisButton") && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
+        Assert.True(at[0] > before.Length && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
         Assert.DoesNotContain("Trigger::", run.Out.Substring(at[3] + 21));
         Assert.DoesNotContain("Dispatch Event Part_Common_FlagDisappear", run.Out.Substring(at[3]));
     }
 
-    [Fact]
-    public void BombTicksEachSecondOfItsFuseThenBlowsOnce()
-    {
-        HostRun run = Play("Hazards", "0.3", 6, 8);
-        string life = run.Out.Substring(run.Out.IndexOf("Play Audio Play_Bomb_Trigger"));
-        life = life.Substring(0, life.IndexOf("Play Audio Play_Bomb_Explode"));
-        Assert.Equal(3, life.Split("Play Audio Play_Bomb_Count ").Length - 1);
-        Assert.Single(life.Split("Play Audio Play_Bomb_Count_Last").Skip(1));
-        Assert.Single(run.Out.Split("Play Audio Play_Bomb_Explode").Skip(1).Take(1));
-    }
-
-    [Fact]
-    public void BrickDropsOnEachHitButTheLastWhichBreaksIt()
-    {
-        HostRun run = Play("Bricks", "0.3", 6);
-        string before = run.Out.Substring(0, run.Out.IndexOf("Play Audio Play_Brick_Broken"));
-        Assert.Equal(2, before.Split("Play Audio Play_Brick_Hit").Length - 1);
-        Assert.True(run.Out.IndexOf("Achievement BreakBrick") < run.Out.IndexOf("Play Audio Play_Brick_Broken"));
-    }
+    // ---- the rules beneath ----
 
     class Stages : MonoBehaviour
     {

@@ -45,14 +45,13 @@ public class EnemiesJobsTests
     [Fact]
     public void EachKindDoesWhatItsCodeSetsOut()
     {
-        HostRun archers = Run("Archers", "wait 6");
-        Assert.Contains("Bear Prepare", archers.Out);
-        Assert.Contains("Bear Fire", archers.Out);
-        Assert.Contains("Bear Idle 1", archers.Out);
-        Assert.Contains("PostEvent Play_Turret_Fire", archers.Out);
-        // A head knocks an arrow back into the balloon: it pops, and the bear is hurt, drops and is gone.
+        // The bear and the turret shoot; a head knocks an arrow back into the balloon: it pops, and the bear is hurt, drops and is gone.
         HostRun popped = Run("Archers", "wait 1.6;click axisButton;wait 0.4;click axisButton;wait 0.4;click axisButton;wait 1;click axisButton;wait 1.2;"
             + "click axisButton;wait 0.8;click axisButton;wait 1.1;click axisButton;wait 0.5;click axisButton;wait 0.7;click axisButton;wait 0.9;click axisButton;wait 3;show");
+        Assert.Contains("Bear Prepare", popped.Out);
+        Assert.Contains("Bear Fire", popped.Out);
+        Assert.Contains("Bear Idle 1", popped.Out);
+        Assert.Contains("PostEvent Play_Turret_Fire", popped.Out);
         Assert.Contains("PostEvent Play_Arrow_Repulse", popped.Out);
         Assert.Contains("Bear Hurt 1", popped.Out);
         Assert.Contains("Bear Droped", popped.Out);
@@ -64,14 +63,13 @@ public class EnemiesJobsTests
         Assert.Equal(1, Count(frog.Out, "PostEvent Play_Bomb_Explode"));
         Assert.Contains("Achievement KillFrog (Achievement) Progressed", frog.Out);
 
-        HostRun critters = Run("Critters", "wait 6");
-        Assert.Contains("PostEvent Play_Rat_Rnd", critters.Out);
-
         HostRun moles = Run("Moles", "wait 9");
         Assert.True(Count(moles.Out, "PostEvent Play_Mole_Show") >= 2);
 
-        // The flyer passing the entrance is hit, stands stunned, then goes on from where it was knocked to.
+        // The rat runs from the heads; the flyer passing the entrance is hit, stands stunned, then goes on from where it
+        // was knocked to.
         HostRun flyer = Run("Critters", "wait 0.5;wait 0.6;click axisButton;show;wait 0.5;show;wait 0.7;show;wait 1;show");
+        Assert.Contains("PostEvent Play_Rat_Rnd", flyer.Out);
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(0));
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(2));
         Assert.DoesNotContain("at (1.0,-2.2)", flyer.Show(3));

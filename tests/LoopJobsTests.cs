@@ -80,21 +80,21 @@ public class LoopJobsTests
     [Fact]
     public void TheBossClosesInWhileThePlayerIsSlowRushesAtTheLastStageAndARideDrivesItBack()
     {
-        HostRun slow = HostRun.Start(ToLoop + "show;wait 2;show;" + string.Concat(Enumerable.Repeat("wait 0.05;show;", 160)), HostRun.Returning);
+        HostRun slow = HostRun.Start(ToLoop + "show;wait 2;show;" + string.Concat(Enumerable.Repeat("wait 0.25;show;", 32)), HostRun.Returning);
         int far = Num(slow.Show(0), "label \"(\\d+)m\"");
         Assert.True(Num(slow.Show(1), "label \"(\\d+)m\"") < far);
         Assert.Contains("bossB [image]", slow.Show(0));
         // The boss comes up from below the view and closes in on the heads; it hurts when it touches one
-        // (under 3: its 1.2 and a head's 0.5, half the chain's 1.4, a show's step).
+        // (under 3.5: its 1.2 and a head's 0.5, half the chain's 1.4, a show's step).
         int hurt = slow.Out.IndexOf("Hurt From MiniGame_Boss");
         Assert.True(hurt > 0);
         string[] chase = slow.Out.Substring(0, hurt).Split("> show\n").Where(b => b.Contains("enemy MiniGame_Boss")).ToArray();
-        Assert.True(chase.Length > 20);
+        Assert.True(chase.Length > 8);
         float[] view = At(chase[0], @"camera pos=\([-\d.]+,([-\d.]+)\) size=([\d.]+)");
         Assert.True(BossAt(chase[0])[1] < view[0] - view[1]);
         Assert.True(BossToPlayer(chase[0]) > 12);
-        for (int i = 10; i < chase.Length; i += 10) Assert.True(BossToPlayer(chase[i]) < BossToPlayer(chase[i - 10]));
-        Assert.True(BossToPlayer(chase[^1]) < 3);
+        for (int i = 1; i < chase.Length; i++) Assert.True(BossToPlayer(chase[i]) < BossToPlayer(chase[i - 1]));
+        Assert.True(BossToPlayer(chase[^1]) < 3.5f);
 
         HostRun ride = HostRun.Start(ToLoop + Swipe + "wait 8;show", HostRun.Returning);
         Assert.Contains("Change Boss to Low Speed", ride.Out);

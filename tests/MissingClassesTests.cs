@@ -46,22 +46,4 @@ public class MissingClassesTests
         Assert.Equal(0, LineUtils.GetIntersection(new Vector2(0, 0), new Vector2(2, 0), new Vector2(0, 1), new Vector2(2, 1), ref p));
         Assert.Equal(0, LineUtils.GetIntersection(new Vector2(0, 0), new Vector2(1, 1), new Vector2(0, 4), new Vector2(4, 0), ref p));
     }
-
-    [Fact]
-    public void PowerUpManagerSellsNothingPastTheMaxAndClearEmptiesTheSave()
-    {
-        Singleton<GameStatus>.GetInstance().powerUpData = "damage:2";
-        var shop = new GameObject("shop").AddComponent<PowerUpManager>();
-        PowerUpItem damage = shop.GetCurrentShopingItems().Find(i => i.group == "damage");
-        Assert.True(shop.IsGainedItemMax(damage));
-        Assert.Equal(1, shop.GetItemLevel(damage));
-        Singleton<ScoreManager>.GetInstance().score = 1000;
-        shop.PowerUp(damage);
-        Assert.Equal(1000, Singleton<ScoreManager>.GetInstance().score);
-
-        PowerUpManager.Clear();
-        Assert.Equal(string.Empty, Singleton<GameStatus>.GetInstance().powerUpData);
-        Assert.False(shop.IsGainedItemMax(damage));
-        Assert.Equal(-1, shop.GetItemLevel(damage));
-    }
 }

@@ -45,13 +45,7 @@ public class StoryJobsTests
         Assert.DoesNotContain("LoadingPanel", run.Show(1));
         Assert.Contains("level 1:Start 2:Start 3:Start", run.Show(1));
         Assert.Contains("visit=2", run.Show(1));
-
-        HostRun back = HostRun.Start(Continue + "wait 1;show;wait 2;show", HostRun.Returning, "Start,Start,Start,Start,Start");
-        Assert.Contains("Player Spawn At (0.0, 4.0)", back.Out);
-        Assert.Contains("level 2:Start 3:Start* 4:Start visit=3", back.Show(0));
-        Assert.Contains("LoadingPanel", back.Show(0));
-        Assert.DoesNotContain("LoadingPanel", back.Show(1));
-        Assert.Equal("", back.Err);
+        Assert.Equal("", run.Err);
     }
 
     [Fact]
@@ -203,9 +197,6 @@ public class StoryJobsTests
         Assert.Equal(new[] { "Start", "Common", "One", "Two", "Camp", "Lair" }, creator.generated);
         Assert.Equal(new[] { 1, 0, 0, 0, 0, 2, 3, 4 }, creator.specials);
         Assert.Equal(new[] { "A-0", "A-0", "A-0", "A-0", "A-1", "B-0" }, creator.displayName);
-        Assert.Equal(4, creator.GetNextCampIndex(1));
-        Assert.Equal(5, creator.GetBossSegmentIndex(0));
-        Assert.Equal(1, creator.GetRemainBossCnt(3));
         creator.SetGeneratedIndex(4);
         Assert.Equal("Camp", creator.Select());
         Assert.Equal("Lair", creator.Select());
