@@ -106,6 +106,8 @@ static class Segments
 		Register("Thorns", 8, b => Thorns(b, false));
 		Register("Brambles", 8, b => Thorns(b, true));
 		Register("Exit", 4, b => { });
+		// A bare stretch: an empty entry in its links and no "Objs" child.
+		Register("Bare", 4, b => { b.Segment.links.Add(null); b.Objs.name = "Props"; });
 		Engine.RegisterPrefab("Prefabs/Food/Drop", () => SegmentBuilder.Group(null, "DropFood", 0, 0, FoodType.Both, SegmentBuilder.Ring(3, 0.6f)).gameObject);
 	}
 

@@ -144,28 +144,28 @@ public class ProcedureSegment : MonoBehaviour {
 		// creatures and spawns are cleared, doors are flipped and areas are revealed at once.
 		if(seq < ProcedureManager.GetInstance().GetCurrentVisitedIndex()) {
 
-			Food[] foods = entityRoot.gameObject.GetComponentsInChildren<Food>();
+			Food[] foods = entityRoot ? entityRoot.gameObject.GetComponentsInChildren<Food>() : null;
 			if(foods != null) {
 				for(int i = 0; i < foods.Length; i++) {
 					foods[i].gameObject.SetActive(false);
 				}
 			}
 
-			Door[] doors = entityRoot.gameObject.GetComponentsInChildren<Door>();
+			Door[] doors = entityRoot ? entityRoot.gameObject.GetComponentsInChildren<Door>() : null;
 			if(doors != null) {
 				for(int i = 0; i < doors.Length; i++) {
 					doors[i].ChangeToOpposide();
 				}
 			}
 
-			Spawner[] spawners = entityRoot.gameObject.GetComponentsInChildren<Spawner>();
+			Spawner[] spawners = entityRoot ? entityRoot.gameObject.GetComponentsInChildren<Spawner>() : null;
 			if(spawners != null) {
 				for(int i = 0; i < spawners.Length; i++) {
 					spawners[i].maxExistCount = 0;
 				}
 			}
 	
-			Creature[] creatures = entityRoot.gameObject.GetComponentsInChildren<Creature>();
+			Creature[] creatures = entityRoot ? entityRoot.gameObject.GetComponentsInChildren<Creature>() : null;
 			if(creatures != null) {
 				for(int i = 0; i < creatures.Length; i++) {
 					Car car = creatures[i].GetComponentInParent<Car>();
@@ -229,7 +229,10 @@ public class ProcedureSegment : MonoBehaviour {
 		delta.z = 0;
 		transform.position += delta;
 		if(links != null) {
+			int alive = 0;
 			for(int i = 0; i < links.Count; i++) {
+				if(links[i] == null) continue;
+				alive++;
 				Vector3 linkPos = Vector3.zero;
 				if(links[i].type == TerrainLinkType.EnterLeft) {
 					linkPos = ProcedureManager.GetInstance().GetLeftLinkPosition();
@@ -253,12 +256,13 @@ public class ProcedureSegment : MonoBehaviour {
 			}
 			// Segments with fewer than four links clear the stored positions, so a later segment
 			// cannot snap to links from an older one.
-			if(links.Count < 4) {
+			if(alive < 4) {
 				ProcedureManager.GetInstance().SetLeftLinkPosition(Vector3.zero);
 				ProcedureManager.GetInstance().SetRightLinkPosition(Vector3.zero);
 			}
 
 			for(int i = 0; i < links.Count; i++) {
+				if(links[i] == null) continue;
 				if(links[i].type == TerrainLinkType.ExitLeft) {
 					ProcedureManager.GetInstance().SetLeftLinkPosition(links[i].transform.position);
 				}
@@ -271,12 +275,13 @@ public class ProcedureSegment : MonoBehaviour {
 
 				Vector3 center = Vector3.zero;
 				for(int i = 0; i < links.Count; i++) {
+						if(links[i] == null) continue;
 						center += links[i].transform.position;
 				}
 				// With zero or one link the method returns without moving the entities.
-				if(links.Count == 0 || links.Count == 1) return;
+				if(alive == 0 || alive == 1) return;
 				center.z = 0;
-				center /= links.Count;
+				center /= alive;
 				entityRoot.transform.position = center + centerDelta;
 			}
 		}

@@ -168,6 +168,10 @@ public class StoryJobsTests
         Assert.Contains("Player Spawn At (0.0, 4.0)", next.Out);
         Assert.Contains("score=19 ", next.Show(1));
         Assert.Contains("level 1:Start 2:Start* 3:Start visit=2", next.Show(1));
+
+        HostRun bare = HostRun.Start(Continue + "wait 1;show", HostRun.Returning, "Start,Start,Bare,Start,Start");
+        Assert.Contains("level 2:Bare 3:Start* 4:Start visit=3", bare.Show());
+        Assert.Equal("", bare.Err);
     }
 
     // The rules beneath.
