@@ -571,7 +571,10 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
             MonoSingleton<TutorialManager>.GetInstance().UnSwitchAttackTutorial();
         }
 
-        MonoSingleton<TutorialManager>.GetInstance().EndTutorial();
+        if (MonoSingleton<TutorialManager>.GetInstance() != null)
+        {
+            MonoSingleton<TutorialManager>.GetInstance().EndTutorial();
+        }
 
         MonoSingleton<Player>.GetInstance().Save();
     }
