@@ -103,9 +103,12 @@ public class GameEventSystem : Singleton<GameEventSystem> {
         // Events with no registered listeners are ignored.
         if (listenerMap.ContainsKey(evt.type)) {
             // Count is read again on every pass, so a listener added during dispatch is also
-            // called, and a removal during dispatch can make the next listener be skipped.
+            // called. When the entry at i is no longer the listener just called, one at or before
+            // it was removed, so i is taken again and the next listener is not skipped.
             for (int i = 0; i < listenerMap[evt.type].Count; i++) {
-                listenerMap[evt.type][i].Invoke(evt);
+                Action<GameEvent> listener = listenerMap[evt.type][i];
+                listener.Invoke(evt);
+                if (i >= listenerMap[evt.type].Count || listenerMap[evt.type][i] != listener) i--;
             }
         }
     }

@@ -56,8 +56,14 @@ public class CoreRulesTests
         events.RemoveEventListener(SystemEventType.PauseGame, b);
         events.DispatchEvent(SystemEventType.PauseGame);
         events.DispatchEvent(GameEventType.Part_L08_SmallBeeDead);
+        System.Action<GameEvent> once = null;
+        once = e => { calls.Add("once"); events.RemoveEventListener(SystemEventType.ResumeGame, once); };
+        events.AddEventListener(SystemEventType.ResumeGame, once);
+        events.AddEventListener(SystemEventType.ResumeGame, b);
+        events.DispatchEvent(SystemEventType.ResumeGame);
+        events.DispatchEvent(SystemEventType.ResumeGame);
 
-        Assert.Equal(new[] { "b", "a", "a" }, calls);
+        Assert.Equal(new[] { "b", "a", "a", "once", "b", "b" }, calls);
     }
 
     [Fact]
