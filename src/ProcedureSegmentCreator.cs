@@ -46,7 +46,8 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 					GameObject gameObj = new GameObject("ProcedureSegmentParts-Temp");
 					ProcedureSegmentParts parts = gameObj.AddComponent<ProcedureSegmentParts>();
 					parts.chaperName = data[i].chaperName;
-					parts.AddPart(data[i].segments[j].name, data[i].segments[j].probability);
+					parts.distance = data[i].distance;
+					parts.segments.Add(data[i].segments[j]);
 					tmpData.Add(parts);
 					parts.enabled = false;
 					gameObj.SetActive(false);
@@ -146,7 +147,8 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 
 	/// <summary>
 	/// Generates up to s more segments and stops early once the sequence runs out. Every call then
-	/// appends an end tag 4, even if nothing was generated.
+	/// moves the end tag 4 to the end, even if nothing was generated, so specials stays one ahead
+	/// of generated.
 	/// </summary>
 	public void ExtentSequenceBy(int s) {
 		if(!looped) {
@@ -159,6 +161,7 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 			// 0 on each new chapter.
 			displayName.Add(chapter + "-" + camp);
 		}
+		specials.Remove(4);
 		specials.Add(4);
 		}
 	}

@@ -227,6 +227,7 @@ public class CampsJobsTests
             parts.AddPart(name, 100);
             parts.segments[0].includeBoss = name == "Lair";
             parts.segments[0].includeCamp = name == "Camp";
+            parts.runAsSequence = name != "Start";
             data.sequence.Add(parts);
         }
         var creator = Singleton<ProcedureSegmentCreator>.GetInstance();
@@ -238,7 +239,9 @@ public class CampsJobsTests
         Assert.Equal(2, creator.GetNextCampIndex(0));
         Assert.Equal(2, creator.GetNextCampIndex(2));
         creator.SetSequenceList(new List<GameObject> { data.gameObject });
+        creator.ExtentSequenceBy(2);
         creator.ExtentSequenceBy(100);
         Assert.Equal(new[] { "1-0", "1-0", "1-1", "1-1", "1-1" }, creator.displayName);
+        Assert.Equal(new[] { 1, 3, 4, -1 }, new[] { 0, 1, 2, 3 }.Select(creator.GetBossSegmentIndex));
     }
 }
