@@ -7,12 +7,12 @@ public class GameObjectPool : Singleton<GameObjectPool>
 	private Dictionary<int, List<GameObject>> unused = new Dictionary<int, List<GameObject>>();
 
 	/// <summary>
-	/// Returns a pooled inactive object when one exists, oldest first; otherwise it clones obj with
-	/// its parent and transform.
+	/// Returns a pooled inactive object of obj when one exists, oldest first; otherwise it clones obj
+	/// with its parent and transform. Each prefab has its own lists.
 	/// </summary>
 	public GameObject Use(GameObject obj)
 	{
-		int hashIdx = obj.GetType().GetHashCode();
+		int hashIdx = obj.GetHashCode();
 		GameObject go = null;
 		if (!unused.ContainsKey(hashIdx))
 		{
@@ -44,12 +44,15 @@ public class GameObjectPool : Singleton<GameObjectPool>
 	}
 
 	/// <summary>
-	/// Deactivates and unparents obj. It only joins the free list once Use has created the lists
-	/// for its key.
+	/// Deactivates and unparents obj, and puts it on the free list of the prefab Use made it for.
 	/// </summary>
 	public void Reclaim(GameObject obj)
 	{
-		int hashIdx = obj.GetType().GetHashCode();
+		int hashIdx = 0;
+		foreach (KeyValuePair<int, List<GameObject>> pair in used)
+		{
+			if (pair.Value.Contains(obj)) hashIdx = pair.Key;
+		}
 		obj.SetActive(false);
 		obj.transform.parent = null;
 		if (used.ContainsKey(hashIdx))
