@@ -745,13 +745,12 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
                     if (ps.path != null && looped)
                         MonoSingleton<MiniGameManager>.GetInstance().AddPathAtTop(ps.path);
 
-                    // OnSegmentCreated runs before the segment is added to the list. EnterSegment
-                    // then walks only the segments created earlier, plus this one once it is in
-                    // the list.
+                    // The segment is in the list before OnSegmentCreated, so EnterSegment finds
+                    // it there when the player spawns in it.
+                    segments.Add(ps);
                     OnSegmentCreated(ps);
 
                     generatedIndex++;
-                    segments.Add(ps);
 
                     if (ps.exit && ps.enter)
                     {
