@@ -176,6 +176,8 @@ static class Program
 			if (tg != null) sb.Append(tg.isOn ? " [toggle on]" : " [toggle off]");
 			else if (press) sb.Append(sel != null && !sel.interactable ? " [button off]" : " [button]");
 			else if (sb.Length == 0 && go.GetComponent<Text>() == null && go.GetComponent<Graphic>() != null) sb.Append(" [image]");
+			Spine.Unity.SkeletonAnimation skeleton = go.GetComponent<Spine.Unity.SkeletonAnimation>();
+			if (skeleton != null && skeleton.AnimationState.GetCurrent(0) != null) sb.Append(" [" + skeleton.AnimationState.GetCurrent(0).animation.name + "]");
 			foreach (Text t in press ? go.GetComponentsInChildren<Text>() : go.GetComponents<Text>())
 				if (done.Add(t) && !string.IsNullOrEmpty(t.text)) sb.Append(Quote(t.text));
 			if (sb.Length > 0) Console.WriteLine("  " + go.name + sb);

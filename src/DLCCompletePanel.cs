@@ -88,8 +88,8 @@ public class DLCCompletePanel : Panel<DLCCompletePanel> {
     public override void Show() {
         base.Show();
         banner.gameObject.SetActive(true);
-        banner.AnimationState.GetCurrent(0).Complete += OnIdle;
         banner.AnimationState.SetAnimation(0, "in", false);
+        banner.AnimationState.GetCurrent(0).Complete += OnIdle;
         rankPlus.gameObject.SetActive(false);
         // Positions are zero-based and the label is one-based, e.g. position 0 shows "1".
         rankValue.text = (Singleton<LoginManager>.GetInstance().DLC_LastPosition + 1).ToString();

@@ -122,6 +122,11 @@ public class LoopJobsTests
         Assert.Contains("LaunchPanel [LaunchPanel]", run.Show(2));
         Assert.Contains(".dlcLastScore", run.Prefs);
         Assert.True(run.Saved(".playerVisitIndex", 3));
+
+        // The banner's intro gives way to its idle loop; Continue closes the screen before the next run.
+        HostRun again = HostRun.Start(ToLoop + "wait 14;click tapButton;wait 2.5;show;click continueBtn", HostRun.Returning);
+        Assert.Contains("banner [idle]", again.Show(0));
+        Assert.Contains("> click continueBtn\n[Wwise] PostEvent Play_UI_Shop_Close", again.Out);
     }
 
     [Fact]
