@@ -119,7 +119,7 @@ public class DLCCompletePanel : Panel<DLCCompletePanel> {
         } else {
             rankPlus.gameObject.SetActive(false);
         }
-        // animated latches, so the count-up tween and its sound start only once.
+        // animated latches, so the count-up tween and its sound start only once a showing.
         if(!animated && Singleton<LoginManager>.GetInstance().DLC_Position
             < Singleton<LoginManager>.GetInstance().DLC_LastPosition) {
             animated = true;
@@ -142,11 +142,12 @@ public class DLCCompletePanel : Panel<DLCCompletePanel> {
     }
 
     /// <summary>
-    /// Clears the new-record flag for the next showing and ends the count-up sound if the tween had
-    /// not finished.
+    /// Clears the new-record flag and the count-up latch for the next showing and ends the count-up
+    /// sound if the tween had not finished.
     /// </summary>
     public override void Hide() {
         markedNew = false;
+        animated = false;
         if(!scoreAnimated) {
             MonoSingleton<SoundManager>.GetInstance().PlaySound("Play_UI_Score_End", false, gameObject);
         }
