@@ -3,8 +3,8 @@ using UnityEngine;
 public class MissionComplete_LessThirtyDeath : Achievement {
 	public override void Progress(GameObject from)
 	{
-		// Progresses only when the death count is 35 or more.
-		if (Singleton<GameStatus>.GetInstance ().playerDeadTimes >= 35) {
+		// Progresses only while the death count stays below thirty.
+		if (Singleton<GameStatus>.GetInstance ().playerDeadTimes < 30) {
 			progress++;
 			progress = Mathf.Min (progress, complete);
 		}

@@ -196,10 +196,14 @@ public class CampsJobsTests
             kills.id = 1; kills.listenOn = AchievementEvent.KillEnemy; kills.complete = 3;
             var careful = new GameObject("Careful").AddComponent<MissionComplete_LessThanTenDeath>();
             careful.id = 2; careful.listenOn = AchievementEvent.CompleteMission;
+            var fewDeaths = new GameObject("FewDeaths").AddComponent<MissionComplete_LessThirtyDeath>();
+            fewDeaths.id = 3; fewDeaths.listenOn = AchievementEvent.CompleteMission;
             kills.transform.SetParent(group.transform, false);
             careful.transform.SetParent(group.transform, false);
+            fewDeaths.transform.SetParent(group.transform, false);
             group.achievements.Add(kills);
             group.achievements.Add(careful);
+            group.achievements.Add(fewDeaths);
             return group.gameObject;
         });
         Singleton<GameStatus>.GetInstance().achievementData = "1:1";
@@ -210,9 +214,10 @@ public class CampsJobsTests
         achievements.TriggerEvent(AchievementEvent.CompleteMission, null);
         Assert.Equal(3, achievements.achievements[0].GetProgress());
         Assert.False(achievements.achievements[1].IsComplete());
-        Assert.Equal(1, achievements.GetCompletedAchievementCnt());
+        Assert.True(achievements.achievements[2].IsComplete());
+        Assert.Equal(2, achievements.GetCompletedAchievementCnt());
         achievements.Save();
-        Assert.Equal("1:3|2:0", Singleton<GameStatus>.GetInstance().achievementData);
+        Assert.Equal("1:3|2:0|3:1", Singleton<GameStatus>.GetInstance().achievementData);
     }
 
     [Fact]
