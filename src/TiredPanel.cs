@@ -22,8 +22,8 @@ public class TiredPanel : MonoBehaviour
         if (normalState.gameObject.activeInHierarchy)
         {
            // Alpha goes from 0 at the warning line up toward full at the toggle cost. With line
-           // 50, toggle 10 and energy 30, it is 10/40 = 0.25.
-           float percent = (float)(Player.GetInstance().lowEnergyWarningLine - Player.GetInstance().energy - Player.GetInstance().consumeEnergyOnToggle) / (float)(Player.GetInstance().lowEnergyWarningLine - Player.GetInstance().consumeEnergyOnToggle);
+           // 50, toggle 10 and energy 30, it is 20/40 = 0.5.
+           float percent = (float)(Player.GetInstance().lowEnergyWarningLine - Player.GetInstance().energy) / (float)(Player.GetInstance().lowEnergyWarningLine - Player.GetInstance().consumeEnergyOnToggle);
            normalState.color = new Color32(originalColor.r, originalColor.g, originalColor.b,(byte)(255 * percent));
         }
     }
