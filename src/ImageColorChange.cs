@@ -62,9 +62,9 @@ public class ImageColorChange : MonoBehaviour {
             // Only a list of more than two colours is used here; a list of exactly two falls back
             // to from and to.
             int interval = colors.Count > 2 ? colors.Count - 1 : 1;
-            int offset = (int)(percent / interval);
+            int offset = Mathf.Min((int)(percent * interval), interval - 1);
             if(colors.Count > 2){
-                render.color = Color.Lerp(colors[offset],colors[offset + 1],percent);
+                render.color = Color.Lerp(colors[offset],colors[offset + 1],percent * interval - offset);
             }else{
                 render.color = Color.Lerp(from , to , percent);
             }            

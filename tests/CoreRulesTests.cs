@@ -83,6 +83,28 @@ public class CoreRulesTests
     }
 
     [Fact]
+    public void AColourChangeBlendsAlongTheWholeListOfColours()
+    {
+        Color green = new Color(0f, 1f, 0f), blue = new Color(0f, 0f, 1f);
+        var colors = new List<Color> { Color.red, green, blue, Color.white };
+        var image = new GameObject("image").AddComponent<ImageColorChange>();
+        image.render = image.gameObject.AddComponent<UnityEngine.UI.Image>();
+        image.colors = colors;
+        var sprite = new GameObject("sprite").AddComponent<SpriteColorChange>();
+        sprite.render = sprite.gameObject.AddComponent<SpriteRenderer>();
+        sprite.colors = colors;
+
+        image.ChangeTo(0.5f);
+        sprite.ChangeTo(0.5f);
+        Assert.Equal(Color.Lerp(green, blue, 0.5f), image.render.color);
+        Assert.Equal(Color.Lerp(green, blue, 0.5f), sprite.render.color);
+        image.ChangeTo(1f);
+        sprite.ChangeTo(1f);
+        Assert.Equal(Color.white, image.render.color);
+        Assert.Equal(Color.white, sprite.render.color);
+    }
+
+    [Fact]
     public void GameStatusSavedValuesSurviveALoadUnderTheirUniqueId()
     {
         PlayerPrefs.SetString("UniqueID", "player7");
