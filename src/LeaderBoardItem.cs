@@ -30,10 +30,10 @@ public class LeaderBoardItem : MonoBehaviour
         this.rankLabel.text = (rank + 1).ToString();
         this.scoreLabel.text = score.ToString();
         this.playerLabel.text = name;
-        // Checked after the SetActive calls above, so it follows this call's rank; it is also
-        // false while the row itself is inactive, so the icon text is then left as it was.
-        if (this.topThreeIcon.gameObject.activeInHierarchy) {
-            var topIconText=this.topThreeIcon.GetComponentInChildren<Text>();
+        // Checked after the SetActive calls above, so it follows this call's rank, also while the
+        // row itself is inactive.
+        if (this.topThreeIcon.gameObject.activeSelf) {
+            var topIconText=this.topThreeIcon.GetComponentInChildren<Text>(true);
             topIconText.text = (rank + 1).ToString();
         }
     }

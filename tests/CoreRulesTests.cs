@@ -105,6 +105,28 @@ public class CoreRulesTests
     }
 
     [Fact]
+    public void AReusedLeaderboardRowTakesItsNewTopThreeRankWhileItsPanelIsHidden()
+    {
+        var panel = new GameObject("panel");
+        var item = new GameObject("item").AddComponent<LeaderBoardItem>();
+        item.transform.SetParent(panel.transform, false);
+        GameObject Child(string name, GameObject parent) { var c = new GameObject(name); c.transform.SetParent(parent.transform, false); return c; }
+        item.empty = Child("empty", item.gameObject);
+        item.selfBg = Child("selfBg", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        item.scoreBg = Child("scoreBg", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        item.topThreeIcon = Child("topThreeIcon", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        var iconText = Child("rank", item.topThreeIcon.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.rankLabel = Child("rankLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.playerLabel = Child("playerLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.scoreLabel = Child("scoreLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+
+        item.SetData("first", 2, 10, false);
+        panel.SetActive(false);
+        item.SetData("second", 0, 20, true);
+        Assert.Equal("1", iconText.text);
+    }
+
+    [Fact]
     public void GameStatusSavedValuesSurviveALoadUnderTheirUniqueId()
     {
         PlayerPrefs.SetString("UniqueID", "player7");
