@@ -129,6 +129,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 		System.Text.StringBuilder builder = new System.Text.StringBuilder();
 		for (int i = 0; i < achievements.Count; i++)
 		{
+			if (!achievements [i]) continue;
 			builder.Append (achievements [i].id );
 			builder.Append (":"); 
 			builder.Append (achievements [i].GetProgress());
@@ -166,7 +167,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 	{
 		for (int i = 0; i < achievements.Count; i++)
 		{
-			if (achievements [i].id == id) {
+			if (achievements [i] && achievements [i].id == id) {
 				achievements [i].SetProgress (progress);
 				
 				break;
@@ -182,7 +183,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 	{
 		for (int i = 0; i < achievements.Count; i++)
 		{
-			achievements [i].SetProgress (0);
+			if (achievements [i]) achievements [i].SetProgress (0);
 		}
 	}
 
@@ -192,7 +193,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 
 		for (int i = 0; i < achievements.Count; i++)
 		{
-			achievements [i].SetProgress (0);
+			if (achievements [i]) achievements [i].SetProgress (0);
 		}
 	}
 }
