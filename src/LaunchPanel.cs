@@ -322,11 +322,6 @@ public class LaunchPanel : Panel<LaunchPanel>
             UpdateTransPosition();
             transToDLC = false;
 
-            // UpdateDLCState reads loopMode before the branches below set it to 0. A social login
-            // has already cleared it above, but a visitor login or logout can leave the switch
-            // buttons matching the old mode.
-            UpdateDLCState();
-
             if (needLogin)
             {
                 dlcTerms.GetComponent<Animator>().SetBool("Zoom", false);
@@ -339,6 +334,10 @@ public class LaunchPanel : Panel<LaunchPanel>
                 Singleton<GameStatus>.GetInstance().loopMode = 0;
                 UpdateBackground();
             }
+
+            // UpdateDLCState reads loopMode after the branches above set it to 0, so the switch
+            // buttons match the normal mode after any login or logout.
+            UpdateDLCState();
         }
     }
 
