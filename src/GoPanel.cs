@@ -60,8 +60,9 @@ public class GoPanel: Panel<GoPanel> {
 
     public override void Show()
     {
-        // Activate first, because Unity cannot start the coroutines in Enter on an inactive
-        // GameObject.
+        // A hide still pending from the last showing is stopped. Activate first, because Unity
+        // cannot start the coroutines in Enter on an inactive GameObject.
+        StopAllCoroutines();
         gameObject.SetActive(true);
         Enter();
     }
