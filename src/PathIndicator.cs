@@ -7,7 +7,7 @@ public class PathIndicator : MonoBehaviour {
 	private bool isFirst = true;
 	
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
 		// Half-second lifetime before the marker hides.
 		duration = new Counter(0.5f);
 		duration.Reset();
