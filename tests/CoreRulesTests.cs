@@ -89,6 +89,50 @@ public class CoreRulesTests
     }
 
     [Fact]
+    public void AColourChangeBlendsAlongTheWholeListOfColours()
+    {
+        Color green = new Color(0f, 1f, 0f), blue = new Color(0f, 0f, 1f);
+        var colors = new List<Color> { Color.red, green, blue, Color.white };
+        var image = new GameObject("image").AddComponent<ImageColorChange>();
+        image.render = image.gameObject.AddComponent<UnityEngine.UI.Image>();
+        image.colors = colors;
+        var sprite = new GameObject("sprite").AddComponent<SpriteColorChange>();
+        sprite.render = sprite.gameObject.AddComponent<SpriteRenderer>();
+        sprite.colors = colors;
+
+        image.ChangeTo(0.5f);
+        sprite.ChangeTo(0.5f);
+        Assert.Equal(Color.Lerp(green, blue, 0.5f), image.render.color);
+        Assert.Equal(Color.Lerp(green, blue, 0.5f), sprite.render.color);
+        image.ChangeTo(1f);
+        sprite.ChangeTo(1f);
+        Assert.Equal(Color.white, image.render.color);
+        Assert.Equal(Color.white, sprite.render.color);
+    }
+
+    [Fact]
+    public void AReusedLeaderboardRowTakesItsNewTopThreeRankWhileItsPanelIsHidden()
+    {
+        var panel = new GameObject("panel");
+        var item = new GameObject("item").AddComponent<LeaderBoardItem>();
+        item.transform.SetParent(panel.transform, false);
+        GameObject Child(string name, GameObject parent) { var c = new GameObject(name); c.transform.SetParent(parent.transform, false); return c; }
+        item.empty = Child("empty", item.gameObject);
+        item.selfBg = Child("selfBg", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        item.scoreBg = Child("scoreBg", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        item.topThreeIcon = Child("topThreeIcon", item.gameObject).AddComponent<UnityEngine.UI.Image>();
+        var iconText = Child("rank", item.topThreeIcon.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.rankLabel = Child("rankLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.playerLabel = Child("playerLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+        item.scoreLabel = Child("scoreLabel", item.gameObject).AddComponent<UnityEngine.UI.Text>();
+
+        item.SetData("first", 2, 10, false);
+        panel.SetActive(false);
+        item.SetData("second", 0, 20, true);
+        Assert.Equal("1", iconText.text);
+    }
+
+    [Fact]
     public void GameStatusSavedValuesSurviveALoadUnderTheirUniqueId()
     {
         PlayerPrefs.SetString("UniqueID", "player7");
