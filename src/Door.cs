@@ -122,6 +122,7 @@ public class Door : CopyableBase {
 	public void Open() {
 		if (isClosed) {
 			isClosed = false;
+			interupt = false;
 			// Starts the open run from how far the close got, e.g. a 1 s close at 0.25 leaves 0.75
 			// s of opening.
 			openDuration.duration = openDuration.length * (1 - closeDuration.Percent());
