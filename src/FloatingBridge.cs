@@ -134,9 +134,8 @@ public class FloatingBridge : MonoBehaviour
             {
                 MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_on_sticked, steps[i]);
                 // Distance from the middle scaled to 0..1. With 5 steps, middle is 2, so step 0
-                // gives 1 and targetRatio 0; with only 1 step, middle is 0 and this divides by
-                // zero.
-                float delta = (float)Mathf.Abs(i - middle) / (float)middle;
+                // gives 1 and targetRatio 0; a single step is the middle and gives 0.
+                float delta = (float)Mathf.Abs(i - middle) / (float)Mathf.Max(middle, 1);
                 targetRatio = 1 - delta;
                 if (canBreakSteps.Contains(i))
                 {
@@ -170,7 +169,7 @@ public class FloatingBridge : MonoBehaviour
         ratio += (targetRatio - ratio) * 0.05f;
         for (int i = 0; i < steps.Count; i++)
         {
-            float delta = (float)Mathf.Abs(i - middle) / (float)middle;
+            float delta = (float)Mathf.Abs(i - middle) / (float)Mathf.Max(middle, 1);
             delta = 1 - delta;
             // End steps keep at least minVibrate; the middle step reaches maxVibrate when ratio is
             // 1.
