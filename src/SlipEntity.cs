@@ -68,7 +68,7 @@ public class SlipEntity : MonoBehaviour {
 			// Other slippery objects never stop a slide. A solid hit only ends it after
 			// detectTimeRatio of the slide time has passed, so the surface it starts on cannot end
 			// it at once.
-			if(collision.GetComponentInChildren<SlipEntity>() == null && slipDuration.Percent() >= detectTimeRatio){
+			if(inSlip && collision.GetComponentInChildren<SlipEntity>() == null && slipDuration.Percent() >= detectTimeRatio){
 				SlipEnd();
 			}
 		}
