@@ -104,8 +104,8 @@ public class AreaCounter : MonoBehaviour
                     MonoSingleton<SoundManager>.GetInstance().PlaySound("Play_UI_Banana_Goal", false, gameObject);
                 }
             }
-            // Fires only when leaving exactly the target count, not when dropping from above it.
-            if (current == count && entity.Count < count)
+            // Fires when the count drops below the target from at or above it.
+            if (current >= count && entity.Count < count)
             {
                 EventDelegate.Execute(OnUnCounted);
             }
