@@ -75,6 +75,17 @@ public class DevicesJobsTests
         int[] at = Order(run, "Play_Button_Press", "Play_Windmill_Off", "Play_Windmill_On");
         Assert.True(at[1] >= 0 && at[0] > at[1] && at[2] > at[0]);
         Assert.Contains("  progress [image]", run.Out.Substring(at[0], at[2] - at[0]));
+        // A bridge of one step: that step is the middle one, and it sways, stood on or not.
+        Hearing();
+        FloatingBridge single = new GameObject("Bridge").AddComponent<FloatingBridge>();
+        GameObject only = new GameObject("FloatingStep", typeof(Rigidbody2D), typeof(FloatingStep));
+        only.transform.parent = single.transform;
+        Engine.Frames(2);
+        single.OnStepTaped(only);
+        Engine.Frames(30);
+        Vector3 swayed = only.transform.position;
+        Object.DestroyImmediate(single.gameObject);
+        Assert.False(float.IsNaN(swayed.x));
     }
 
     [Fact]
@@ -101,6 +112,25 @@ public class DevicesJobsTests
                 held |= before > 0 && after >= before;
             }
         Assert.True(held);
+        // Opened while it backs off from a head, the gate opens on from there: shown opening, its leaf never nears shut.
+        HostRun reopen = Play("Doorway", string.Join(";show;wait ", Enumerable.Repeat("0.1", 6)), 4);
+        var leaf = System.Text.RegularExpressions.Regex.Matches(reopen.Out, @"PostEvent Play_Door_Close|Door (shut|open) (\d+\.\d+)").ToList();
+        Assert.DoesNotContain(leaf.Zip(leaf.Skip(1)), p => p.First.Groups[1].Value == "open" && p.Second.Groups[1].Value == "open"
+            && float.Parse(p.Second.Groups[2].Value) < float.Parse(p.First.Groups[2].Value));
+        // Ice that has slid and come to rest ends no slide again when something solid bumps it.
+        Hearing();
+        GameObject iceGo = new GameObject("Ice", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        SlipEntity ice = iceGo.AddComponent<SlipEntity>();
+        Stages ends = iceGo.AddComponent<Stages>();
+        ice.OnEnd.Add(new EventDelegate(ends, "One"));
+        ice.SlipD(Vector3.right);
+        Engine.Frames(90);
+        GameObject crate = new GameObject("Crate", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        crate.transform.position = iceGo.transform.position;
+        Engine.Frames(5);
+        Object.DestroyImmediate(iceGo);
+        Object.DestroyImmediate(crate);
+        Assert.Single(ends.log);
     }
 
     [Fact]
@@ -154,9 +184,40 @@ public class DevicesJobsTests
         Assert.True(at[0] > before.Length && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
         Assert.DoesNotContain("Trigger::", run.Out.Substring(at[3] + 21));
         Assert.DoesNotContain("Dispatch Event Part_Common_FlagDisappear", run.Out.Substring(at[3]));
+        // A counter past its target of two uncounts when its three balls all leave at once.
+        Hearing();
+        GameObject area = new GameObject("Area", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        area.GetComponent<Rigidbody2D>().isKinematic = true;
+        area.GetComponent<BoxCollider2D>().isTrigger = true;
+        AreaCounter counter = area.AddComponent<AreaCounter>();
+        counter.countObj = new GameObject("Ball");
+        counter.count = 2;
+        Stages uncounted = area.AddComponent<Stages>();
+        counter.OnUnCounted.Add(new EventDelegate(uncounted, "Two"));
+        List<GameObject> balls = Enumerable.Range(0, 3).Select(i => new GameObject("Ball", typeof(CircleCollider2D))).ToList();
+        Engine.Frames(5);
+        balls.ForEach(b => b.transform.position = Vector3.right * 10);
+        Engine.Frames(5);
+        balls.Add(counter.countObj);
+        balls.Add(area);
+        balls.ForEach(b => Object.DestroyImmediate(b));
+        Assert.Single(uncounted.log);
     }
 
     // ---- the rules beneath ----
+
+    // What a part that sounds needs in-process: the sound manager and a camera to hear from.
+    static void Hearing()
+    {
+        if (!MonoSingleton<SoundManager>.GetInstance()) new GameObject("Sound").AddComponent<SoundManager>();
+        if (!MonoSingleton<CameraManager>.GetInstance())
+        {
+            var cam = new GameObject("Camera", typeof(Camera));
+            cam.tag = "MainCamera";
+            cam.AddComponent<CameraManager>();
+            Engine.Frames(1);
+        }
+    }
 
     class Stages : MonoBehaviour
     {
