@@ -53,9 +53,8 @@ public class AreaEntity : MonoBehaviour {
 
             if (transitionCounter.IsExpired())
             {
-                // The final alpha is set here but UpdateMaterial is not called on this frame, so
-                // the materials keep the last value from the fading branch.
                 area.vertexColor = revealed? new Color32(255,255,255,0) : new Color32(255, 255, 255, 255);
+                UpdateMaterial();
                 inTransition = false;
             }
             else
