@@ -27,6 +27,7 @@ public class Brick : CopyableBase {
 	static GameObject dropGroupPrototype;
 
 	Vector3 originalScale;
+	Vector3 normalScale;
 	int count;
 	WaitForEndOfFrame wp = new WaitForEndOfFrame();
 
@@ -35,6 +36,7 @@ public class Brick : CopyableBase {
 		realHitPoint = hitPoint;
 		brokenState.gameObject.SetActive(false);
 		originalScale = brokenState.transform.localScale;
+		normalScale = normalState.transform.localScale;
 		// The prototype is static, so it is loaded once and shared by every brick.
 		if(dropGroupPrototype == null)
 			dropGroupPrototype = Resources.Load("Prefabs/System/DropGroup") as GameObject;
@@ -205,7 +207,7 @@ public class Brick : CopyableBase {
 			HitDrop();
 			MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_brick_hit, gameObject);
 			iTween.Stop(normalState);
-			normalState.transform.localScale = originalScale;
+			normalState.transform.localScale = normalScale;
 			StartCoroutine(_Punch(normalState));
 		}
 	}
