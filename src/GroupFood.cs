@@ -175,11 +175,11 @@ public class GroupFood : CopyableBase
     {
         Vector3 p1 = a.transform.position - center;
         Vector3 p2 = b.transform.position - center;
-        // The angle is measured from straight up around the group centre; the -90 shifts the zero
-        // point from +x to +y.
-        float t1 = Mathf.Atan2(p1.y,p1.x) * Mathf.Rad2Deg - 90;
-        float t2 = Mathf.Atan2(p2.y,p2.x) * Mathf.Rad2Deg - 90;
-        return (int)(t2-t1);
+        // The angle is measured clockwise from straight up around the group centre, 0 to 360, so
+        // the order starts straight up.
+        float t1 = (450 - Mathf.Atan2(p1.y,p1.x) * Mathf.Rad2Deg) % 360;
+        float t2 = (450 - Mathf.Atan2(p2.y,p2.x) * Mathf.Rad2Deg) % 360;
+        return (int)(t1-t2);
     }
 
     public void Reveal()
