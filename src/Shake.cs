@@ -19,6 +19,8 @@ public class Shake : MonoBehaviour {
         // Each jolt gets an equal slice of the time; a times of zero would make this a division by
         // zero.
         counter = new Counter(this.duration / times);
+        // Starts expired, so the first Update already picks the first jolt's target.
+        counter.duration = counter.length;
         currentTime = 0;
         totalTime = times;
         // The start point is taken when Excute runs, so any movement made during the shake is lost
@@ -28,7 +30,7 @@ public class Shake : MonoBehaviour {
     }
 
     void Update () {
-        if(counter != null && currentTime < totalTime){
+        if(counter != null && currentTime <= totalTime){
             counter.Tick(Time.deltaTime);
             if(counter.IsExpired()){
                 counter.Reset();
@@ -47,8 +49,8 @@ public class Shake : MonoBehaviour {
                 Vector3 direction = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad) , Mathf.Sin(angle * Mathf.Deg2Rad) , 0);   
                 targetPos = originalPos + direction * distance;             
                 currentTime += 1;
-                // On the last jolt the object snaps back to its start.
-                if(currentTime == totalTime){
+                // After the last jolt the object snaps back to its start.
+                if(currentTime > totalTime){
                     this.transform.position = originalPos;
                 }
             }else{
