@@ -83,6 +83,8 @@ static class EnemySegments
 			DangerDoor(b.Objs, 4, 2);
 			Electric(b.Objs, -4, 1.5f);
 		});
+		// A monkey king given no spot to jump to: his angry monkey jumps where it comes out.
+		Segments.Register("MonkeyStay", 8, b => MonkeyKing(b.Objs, 1.2f, 1.5f, new Assets()).jumpPosition = null);
 		// The bosses' arenas, closed by walls.
 		Segments.Register("BearBoss", 10, b =>
 		{

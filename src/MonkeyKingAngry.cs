@@ -66,6 +66,7 @@ public class MonkeyKingAngry : CopyableBase
 		}
 		else
 		{
+			inJump = true;
 			jumpVec = transform.position;
 		}
 		GetComponent<Monkey>().JumpStart();

@@ -89,6 +89,9 @@ public class EnemiesJobsTests
         Assert.DoesNotContain("enemy Archer ", monkeys.Show(0));
         Assert.Contains("PostEvent Play_Monkey_Land", monkeys.Out);
         Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (4.2,1.5)", monkeys.Show(1));
+        // Given no spot to jump to, it jumps in place and lands there.
+        HostRun stay = Run("MonkeyStay", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2.6;show");
+        Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (1.2,1.5)", stay.Show());
 
         // The bee king stays while a small bee is left and leaves once both are gone.
         HostRun nest = Run("BeeNest", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 1.6;show;wait 1;show");
