@@ -57,8 +57,6 @@ public class RangeDamage : CopyableBase
 	void Awake()
 	{
 		circle = GetComponent<CircleCollider2D>();
-		// durationTime is read only here, so later edits to the field do not change the counter's
-		// length.
 		duration = new Counter(durationTime);
 		// Clamped, so Percent stays within 0..1 and the radius never passes endRadius.
 		duration.Clamp();
@@ -183,7 +181,7 @@ public class RangeDamage : CopyableBase
 		// duration is null until Awake has run.
 		if(duration != null)
 		{
-			duration.Reset();
+			duration.Reset(durationTime);
 			activated = true;
 			circle.enabled = true;
 			circle.radius = startRadius;

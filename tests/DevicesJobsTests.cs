@@ -121,6 +121,16 @@ public class DevicesJobsTests
             Save, "Volley,Exit");
         Has(volley, "Play_Arrow_Fire", "Play_Shell_Fire", "Play_Boomerang_Fire", "Play_Flak_Fire", "Hurt From ", " dead",
             "Play_Flak_Knocked", "Play_FlakGun_Hit");
+        // A blast zone given a shorter zone's settings closes on that time, its burst put out with it.
+        RangeDamage zone = new GameObject("Zone", typeof(CircleCollider2D)).AddComponent<RangeDamage>();
+        RangeDamage quick = new GameObject("Quick", typeof(CircleCollider2D)).AddComponent<RangeDamage>();
+        quick.durationTime = 0.25f;
+        zone.Copy(quick);
+        zone.particle = new GameObject("Burst");
+        zone.Activate();
+        Engine.Frames(30);
+        Assert.False(zone.GetComponent<CircleCollider2D>().enabled);
+        Assert.False(zone.particle.activeSelf);
     }
 
     [Fact]
