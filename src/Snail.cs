@@ -69,10 +69,9 @@ public class Snail : Creature
     {
         if(anim)
         {
-            // The handler goes on the outgoing entry before SetAnimation replaces it; OnRetracted
-            // then removes it from whatever entry is current.
-            anim.AnimationState.GetCurrent(0).Complete += OnRetracted;
+            // The handler goes on the retract entry, so the retracted loop starts when it ends.
             anim.AnimationState.SetAnimation(0, retractAnim, false);
+            anim.AnimationState.GetCurrent(0).Complete += OnRetracted;
         }
     }
 

@@ -82,6 +82,8 @@ public class EnemiesJobsTests
         Assert.Contains("PostEvent Play_Shell_Hit", snail.Out);
         Assert.Contains("PostEvent Play_Shell_Explode", snail.Out);
         Assert.DoesNotContain("SnailBody", snail.Show(2));
+        HostRun retracted = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2;show");
+        Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retracted", retracted.Show());
 
         // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
         HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
