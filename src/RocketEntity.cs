@@ -41,7 +41,7 @@ public class RocketEntity : AcceptDamageEntity {
 	}
 
 	public void Bounce(Vector2 normal){
-		direction = Vector2.Reflect (direction, normal);
+		direction = Vector2.Reflect (direction, normal.normalized);
 		// The angle round trip keeps the direction unit length; the normalize after it guards
 		// against float drift.
 		float lay = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;

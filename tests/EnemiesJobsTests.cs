@@ -84,6 +84,20 @@ public class EnemiesJobsTests
         Assert.DoesNotContain("SnailBody", snail.Show(2));
         HostRun retracted = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2;show");
         Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retracted", retracted.Show());
+        // A launched shell that runs head-on into an entity turns back, whatever the distance between their centres.
+        Shelled(out _);
+        RocketEntity shell = new GameObject("Shell", typeof(Rigidbody2D), typeof(CircleCollider2D)).AddComponent<RocketEntity>();
+        GameObject rock = new GameObject("Rock", typeof(CircleCollider2D));
+        rock.transform.position = new Vector3(2, 0, 0);
+        shell.gameObject.layer = rock.layer = LayerMask.NameToLayer("Entity");
+        shell.GetComponent<CircleCollider2D>().radius = rock.GetComponent<CircleCollider2D>().radius = 0.25f;
+        shell.GetComponent<Rigidbody2D>().gravityScale = 0;
+        shell.isCircl = shell.isFire = true;
+        shell.speed = 5;
+        Engine.Step();
+        shell.Damage(Vector2.left, 1, rock, 1);
+        Engine.Frames(30);
+        Assert.True(shell.transform.position.x < 1, "shell at " + shell.transform.position);
 
         // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
         HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
