@@ -377,11 +377,12 @@ public class EnemyEntity : CopyableBase
             Ray ray = MonoSingleton<CameraManager>.GetInstance().mainCamera.ScreenPointToRay(MonoSingleton<CameraManager>.GetInstance().mainCamera.WorldToScreenPoint(transform.position));
             int mask = 1 << LayerMask.NameToLayer("OnlySticker");
             RaycastHit2D hitInfo = Physics2D.GetRayIntersection(ray, 100, mask);
+            bool magnet = false;
             if (hitInfo && hitInfo.collider)
             {
                 Sticker sticker = hitInfo.collider.gameObject.GetComponent<Sticker>();
                 // If the sticker under the corpse cannot take stickers and none within radius 3
-                // can, Drop is called with the extra true flag and the method returns early.
+                // can, the drops are made with the magnet flag.
                 if (sticker && !sticker.canStick)
                 {
                     //查找附近是否存在可贴贴纸
@@ -403,15 +404,12 @@ public class EnemyEntity : CopyableBase
                     }
                     if (!found)
                     {
-                        go.GetComponent<DropGroup>().Drop(dropList, minDropCount, maxDropCount, true);
-                        return;
+                        magnet = true;
                     }
                 }
             }
-            go.GetComponent<DropGroup>().Drop(dropList, minDropCount, maxDropCount);
+            go.GetComponent<DropGroup>().Drop(dropList, minDropCount, maxDropCount, magnet);
         }
-        // This early return skips the cleanup below, so the hpBar and indicator objects stay alive
-        // on that path.
         OnDead.Clear();
         OnHitPlayer.Clear();
         OnColliderPlayer.Clear();
