@@ -64,8 +64,8 @@ public class EscapeEntity : AIEntity
             tail.transform.rotation = Quaternion.Lerp(tail.transform.rotation, target, 0.04f);
         }
 
-        // A turn of 60 degrees or more between frames counts as being stuck; after 1.5 s of such
-        // turns it reverses. On the first frame lastDelta is zero, so the dot product is 0 and the
+        // A turn of 60 degrees or more between steps counts as being stuck; after 1.5 s of such
+        // turns it reverses. On the first step lastDelta is zero, so the dot product is 0 and the
         // angle is 90, which counts as a turn.
         float a = Mathf.Acos(Vector2.Dot(delta.normalized, lastDelta.normalized)) * Mathf.Rad2Deg;
         if (a >= 60)
@@ -82,7 +82,7 @@ public class EscapeEntity : AIEntity
         lastDelta = delta;
     }
 
-    void Update()
+    void FixedUpdate()
     {
         if (sensor && !disabled)
         {

@@ -73,6 +73,8 @@ public class EnemiesJobsTests
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(0));
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(2));
         Assert.DoesNotContain("at (1.0,-2.2)", flyer.Show(3));
+        // Fleeing at its speed of 3 a second, the rat reaches the top of its loop 0.65 s after it sets off from (3, 2).
+        Assert.Matches(@"RatBody .* at \(4\.3,3\.5\)", Run("Critters", "wait 2.3;show").Show());
 
         // The snail retracts at the first hit; a second hit while it hides launches its shell, which explodes on the terrain.
         HostRun snail = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 0.6;click axisButton;"
