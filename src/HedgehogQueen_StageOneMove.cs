@@ -61,7 +61,7 @@ public class HedgehogQueen_StageOneMove : State<HedgehogQueen_StageOneMove>
         manager.GetComponent<Hedgehog>().Roll();
     }
 
-    public override void OnUpdate ()
+    public override void OnFixedUpdate ()
     {
         manager.GetComponent<HedgehogQueen>().acceptDamageEntity.frontDegree = 0;
         Rigidbody2D body = manager.GetComponent<HedgehogQueen>().body;
@@ -98,13 +98,12 @@ public class HedgehogQueen_StageOneMove : State<HedgehogQueen_StageOneMove>
             }
         }
         
-        // Moves by fixedDeltaTime while this runs once per frame, so distance per second depends
-        // on how often it is called.
+        // Runs once per physics step, so each move is one fixed step of travel.
         body.MovePosition(body.position + direction * Time.fixedDeltaTime * speed);
         manager.GetComponent<HedgehogQueen>().shadowState.transform.position = new Vector3(body.position.x, body.position.y, 0);
 
         inBounce -= Time.deltaTime;
-        // Eases 5% of the gap toward targetSpeed each call, so ChangeSpeed takes effect gradually.
+        // Eases 5% of the gap toward targetSpeed each step, so ChangeSpeed takes effect gradually.
         speed += (targetSpeed - speed) * 0.05f;
     }
 
