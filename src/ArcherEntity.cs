@@ -138,6 +138,8 @@ public class ArcherEntity :AIEntity
     private IEnumerator _Shoot(Collider2D target)
     {
         yield return shootWaitSecond;
+        if(!target)
+            yield break;
 
         // The target's position is read after the delay, so the volley aims where the target is at
         // fire time, not where it was when the charge began.
