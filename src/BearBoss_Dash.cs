@@ -76,7 +76,7 @@ public class BearBoss_Dash : State<BearBoss_Dash>
         rig.transform.position = Vector3.Lerp(to, from, (1 + Mathf.Cos(Mathf.PI * duration.Percent())) * 0.5f);
         inBounce -= Time.deltaTime;
 
-        // StopDash is called once, when 0.5 s of the dash have passed.
+        // StopDash is called once, when 0.5 s of the dash are left.
         if(!brake && duration.length - duration.duration < 0.5f)
         {
             brake = true;

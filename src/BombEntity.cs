@@ -159,14 +159,14 @@ public class BombEntity : CopyableBase
 			float deltaTime = GetDeltaTime();
 			storageDuration.Tick(deltaTime);
 
-			// Truncating the remaining time gives a whole-second value; a sound plays whenever it
-			// changes. Example: 5.0 to 4.99 changes 5 to 4.
+			// Truncating the elapsed time gives a whole-second value; a sound plays whenever it
+			// changes. Example: 0.99 to 1.0 changes 0 to 1.
 			int now = (int)storageDuration.duration;
 			if(seconds != now)
 			{
 				seconds = now;
-				// The "last" sound plays when the value equals the full length, which only occurs
-				// on the first tick at full time, not at zero.
+				// The "last" sound plays when the value reaches the full length, as the countdown
+				// ends.
 				if(seconds == (int)storageDuration.length)
 				{
                     MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_bomb_count_last, gameObject);
