@@ -40,6 +40,22 @@ public class EnemiesJobsTests
         Assert.Contains("PostEvent Play_Eat", run.Out);
         Assert.DoesNotContain("progress [image]", run.Show());
         Assert.Contains("hp=2/3", run.Show());
+
+        // One dying over a sticker that takes no grip, with none in reach, takes its hidden bar with it.
+        Shelled(out EnemyEntity enemy);
+        Engine.RegisterPrefab("Prefabs/System/DropGroup", () => new GameObject("DropGroup", typeof(DropGroup)));
+        GameObject glass = new GameObject("Glass", typeof(BoxCollider2D), typeof(Sticker));
+        glass.layer = LayerMask.NameToLayer("OnlySticker");
+        glass.GetComponent<Sticker>().canStick = false;
+        GameObject bar = new GameObject("Bar");
+        bar.SetActive(false);
+        enemy.hpBar = bar.AddComponent<HitpointBar>();
+        enemy.dropList.Add(new DropItem());
+        enemy.realHitPoint = 0;
+        Object.Destroy(enemy.gameObject);
+        Engine.Frames(2);
+        Object.DestroyImmediate(glass);
+        Assert.False(bar);
     }
 
     [Fact]
