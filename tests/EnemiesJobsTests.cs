@@ -40,6 +40,22 @@ public class EnemiesJobsTests
         Assert.Contains("PostEvent Play_Eat", run.Out);
         Assert.DoesNotContain("progress [image]", run.Show());
         Assert.Contains("hp=2/3", run.Show());
+
+        // One dying over a sticker that takes no grip, with none in reach, takes its hidden bar with it.
+        Shelled(out EnemyEntity enemy);
+        Engine.RegisterPrefab("Prefabs/System/DropGroup", () => new GameObject("DropGroup", typeof(DropGroup)));
+        GameObject glass = new GameObject("Glass", typeof(BoxCollider2D), typeof(Sticker));
+        glass.layer = LayerMask.NameToLayer("OnlySticker");
+        glass.GetComponent<Sticker>().canStick = false;
+        GameObject bar = new GameObject("Bar");
+        bar.SetActive(false);
+        enemy.hpBar = bar.AddComponent<HitpointBar>();
+        enemy.dropList.Add(new DropItem());
+        enemy.realHitPoint = 0;
+        Object.Destroy(enemy.gameObject);
+        Engine.Frames(2);
+        Object.DestroyImmediate(glass);
+        Assert.False(bar);
     }
 
     [Fact]
@@ -73,6 +89,8 @@ public class EnemiesJobsTests
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(0));
         Assert.Contains("enemy FlyerBody hp=1/2 bar=0.50 anim=fly at (1.0,-2.2)", flyer.Show(2));
         Assert.DoesNotContain("at (1.0,-2.2)", flyer.Show(3));
+        // Fleeing at its speed of 3 a second, the rat reaches the top of its loop 0.65 s after it sets off from (3, 2).
+        Assert.Matches(@"RatBody .* at \(4\.3,3\.5\)", Run("Critters", "wait 2.3;show").Show());
 
         // The snail retracts at the first hit; a second hit while it hides launches its shell, which explodes on the terrain.
         HostRun snail = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 0.6;click axisButton;"
@@ -82,6 +100,22 @@ public class EnemiesJobsTests
         Assert.Contains("PostEvent Play_Shell_Hit", snail.Out);
         Assert.Contains("PostEvent Play_Shell_Explode", snail.Out);
         Assert.DoesNotContain("SnailBody", snail.Show(2));
+        HostRun retracted = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2;show");
+        Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retracted", retracted.Show());
+        // A launched shell that runs head-on into an entity turns back, whatever the distance between their centres.
+        Shelled(out _);
+        RocketEntity shell = new GameObject("Shell", typeof(Rigidbody2D), typeof(CircleCollider2D)).AddComponent<RocketEntity>();
+        GameObject rock = new GameObject("Rock", typeof(CircleCollider2D));
+        rock.transform.position = new Vector3(2, 0, 0);
+        shell.gameObject.layer = rock.layer = LayerMask.NameToLayer("Entity");
+        shell.GetComponent<CircleCollider2D>().radius = rock.GetComponent<CircleCollider2D>().radius = 0.25f;
+        shell.GetComponent<Rigidbody2D>().gravityScale = 0;
+        shell.isCircl = shell.isFire = true;
+        shell.speed = 5;
+        Engine.Step();
+        shell.Damage(Vector2.left, 1, rock, 1);
+        Engine.Frames(30);
+        Assert.True(shell.transform.position.x < 1, "shell at " + shell.transform.position);
 
         // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
         HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
@@ -89,6 +123,9 @@ public class EnemiesJobsTests
         Assert.DoesNotContain("enemy Archer ", monkeys.Show(0));
         Assert.Contains("PostEvent Play_Monkey_Land", monkeys.Out);
         Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (4.2,1.5)", monkeys.Show(1));
+        // Given no spot to jump to, it jumps in place and lands there.
+        HostRun stay = Run("MonkeyStay", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2.6;show");
+        Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (1.2,1.5)", stay.Show());
 
         // The bee king stays while a small bee is left and leaves once both are gone.
         HostRun nest = Run("BeeNest", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 1.6;show;wait 1;show");
