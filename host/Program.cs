@@ -151,6 +151,8 @@ static class Program
 				if (!counts.ContainsKey(name)) effects.Add(name);
 				counts[name] = counts.TryGetValue(name, out int n) ? n + 1 : 1;
 			}
+			else if (go.activeInHierarchy && go.name == "Cave(Clone)")
+				Console.WriteLine(string.Format(inv, "  cave at ({0:0.00},{1:0.00})", go.transform.position.x, go.transform.position.y));
 		DeviceSegments.Show();
 		EnemySegments.Show();
 		if (effects.Count > 0) Console.WriteLine("  effects " + string.Join(" ", effects.ConvertAll(e => counts[e] > 1 ? e + "x" + counts[e] : e)));

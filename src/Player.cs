@@ -323,7 +323,7 @@ public class Player : MonoSingleton<Player>
 	}
 	public Vector2 GetHeaderCenterPosition()
 	{
-		return GetUnLockedHeader<Rigidbody2D>().position + GetHeaderDirection() * 0.5f;
+		return GetLockedHeader<Rigidbody2D>().position + GetHeaderDirection() * 0.5f;
 	}
 
 	public void OnPressed()

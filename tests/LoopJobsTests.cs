@@ -95,6 +95,9 @@ public class LoopJobsTests
         Assert.True(BossToPlayer(chase[0]) > 12);
         for (int i = 1; i < chase.Length; i++) Assert.True(BossToPlayer(chase[i]) < BossToPlayer(chase[i - 1]));
         Assert.True(BossToPlayer(chase[^1]) < 3.5f);
+        // The run ends there: the cave marks the middle of the heads where they were caught.
+        float[] cave = At(slow.Out.Substring(hurt), @"cave at \(([-\d.]+),([-\d.]+)\)"), caught = At(chase[^1], @"player pos=\(([-\d.]+),([-\d.]+)\)");
+        Assert.True(MathF.Abs(cave[0] - caught[0]) + MathF.Abs(cave[1] - caught[1]) < 0.5f);
 
         HostRun ride = HostRun.Start(ToLoop + Swipe + "wait 8;show", HostRun.Returning);
         Assert.Contains("Change Boss to Low Speed", ride.Out);
