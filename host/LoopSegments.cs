@@ -122,6 +122,8 @@ static class LoopSegments
 			Car car = Board(b.Objs, x * 3, 1, 4, new Vector2(0, 0), new Vector2(-x * 2, 5), new Vector2(-x * 4, 10), new Vector2(-x * 3, 14));
 			car.path.playOnAwake = false;
 			car.target.GetComponent<Sticker>().OnSticked.Add(new EventDelegate(car, "Skate"));
+			// The right-hand board is one without a particle object.
+			if (x > 0) car.particle = null;
 		}
 		b.Sticker("Moss", 0, 14.5f, 8.8f, 3);
 	}

@@ -239,13 +239,12 @@ public class Car : Device
                 var main = p.main;
                 main.loop = false;
             }
-            // The player is given control back only when a particle object is assigned.
-            MonoSingleton<Player>.GetInstance().Enable();
-            MonoSingleton<Player>.GetInstance().UnRide();
-            if (MonoSingleton<ProcedureManager>.GetInstance().looped && fromMini)
-            {
-                MonoSingleton<Player>.GetInstance().Angry(3);
-            }
+        }
+        MonoSingleton<Player>.GetInstance().Enable();
+        MonoSingleton<Player>.GetInstance().UnRide();
+        if (MonoSingleton<ProcedureManager>.GetInstance().looped && fromMini)
+        {
+            MonoSingleton<Player>.GetInstance().Angry(3);
         }
 
         // path.selectedCamera is dereferenced before the null check on path below.

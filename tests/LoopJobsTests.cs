@@ -130,12 +130,14 @@ public class LoopJobsTests
     [Fact]
     public void AStoryBoardRidesUpWhenGrippedAndTheLoopBoardKnocksCratesAway()
     {
-        HostRun story = HostRun.Start("wait 1;click zoomIn;click continueBtn;wait 2.5;click axisButton;wait 0.3;show;wait 3;show",
+        HostRun story = HostRun.Start("wait 1;click zoomIn;click continueBtn;wait 2.5;click axisButton;wait 0.3;show;wait 3;show;wait 2;click axisButton;wait 0.5;show",
             HostRun.Returning, "Start,Start,Start,Skate,SkateMonkeys,Start");
         Assert.Contains("hold=trackB:Skate", story.Show(0));
         Assert.Contains("Achievement SlipOnSkate", story.Out);
         Assert.True(PlayerY(story.Show(1)) > PlayerY(story.Show(0)) + 8);
         Assert.Contains("SkateMonkeys", story.Show(1));
+        // The board (one without a particle object) hands the player back at the end of the ride: a tap grips again.
+        Assert.Contains("hold=trackA:Moss", story.Show(2));
 
         HostRun loop = HostRun.Start(ToLoop + "click skateBtn;wait 8", HostRun.Returning);
         Assert.Equal(3, Regex.Matches(loop.Out, "PostEvent Play_PA_Enemy_Undead").Count);
