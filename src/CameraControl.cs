@@ -56,6 +56,8 @@ public class CameraControl : MonoBehaviour
 
             recoverDuration = new Counter(recoverTime);
 
+            procedural.Remove(originalProperty);
+
 			// targetOffset wins unless it is zero; recovery returns to this offset.
 			Vector2 origin = MonoSingleton<CameraManager>.GetInstance ().targetOffset != Vector2.zero ? MonoSingleton<CameraManager>.GetInstance ().targetOffset : MonoSingleton<CameraManager>.GetInstance ().aimOffset;
 			originalProperty = new CameraProperty(recoverTime, 0f, origin);
