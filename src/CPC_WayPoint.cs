@@ -264,12 +264,12 @@ public class CPC_WayPoint : MonoBehaviour
 	public void RefreshTransform()
 	{				
 		if (selectedRigidBody) {			
-			selectedRigidBody.MovePosition (GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint));
+			selectedRigidBody.MovePosition (GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint) + offset);
 			if (rotationEffect) {				
 				selectedRigidBody.MoveRotation (GetLerpRotation (currentWaypointIndex, currentTimeInWaypoint).eulerAngles.z);
 			}
 		} else {			
-			selectedCamera.transform.position = GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint);
+			selectedCamera.transform.position = GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint) + offset;
 			if (rotationEffect) {
 				selectedCamera.transform.rotation = GetLerpRotation (currentWaypointIndex, currentTimeInWaypoint);
 			}
