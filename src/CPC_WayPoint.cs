@@ -440,7 +440,7 @@ public class CPC_WayPoint : MonoBehaviour
 	// pointIndex is the segment index at which the position is calculated
 	private Vector3 GetBezierPosition(int pointIndex, float time, bool curved = true)
 	{				
-		var t = time;		
+		var t = curved ? points [pointIndex].positionCurve.Evaluate (time) : time;		
 		var nextPoint = GetNextIndex (pointIndex);		
 		return Vector3.Lerp (points [pointIndex].position, points [nextPoint].position, t);
 	}
