@@ -656,10 +656,11 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 
 		ProcedureManager.GetInstance().UpdateSegments();
+		if( !GenerateCarProcess(worldPos ) )
+			return;
 		MonoSingleton<Player>.GetInstance().Disable();
 
 		MonoSingleton<Player>.GetInstance().Ride();
-		GenerateCarProcess(worldPos );
 		CostSkate();
 		GenerateSignPost( worldPos + ( Vector3.left * 2));
 
@@ -799,7 +800,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 	}
 
-	public void GenerateCarProcess( Vector3 worldPos )
+	public bool GenerateCarProcess( Vector3 worldPos )
 	{
 		// Using a ride with three or more stored gives the longer skateMaxTime ride; CostSkate
 		// then spends all the food.
@@ -810,12 +811,13 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 		targetPathIndex = -1;
 		targetNodeIndex = -1;
+		fromPathIndex = -1;
 		GetClostPathNode( worldPos, ref targetPathIndex, ref targetNodeIndex );
 
 		if( targetPathIndex < 0 || targetPathIndex >= paths.Count )
 		{
 			Debug.LogError( "InValide Path Index" );
-			return;
+			return false;
 		}
 
 		// A target on the last node moves to node 0 of the following path, so the ride never
@@ -829,7 +831,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		if( targetPathIndex < 0 || targetPathIndex >= paths.Count )
 		{
 			Debug.LogError( "InValide Path Index" );
-			return;
+			return false;
 		}
 
 		if( targetPathIndex >= 0 )
@@ -839,10 +841,12 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			GetClosetPathPercent( targetPathIndex, MonoSingleton<Player>.GetInstance().GetLockedHeader<Header>().transform.position, ref targetNodePercent, ref skateDirection, ref skateNormal );
 
 			BuildCarProcess();
+			if( !car )
+				return false;
 			SkateIn();
 
 		}
-
+		return true;
 
 	}
 
@@ -1033,7 +1037,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 				dis = p.y - p0.y;
 				currentDis = estDistance + dis;
 
-				if( currentDis >= GameStatus.GetInstance().dlcLastScore && !caveDisplayed )
+				if( currentDis >= GameStatus.GetInstance().dlcLastScore && !caveDisplayed && GameStatus.GetInstance().dlcLastScore > 0 )
 				{
 					caveDisplayed = true;
 					GameObject cavePrefab = Resources.Load("Prefabs/Entity/Cave") as GameObject;
