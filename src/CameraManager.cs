@@ -287,7 +287,7 @@ public class CameraManager : MonoSingleton<CameraManager>
             float resetValue = enlarge ? 0.005f : 0.02f;
             mainCamera.orthographicSize = mainCamera.orthographicSize + (targetSize + curHighSpeedSize - brakeTime - mainCamera.orthographicSize) * resetValue;
         }
-        else if (CameraControl.activatedCtrl != null && !CameraControl.activatedCtrl.effectOffset)
+        if (CameraControl.activatedCtrl != null && !CameraControl.activatedCtrl.effectOffset)
         {
             aimOffset = aimOffset + (targetOffset - aimOffset) * 0.005f;
         }
