@@ -53,7 +53,7 @@ public class Header : MonoBehaviour {
 
 	private	GameObject	lastCollider;
 
-	private Counter				gasDuration = null;
+	private Counter				gasDuration = new Counter(0);
 
 	public GameObject	angryEffect;
 	public GameObject	angryFadeEffect;
