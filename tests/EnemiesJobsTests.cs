@@ -128,7 +128,7 @@ public class EnemiesJobsTests
         Cleared(king, "KingBody");
 
         // The queen rolls into a spike pillar and is stunned near the entrance; hit there twice she dies.
-        HostRun queen = Boss("HedgehogQueen", "wait 5.1;show;click axisButton;wait 0.3;click axisButton;wait 1;show;wait 4.4;click axisButton;wait 1;show");
+        HostRun queen = Boss("HedgehogQueen", "wait 5.1;show;click axisButton;wait 0.3;click axisButton;wait 1;show;wait 1.8;click axisButton;wait 1;show");
         Assert.Contains("enemy QueenBody hp=2/2 bar=1.00 anim=stun", queen.Show(0));
         Assert.Contains("enemy QueenBody hp=1/2 bar=0.50 undead anim=roll", queen.Show(1));
         Assert.Contains("Achievement KillHedgeBoss (Achievement) Progressed", queen.Out);
