@@ -103,4 +103,18 @@ public class CoreRulesTests
         Assert.Equal(0, reloaded.enemyKilled);
         Assert.Equal(1, reloaded.loopMode);
     }
+
+    [Fact]
+    public void AWayPointRefreshPlacesItsTargetWithThePathsOffset()
+    {
+        var path = new GameObject("path").AddComponent<CPC_WayPoint>();
+        path.selectedCamera = new GameObject("rider").transform;
+        path.points.Add(new CPC_Point { position = Vector3.zero });
+        path.points.Add(new CPC_Point { position = new Vector3(4, 0, 0) });
+        path.offset = new Vector3(0, 2, 0);
+        path.Init();
+        path.SetCurrentTimeInWaypoint(0.5f);
+        path.RefreshTransform();
+        Assert.Equal(new Vector3(2, 2, 0), path.selectedCamera.position);
+    }
 }
