@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -136,6 +138,12 @@ public class DevicesJobsTests
         // The three-hit brick takes two hits before the one that breaks it.
         string before = run.Out.Substring(0, run.Out.IndexOf("Play Audio Play_Brick_Broken"));
         Assert.Equal(2, before.Split("Play Audio Play_Brick_Hit").Length - 1);
+        // A giant swings at 0.8 of the top speed: the heads' middle moves under 1.15 in the 0.3 s between two shows.
+        var giant = Regex.Matches(run.Out, @"show t=([\d.]+)\n(?:  [^\n]*\n)*?  player pos=\(([-\d.]+),([-\d.]+)\)[^\n]* giant\n")
+            .Select(m => m.Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray()).ToList();
+        for (int i = 1; i < giant.Count; i++)
+            if (giant[i][0] - giant[i - 1][0] < 0.35f)
+                Assert.True(new Vector2(giant[i][1] - giant[i - 1][1], giant[i][2] - giant[i - 1][2]).magnitude < 1.15f);
     }
 
     [Fact]
