@@ -264,12 +264,12 @@ public class CPC_WayPoint : MonoBehaviour
 	public void RefreshTransform()
 	{				
 		if (selectedRigidBody) {			
-			selectedRigidBody.MovePosition (GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint));
+			selectedRigidBody.MovePosition (GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint) + offset);
 			if (rotationEffect) {				
 				selectedRigidBody.MoveRotation (GetLerpRotation (currentWaypointIndex, currentTimeInWaypoint).eulerAngles.z);
 			}
 		} else {			
-			selectedCamera.transform.position = GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint);
+			selectedCamera.transform.position = GetOriginalPosition () + GetBezierPosition (currentWaypointIndex, currentTimeInWaypoint) + offset;
 			if (rotationEffect) {
 				selectedCamera.transform.rotation = GetLerpRotation (currentWaypointIndex, currentTimeInWaypoint);
 			}
@@ -440,7 +440,7 @@ public class CPC_WayPoint : MonoBehaviour
 	// pointIndex is the segment index at which the position is calculated
 	private Vector3 GetBezierPosition(int pointIndex, float time, bool curved = true)
 	{				
-		var t = time;		
+		var t = curved ? points [pointIndex].positionCurve.Evaluate (time) : time;		
 		var nextPoint = GetNextIndex (pointIndex);		
 		return Vector3.Lerp (points [pointIndex].position, points [nextPoint].position, t);
 	}

@@ -95,6 +95,9 @@ public class LoopJobsTests
         Assert.True(BossToPlayer(chase[0]) > 12);
         for (int i = 1; i < chase.Length; i++) Assert.True(BossToPlayer(chase[i]) < BossToPlayer(chase[i - 1]));
         Assert.True(BossToPlayer(chase[^1]) < 3.5f);
+        // The run ends there: the cave marks the middle of the heads where they were caught.
+        float[] cave = At(slow.Out.Substring(hurt), @"cave at \(([-\d.]+),([-\d.]+)\)"), caught = At(chase[^1], @"player pos=\(([-\d.]+),([-\d.]+)\)");
+        Assert.True(MathF.Abs(cave[0] - caught[0]) + MathF.Abs(cave[1] - caught[1]) < 0.5f);
 
         HostRun ride = HostRun.Start(ToLoop + Swipe + "wait 8;show", HostRun.Returning);
         Assert.Contains("Change Boss to Low Speed", ride.Out);
@@ -132,12 +135,14 @@ public class LoopJobsTests
     [Fact]
     public void AStoryBoardRidesUpWhenGrippedAndTheLoopBoardKnocksCratesAway()
     {
-        HostRun story = HostRun.Start("wait 1;click zoomIn;click continueBtn;wait 2.5;click axisButton;wait 0.3;show;wait 3;show",
+        HostRun story = HostRun.Start("wait 1;click zoomIn;click continueBtn;wait 2.5;click axisButton;wait 0.3;show;wait 3;show;wait 2;click axisButton;wait 0.5;show",
             HostRun.Returning, "Start,Start,Start,Skate,SkateMonkeys,Start");
         Assert.Contains("hold=trackB:Skate", story.Show(0));
         Assert.Contains("Achievement SlipOnSkate", story.Out);
         Assert.True(PlayerY(story.Show(1)) > PlayerY(story.Show(0)) + 8);
         Assert.Contains("SkateMonkeys", story.Show(1));
+        // The board (one without a particle object) hands the player back at the end of the ride: a tap grips again.
+        Assert.Contains("hold=trackA:Moss", story.Show(2));
 
         HostRun loop = HostRun.Start(ToLoop + "click skateBtn;wait 8", HostRun.Returning);
         Assert.Equal(3, Regex.Matches(loop.Out, "PostEvent Play_PA_Enemy_Undead").Count);
