@@ -105,7 +105,7 @@ public class DevicesJobsTests
         // back: two shows in one shutting (no opening between) where the leaf, not yet home, has not moved on.
         HostRun door = Play("Doorway", "0.25", 6);
         Has(door, "Play Audio Play_Door_Open", "Play Audio Play_Door_Close");
-        var gate = System.Text.RegularExpressions.Regex.Matches(door.Out, @"PostEvent Play_Door_Open|Door shut (\d+\.\d+)");
+        var gate = Regex.Matches(door.Out, @"PostEvent Play_Door_Open|Door shut (\d+\.\d+)");
         bool held = false;
         for (int i = 1; i < gate.Count; i++)
             if (gate[i].Groups[1].Success && gate[i - 1].Groups[1].Success)
@@ -116,7 +116,7 @@ public class DevicesJobsTests
         Assert.True(held);
         // Opened while it backs off from a head, the gate opens on from there: shown opening, its leaf never nears shut.
         HostRun reopen = Play("Doorway", string.Join(";show;wait ", Enumerable.Repeat("0.1", 6)), 4);
-        var leaf = System.Text.RegularExpressions.Regex.Matches(reopen.Out, @"PostEvent Play_Door_Close|Door (shut|open) (\d+\.\d+)").ToList();
+        var leaf = Regex.Matches(reopen.Out, @"PostEvent Play_Door_Close|Door (shut|open) (\d+\.\d+)").ToList();
         Assert.DoesNotContain(leaf.Zip(leaf.Skip(1)), p => p.First.Groups[1].Value == "open" && p.Second.Groups[1].Value == "open"
             && float.Parse(p.Second.Groups[2].Value) < float.Parse(p.First.Groups[2].Value));
         // Ice that has slid and come to rest ends no slide again when something solid bumps it.
