@@ -1042,7 +1042,7 @@ public class Player : MonoSingleton<Player>
 				for (int j = 0; j < len; j++) 
 				{
 					joint = a[j];
-					if(joint.connectedBody != trackA || joint.connectedBody != trackB)
+					if(joint.connectedBody != trackA && joint.connectedBody != trackB)
 					{
 	
 						joint.distance = (chain.maxChainDistance - chain.chainDistance) * scale + chain.chainDistance;
