@@ -14,8 +14,8 @@ public class StoryJobsTests
     const string Continue = "wait 1;click zoomIn;click continueBtn;";
     const string Tap = "click axisButton;";
     // Taps as the swinging head comes round to the top: the player walks up the level.
-    const string WalkUp = "click axisButton;wait 1.7667;click axisButton;wait 2.35;click axisButton;wait 1.5333;click axisButton;"
-        + "wait 1.6667;click axisButton;wait 1.7833;click axisButton;wait 1.9833;click axisButton;";
+    const string WalkUp = "click axisButton;wait 1.6667;click axisButton;wait 2.2833;click axisButton;wait 1.45;click axisButton;"
+        + "wait 1.5167;click axisButton;wait 1.5333;click axisButton;wait 1.6;click axisButton;";
 
     static string Taps(int n, string gap = "wait 0.1;")
     {
@@ -51,7 +51,7 @@ public class StoryJobsTests
     [Fact]
     public void ATapGripsWithTheSwingingHeadCombosSpeedUpAndNothingToGripIsAMiss()
     {
-        HostRun run = HostRun.Start(NewPlayer + Tap + "show;wait 1.2667;" + Tap + "wait 0.4;show;wait 2.3;" + Taps(3) + "wait 1;show", null, "Grip");
+        HostRun run = HostRun.Start(NewPlayer + Tap + "show;wait 1.2;" + Tap + "wait 0.4;show;wait 2.3;" + Taps(3) + "wait 1;show", null, "Grip");
         Assert.Contains("grade=1 hold=trackB:Moss", run.Show(0));
         Assert.Contains("[Wwise] PostEvent Play_Miss", run.Out);
         Assert.Contains("effects FootPrintx2 Ban", run.Show(1));
