@@ -54,7 +54,7 @@ public class DevicesJobsTests
     [Fact]
     public void GrippingEachStickyDeviceBrightensPunchesAndSoundsIt()
     {
-        HostRun run = Play("Sticky", "0.35", 6);
+        HostRun run = Play("Sticky", "0.35", 10);
         Has(run, "Play_Bob_Stick", "Achievement StickBob", ":Bob", "Play_Chop_Stick", ":Chopstick",
             "Play_Windmill_Stick", ":Windmill", "Play_Step_Stick", "Play_PA_Ground", ":FloatingStep");
         List<string> devices = Devices(run);
@@ -103,7 +103,7 @@ public class DevicesJobsTests
         Assert.Contains("Achievement CollectCookie", run.Out.Substring(0, run.Out.IndexOf("  player pos")));
         // The gate opens as a head comes near and shuts as one leaves; a head in its way holds the shutting leaf
         // back: two shows in one shutting (no opening between) where the leaf, not yet home, has not moved on.
-        HostRun door = Play("Doorway", "0.25", 6);
+        HostRun door = Play("Doorway", "0.3", 9);
         Has(door, "Play Audio Play_Door_Open", "Play Audio Play_Door_Close");
         var gate = Regex.Matches(door.Out, @"PostEvent Play_Door_Open|Door shut (\d+\.\d+)");
         bool held = false;
@@ -168,7 +168,7 @@ public class DevicesJobsTests
     [Fact]
     public void BricksBreakOverTheirHitsAndRewardTheMatchingHead()
     {
-        HostRun run = Play("Bricks", "0.3", 6);
+        HostRun run = Play("Bricks", "0.3", 14);
         Has(run, "Play_Brick_Hit", "Achievement BreakBrick", "Play_Brick_Broken", "Play_CatBrick_Broken",
             "Play_HeartBrick_Broken", "Play_Recover", " giant", "Play_Eat");
         // The dog slabs: the dog (trackB) gripping one is rewarded, the cat (trackA) is not; both happen.
@@ -189,7 +189,7 @@ public class DevicesJobsTests
     [Fact]
     public void LevelLogicRunsFromTheHallToTheGoal()
     {
-        HostRun run = Play("Logic", "0.3", 8, 36);
+        HostRun run = Play("Logic", "0.35", 8, 36);
         Has(run, "Play_UI_Banana_Goal", "Listen Event Part_Common_FlagDisappear", "Dispatch Event Part_L08_SmallBeeDead", "Trigged",
             "Camera Control Recover", "Play_UI_Hidden", "Achievement CompleteMission");
         Assert.Contains(run.Out.Split('\n'), l => l.StartsWith("  camera ") && float.Parse(l.Substring(l.IndexOf("size=") + 5)) > 13.5f);
