@@ -63,7 +63,7 @@ public class EnemiesJobsTests
     {
         // The bear and the turret shoot; a head knocks an arrow back into the balloon: it pops, and the bear is hurt, drops and is gone.
         HostRun popped = Run("Archers", "wait 1.6;click axisButton;wait 0.4;click axisButton;wait 0.4;click axisButton;wait 1;click axisButton;wait 1.2;"
-            + "click axisButton;wait 0.8;click axisButton;wait 1.1;click axisButton;wait 0.5;click axisButton;wait 0.7;click axisButton;wait 0.9;click axisButton;wait 3;show");
+            + "click axisButton;wait 0.8;click axisButton;wait 1.1;click axisButton;wait 0.4;click axisButton;wait 0.7;click axisButton;wait 0.9;click axisButton;wait 3;show");
         Assert.Contains("Bear Prepare", popped.Out);
         Assert.Contains("Bear Fire", popped.Out);
         Assert.Contains("Bear Idle 1", popped.Out);
@@ -94,7 +94,7 @@ public class EnemiesJobsTests
 
         // The snail retracts at the first hit; a second hit while it hides launches its shell, which explodes on the terrain.
         HostRun snail = Run("Snail", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 0.6;click axisButton;"
-            + "wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2;show");
+            + "wait 0.6;click axisButton;wait 0.8;click axisButton;show;wait 2;show");
         Assert.Contains("enemy SnailBody hp=2/3 bar=0.67 anim=retract", snail.Show(0));
         Assert.Contains("enemy SnailBody hp=1/3 bar=0.33 anim=roll", snail.Show(1));
         Assert.Contains("PostEvent Play_Shell_Hit", snail.Out);
@@ -118,13 +118,13 @@ public class EnemiesJobsTests
         Assert.True(shell.transform.position.x < 1, "shell at " + shell.transform.position);
 
         // The monkey king falls at one hit, drops his hat and an angry monkey jumps out to land by the door.
-        HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
+        HostRun monkeys = Run("Monkeys", "wait 0.5;wait 0.6;click axisButton;wait 0.5;click axisButton;wait 0.6;click axisButton;show;wait 2.6;show");
         Assert.Contains("enemy AngryBody hp=2/2 anim=jump at (1.2,1.5)", monkeys.Show(0));
         Assert.DoesNotContain("enemy Archer ", monkeys.Show(0));
         Assert.Contains("PostEvent Play_Monkey_Land", monkeys.Out);
         Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (4.2,1.5)", monkeys.Show(1));
         // Given no spot to jump to, it jumps in place and lands there.
-        HostRun stay = Run("MonkeyStay", "wait 0.5;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 0.6;click axisButton;wait 2.6;show");
+        HostRun stay = Run("MonkeyStay", "wait 0.5;wait 0.6;click axisButton;wait 0.5;click axisButton;wait 0.6;click axisButton;wait 2.6;show");
         Assert.Contains("enemy AngryBody hp=2/2 bar=1.00 anim=idle at (1.2,1.5)", stay.Show());
 
         // The bee king stays while a small bee is left and leaves once both are gone.
@@ -155,7 +155,7 @@ public class EnemiesJobsTests
         Cleared(bear, "BearBossBody");
 
         // The king shoots (the heads knock the spikes back), is hurt and shields (hits then blocked), rolls shielded to other nodes and at zero escapes.
-        HostRun king = Boss("HedgehogKing", string.Concat(Enumerable.Repeat("wait 0.5;click axisButton;wait 0.5;show;", 24)));
+        HostRun king = Boss("HedgehogKing", string.Concat(Enumerable.Repeat("wait 0.5;click axisButton;wait 0.3;show;", 24)));
         Assert.Contains("PostEvent Play_Arrow_Repulse", king.Out);
         Assert.Contains("enemy KingBody hp=1/2 bar=0.50 undead anim=hurt at (-1.5,1.0)", king.Out);
         Assert.Contains("PostEvent Play_PA_Block", king.Out);
