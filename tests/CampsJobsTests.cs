@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The camps' jobs (issue 7), each run from the start of the host program in the default story (four chapters, each
+/// The camps' jobs, each run from the start of the host program in the default story (four chapters, each
 /// ending at a camp and a boss's lair, the captive last) with a save that continues the run at the first camp, the first
 /// lair or the captive; then the rules they rest on.
 /// </summary>

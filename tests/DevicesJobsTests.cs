@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The devices and level mechanics (issue 9): each job played from the start command in its own segment, the player
+// The devices and level mechanics: each job played from the start command in its own segment, the player
 // tapping on and resting when tired; then the rules beneath.
 public class DevicesJobsTests
 {

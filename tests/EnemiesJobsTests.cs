@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8, enemies and bosses: each job runs the host from its start (a returning player with three hearts
+/// Enemies and bosses: each job runs the host from its start (a returning player with three hearts
 /// presses Start) with the level's sequence set to the enemies' segments.
 /// </summary>
 public class EnemiesJobsTests

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The loop mode's jobs (issue 10), each tried from the start of the host program on a save with a boss finished:
+/// The loop mode's jobs, each tried from the start of the host program on a save with a boss finished:
 /// the menu's mode switch, then the loop button; then the rules they rest on.
 /// </summary>
 public class LoopJobsTests

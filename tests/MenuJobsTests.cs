@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// The menu's jobs (issue 5), each tried from the start of the host program with typed input, on a
+/// The menu's jobs, each tried from the start of the host program with typed input, on a
 /// fresh PlayerPrefs file or on one holding a save.
 /// </summary>
 public class MenuJobsTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A story run's jobs (issue 6), each tried from the start of the host program as a new player would (menu, Start,
+/// A story run's jobs, each tried from the start of the host program as a new player would (menu, Start,
 /// the privacy answers, the comic), GAME_SEQUENCE naming the segments played; then the rules they rest on.
 /// </summary>
 public class StoryJobsTests
