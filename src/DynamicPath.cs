@@ -116,7 +116,7 @@ public class DynamicPath : MonoBehaviour
         // reused on later renders.
         if (this.seg >= this.renders.Count)
         {
-            var clone = Instantiate(this.render.gameObject) as GameObject;
+            var clone = Instantiate(this.render.gameObject);
             clone.transform.parent = this.render.transform.parent;
             this.renders.Add(clone.GetComponent<LineRenderer>());
         }

@@ -80,12 +80,12 @@ public class HeartPanel : Panel<HeartPanel>
         // several frames.
         if (lifes.Count < MonoSingleton<Player>.GetInstance().maxHitPointLimit)
         {
-            lifes.Add(Instantiate(lifeObj, lifeObj.transform.parent) as GameObject);
+            lifes.Add(Instantiate(lifeObj, lifeObj.transform.parent));
         }
 
         if (slots.Count < MonoSingleton<Player>.GetInstance().maxHitPointLimit)
         {
-            slots.Add(Instantiate(slotObj, slotObj.transform.parent) as GameObject);
+            slots.Add(Instantiate(slotObj, slotObj.transform.parent));
             // Forces the heart refresh below so the new slot gets a correct heart state.
             hit = -1;
         }

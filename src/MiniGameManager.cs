@@ -1337,13 +1337,13 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 
 		if( ScoreManager.GetInstance().score < ( skateFoodGrade1 + skateFoodGrade2 ) )
 		{
-			int currentFoodNumber = (int)ScoreManager.GetInstance().score  - skateFoodGrade1;
+			int currentFoodNumber = ScoreManager.GetInstance().score  - skateFoodGrade1;
 			return (float)currentFoodNumber  / (float)skateFoodGrade2;
 		}
 
 		if( ScoreManager.GetInstance().score < ( skateFoodGrade1 + skateFoodGrade2 + skateFoodGrade3) )
 		{
-			int currentFoodNumber = ((int)ScoreManager.GetInstance().score - skateFoodGrade1 - skateFoodGrade2);
+			int currentFoodNumber = (ScoreManager.GetInstance().score - skateFoodGrade1 - skateFoodGrade2);
 			
 			return (float)currentFoodNumber  / (float)skateFoodGrade3;
 		}

@@ -1002,7 +1002,7 @@ public class Player : MonoSingleton<Player>
 
 		lockedTrack = lockBody;
 
-		HingeJoint2D joint = lockedTrack.gameObject.AddComponent<HingeJoint2D>() as HingeJoint2D;
+		HingeJoint2D joint = lockedTrack.gameObject.AddComponent<HingeJoint2D>();
 		
 		joint.connectedBody = GetLockedHeader<Header>().GetTopInteractiveBody();
 		if(isFlip)
@@ -1014,10 +1014,9 @@ public class Player : MonoSingleton<Player>
 	}
     void UpdateBody()
     {
-		var tmpComboTimes = comboTimes;
 		// The combo fraction stretches the chain links between their base and max distance. With
 		// maxCombo 5 and combo 2, scale is 0.4, so distance = base + 0.4 * (max - base).
-		var scale = (float)Mathf.Min(tmpComboTimes,maxCombo)/maxCombo;
+		var scale = (float)Mathf.Min(comboTimes,maxCombo)/maxCombo;
 		// Hit-dead sets the stretch to 1.5, past max, and riding then overrides it with 1. The
 		// later check wins.
 		if(IsInHitDead())

@@ -140,7 +140,7 @@ public class TapButton : Device
 	/// </summary>
 	public void AddParticle(){
 		if (particle) {
-			GameObject p = Instantiate (particle, this.transform) as GameObject;
+			GameObject p = Instantiate (particle, this.transform);
 			SyncPosition[] syncs = p.GetComponentsInChildren<SyncPosition> ();
 			if (syncs != null) {
 				for (int i = 0; i < syncs.Length; i++) {
