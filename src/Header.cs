@@ -484,7 +484,7 @@ public class Header : MonoBehaviour {
 		Vector3		dir					= Vector3.up;
 		// Atan2 of straight up gives 90 degrees, so the base rotation radian - 90 is 0. Each print
 		// then gets its own jitter of up to 20 degrees either way.
-		float		radian				= Mathf.Atan2(dir.y, dir.x) / 3.141592653f * 180f;
+		float		radian				= Mathf.Atan2(dir.y, dir.x) / Mathf.PI * 180f;
 		GameObject	footPrint			= Resources.Load("Prefabs/Effect/FootPrint") as GameObject;
 		GameObject	particle			= Resources.Load("Prefabs/Effect/CatExplode") as GameObject;
 		

@@ -71,7 +71,7 @@ public class Magnet : MonoBehaviour {
 			if(duration.Percent() < 0.5){
 				// An eased move forward plus a sine offset to the side, which is at its widest,
 				// cross, at the halfway point.
-				transform.position = from + forwardDirection * total * (1 - (1 + Mathf.Cos(3.1415927f * duration.Percent())) * 0.5f)   + crossDirection * Mathf.Sin(3.1415927f * duration.Percent()) * cross;
+				transform.position = from + forwardDirection * total * (1 - (1 + Mathf.Cos(Mathf.PI * duration.Percent())) * 0.5f)   + crossDirection * Mathf.Sin(Mathf.PI * duration.Percent()) * cross;
 			}else{
 				Vector3 direction = target.transform.position - transform.position;
 				direction.z = 0;
