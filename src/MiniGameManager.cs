@@ -266,25 +266,25 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		// The boss distance shown starts at stage1Distance + stage2Distance and shrinks as stages
 		// advance. Example: stage 2 halfway through entering gives 700 - 400 - 150 = 150m. During
 		// the bonus it shows 900, which prints as "???".
-		float od = (stage1Distance + stage2Distance);
+		float rawBossDistance = (stage1Distance + stage2Distance);
 		if( !inBonus )
 		{
 			if( currentStage == 1 )
 			{
-				od -= inHighSpeed ? ( 1 - exitTimes[currentStage-1].Percent() )* stage1Distance : enterTimes[currentStage].Percent()* stage1Distance;
+				rawBossDistance -= inHighSpeed ? ( 1 - exitTimes[currentStage-1].Percent() )* stage1Distance : enterTimes[currentStage].Percent()* stage1Distance;
 			}
 			if( currentStage == 2 )
 			{
-				od -= stage1Distance;
-				od -= inHighSpeed ? ( 1 - exitTimes[currentStage-1].Percent() )* stage2Distance : enterTimes[currentStage].Percent() * stage2Distance;
+				rawBossDistance -= stage1Distance;
+				rawBossDistance -= inHighSpeed ? ( 1 - exitTimes[currentStage-1].Percent() )* stage2Distance : enterTimes[currentStage].Percent() * stage2Distance;
 			}
 		}
 		else
 		{
-			od += bonusDistance;
+			rawBossDistance += bonusDistance;
 		}
 
-		bossDistance = Mathf.RoundToInt(od);
+		bossDistance = Mathf.RoundToInt(rawBossDistance);
 		if( currentStage < 3 )
 		{
 			builder.Length = 0;
@@ -299,16 +299,16 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			{
 				// Indicator ratio grows from 0.75 at full distance toward 1.5 as the boss closes;
 				// beyond full distance it is fixed at 0.55.
-				float boosDP =  0.75f + 0.75f *( 1- (bossDistance)/(stage1Distance + stage2Distance));
+				float indicatorRatio =  0.75f + 0.75f *( 1- (bossDistance)/(stage1Distance + stage2Distance));
 				if( miniGameStage_One.GetComponent<EnemyEntity>().indicator )
-					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetRatio(boosDP);
+					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetRatio(indicatorRatio);
 				builder.Append( "???" );
 			}
 			else
 			{
-				float boosDP =  0.75f + 0.75f *( 1- (bossDistance)/(stage1Distance + stage2Distance));
+				float indicatorRatio =  0.75f + 0.75f *( 1- (bossDistance)/(stage1Distance + stage2Distance));
 				if( miniGameStage_One.GetComponent<EnemyEntity>().indicator )
-					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetRatio(boosDP);
+					miniGameStage_One.GetComponent<EnemyEntity>().indicator.SetRatio(indicatorRatio);
 				builder.Append( bossDistance.ToString() );
 				builder.Append( "m" );
 			}
@@ -326,19 +326,19 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 		}
 		else
 		{
-			int retIndex = -1;
-			int retIndex2 = -1;
-			GetClostPathNode( MonoSingleton<Player>.GetInstance().GetLockedHeader<Header>().transform.position, ref retIndex, ref retIndex2 , false );
+			int pathIndex = -1;
+			int nodeIndex = -1;
+			GetClostPathNode( MonoSingleton<Player>.GetInstance().GetLockedHeader<Header>().transform.position, ref pathIndex, ref nodeIndex , false );
 		
-			if( retIndex >= 0 )
+			if( pathIndex >= 0 )
 			{
-				Vector3 miniGameStageOnePos = GetPrevOutscreenPosition( retIndex, retIndex2 );
+				Vector3 miniGameStageOnePos = GetPrevOutscreenPosition( pathIndex, nodeIndex );
 				// When no point on the current path is below the viewport, the search falls back
 				// to the end of the previous path; a zero result means no spawn point was found,
 				// and the whole placement is skipped for this frame.
-				if( miniGameStageOnePos == Vector3.zero && retIndex - 1 >= 0 )
+				if( miniGameStageOnePos == Vector3.zero && pathIndex - 1 >= 0 )
 				{
-					miniGameStageOnePos = GetPrevOutscreenPosition( retIndex - 1  , paths[retIndex - 1].points.Count - 1 );
+					miniGameStageOnePos = GetPrevOutscreenPosition( pathIndex - 1  , paths[pathIndex - 1].points.Count - 1 );
 				}
 				
 				if( miniGameStageOnePos == Vector3.zero )
@@ -369,10 +369,10 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 					{
 						// The boss spawns a 0.1 path percent further back than the stage-one
 						// marker, so it enters from further behind.
-						miniGameStageOnePos = GetPrevOutscreenPosition( retIndex, retIndex2 , 0.1f );
-						if( miniGameStageOnePos == Vector3.zero && retIndex - 1 >= 0 )
+						miniGameStageOnePos = GetPrevOutscreenPosition( pathIndex, nodeIndex , 0.1f );
+						if( miniGameStageOnePos == Vector3.zero && pathIndex - 1 >= 0 )
 						{
-							miniGameStageOnePos = GetPrevOutscreenPosition( retIndex - 1  , paths[retIndex - 1].points.Count - 1, 0.1f );
+							miniGameStageOnePos = GetPrevOutscreenPosition( pathIndex - 1  , paths[pathIndex - 1].points.Count - 1, 0.1f );
 						}
 						miniGameBoss.gameObject.SetActive( true );
 						miniGameBoss.transform.position = new Vector3( miniGameStageOnePos.x, miniGameStageOnePos.y, miniGameBoss.transform.position.z);
@@ -517,7 +517,7 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 			p0 = paths[p].transform.TransformPoint(paths[p].GetPosition(percent) );
 			if( !CameraManager.GetInstance().IsPositionUnderViewPort(p0))
 			{
-				Vector3 fail = Vector3.zero;
+				Vector3 candidate = Vector3.zero;
 				
 				bool found = false;
 				// Steps back by 0.033 until a point is below the viewport; if none is found before
@@ -525,10 +525,10 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 				while( percent - proceed > 0 )
 				{
 					percent -= .033f;
-					fail = paths[p].transform.TransformPoint(paths[p].GetPosition(percent) );
-					if( CameraManager.GetInstance().IsPositionUnderViewPort(fail))
+					candidate = paths[p].transform.TransformPoint(paths[p].GetPosition(percent) );
+					if( CameraManager.GetInstance().IsPositionUnderViewPort(candidate))
 					{	
-						p0 = fail;
+						p0 = candidate;
 						found = true;
 						break;
 					}
@@ -765,28 +765,28 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 				// targetNodePercent 0.3 give a span of 0.5 and a split at 0.2/0.5 = 0.4 of the
 				// transition time.
 				float remainingDistance = 1 - fromNodePercent  + targetNodePercent;
-				float detla = ( 1 - fromNodePercent ) / remainingDistance;
+				float split = ( 1 - fromNodePercent ) / remainingDistance;
 
-				if( p > detla )
+				if( p > split )
 				{
 					useSwitchIndex = targetPathIndex;
-					p = ( p - detla) / (1 - detla ) * targetNodePercent;
+					p = ( p - split) / (1 - split ) * targetNodePercent;
 				}
 				else
 				{
-					p = fromNodePercent +  ( p / detla ) * ( 1 - fromNodePercent );
+					p = fromNodePercent +  ( p / split ) * ( 1 - fromNodePercent );
 				}
 			}
 
 			if( car )
 			{
 				Vector3 pos = paths[useSwitchIndex].transform.TransformPoint(paths[useSwitchIndex].GetPosition( p ));
-				Vector3 detalPos = MonoSingleton<Player>.GetInstance().GetLockedHeader<Header>().transform.position - pos;
-				detalPos.z = 0;
+				Vector3 toHeader = MonoSingleton<Player>.GetInstance().GetLockedHeader<Header>().transform.position - pos;
+				toHeader.z = 0;
 				// The car target starts at the path point and is pulled toward the player header
 				// as the counter runs, so at the end it sits on the header before SkateOut takes
 				// over.
-				car.target.transform.position = pos + detalPos* skateTransitionInCounter.Percent();
+				car.target.transform.position = pos + toHeader* skateTransitionInCounter.Percent();
 				car.target.transform.rotation = paths[useSwitchIndex].GetRotation( p );
 			}
 
@@ -1073,11 +1073,11 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 					// add rotation;
 					Vector3 po = c.GetPosition(0 );
 					Vector3 pow = c.transform.TransformPoint(po);
-					Vector3 detla = bestLine.transform.position  - pow;
-					detla.z = 0;
+					Vector3 delta = bestLine.transform.position  - pow;
+					delta.z = 0;
 					// The line is turned to face along the direction from the path start, plus 270
 					// degrees.
-					bestLine.transform.localEulerAngles = new Vector3( 0, 0, Mathf.Atan2( detla.y , detla.x ) * Mathf.Rad2Deg + 270 );
+					bestLine.transform.localEulerAngles = new Vector3( 0, 0, Mathf.Atan2( delta.y , delta.x ) * Mathf.Rad2Deg + 270 );
 
 					bestLine.transform.position = new Vector3( bestLine.transform.position.x, bestLine.transform.position.y, -8 );
 
@@ -1205,25 +1205,25 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 	int tapedCnt;
 	public void Exit()
 	{
-		List<ProcedureSegment> ps = ProcedureManager.GetInstance().GetAllSegments();
-		if( ps == null )
+		List<ProcedureSegment> segments = ProcedureManager.GetInstance().GetAllSegments();
+		if( segments == null )
 			return;
 
-		for( int i = 0; i < ps.Count; i++ )
+		for( int i = 0; i < segments.Count; i++ )
 		{
-			if( ps[i] )
+			if( segments[i] )
 			{
-				SpinDoor[] dortmund = ps[i].GetComponentsInChildren<SpinDoor>();
-				if( dortmund!= null)
+				SpinDoor[] spinDoors = segments[i].GetComponentsInChildren<SpinDoor>();
+				if( spinDoors!= null)
 				{
-					for( int k = 0; k < dortmund.Length;k++ )
+					for( int k = 0; k < spinDoors.Length;k++ )
 					{
-						dortmund[k].Break();
-						GameObject.Destroy( dortmund[k].gameObject);
+						spinDoors[k].Break();
+						GameObject.Destroy( spinDoors[k].gameObject);
 					}
 				}
 
-				DangerDoor[] dangerDoor = ps[i].GetComponentsInChildren<DangerDoor>();
+				DangerDoor[] dangerDoor = segments[i].GetComponentsInChildren<DangerDoor>();
 				if( dangerDoor != null )
 				{
 					for( int k = 0; k < dangerDoor.Length;k++ )
@@ -1232,21 +1232,21 @@ public class MiniGameManager : MonoSingleton<MiniGameManager>
 					}
 				}
 
-				Creature[] cs = ps[i].GetComponentsInChildren<Creature>();
-				if( cs != null )
+				Creature[] creatures = segments[i].GetComponentsInChildren<Creature>();
+				if( creatures != null )
 				{
-					for( int k = 0; k < cs.Length;k++ )
+					for( int k = 0; k < creatures.Length;k++ )
 					{
-						GameObject.Destroy( cs[k].gameObject);
+						GameObject.Destroy( creatures[k].gameObject);
 					}
 				}
 
-				Platform[] pl = ps[i].GetComponentsInChildren<Platform>();
-				if( pl != null )
+				Platform[] platforms = segments[i].GetComponentsInChildren<Platform>();
+				if( platforms != null )
 				{
-					for( int k = 0; k < pl.Length;k++ )
+					for( int k = 0; k < platforms.Length;k++ )
 					{
-						GameObject.Destroy( pl[k].gameObject);
+						GameObject.Destroy( platforms[k].gameObject);
 					}
 				}
 			}
