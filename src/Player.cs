@@ -345,10 +345,10 @@ public class Player : MonoSingleton<Player>
 	}
 	void SetupChains()
 	{
-		var body = chainObj.GetComponentsInChildren<Rigidbody2D>();
-		if (body != null) 
+		var bodies = chainObj.GetComponentsInChildren<Rigidbody2D>();
+		if (bodies != null) 
 		{
-			foreach(var b in body)
+			foreach(var b in bodies)
 			{
 				chains.Add(b);
 			}
@@ -455,13 +455,13 @@ public class Player : MonoSingleton<Player>
 
 	void PlayParticle(GameObject obj)
 	{
-		var a = obj.GetComponentsInChildren<ParticleSystem>(true);
-		if(a != null)
+		var systems = obj.GetComponentsInChildren<ParticleSystem>(true);
+		if(systems != null)
 		{
-			for (int i = 0; i < a.Length; i++) 
+			for (int i = 0; i < systems.Length; i++) 
 			{
-				a[i].Stop(true);
-				a[i].Play(true);
+				systems[i].Stop(true);
+				systems[i].Play(true);
 			}
 		}
 	}
@@ -567,10 +567,10 @@ public class Player : MonoSingleton<Player>
 			}
 			else
 			{
-				var go = Resources.Load("Prefabs/Entity/Cave") as GameObject;
-				if(go && MonoSingleton<ProcedureManager>.GetInstance().GetCurrentSegment())
+				var cavePrefab = Resources.Load("Prefabs/Entity/Cave") as GameObject;
+				if(cavePrefab && MonoSingleton<ProcedureManager>.GetInstance().GetCurrentSegment())
 				{
-					GameObject cave = Instantiate(go);
+					GameObject cave = Instantiate(cavePrefab);
 					cave.transform.parent = MonoSingleton<ProcedureManager>.GetInstance().GetCurrentSegment().transform;
 					cave.transform.position = GetHeaderCenterPosition();
 					cave.transform.position = new Vector3(cave.transform.position.x,cave.transform.position.y,-5);
@@ -669,15 +669,15 @@ public class Player : MonoSingleton<Player>
 		}
 
 		grade = g;
-		var s = speedGrade[grade];
-		realMaxVelocity = s.speed;	
+		var property = speedGrade[grade];
+		realMaxVelocity = property.speed;	
 
-		GetUnLockedHeader<Header>().HighSpeed((int)s.emit);
+		GetUnLockedHeader<Header>().HighSpeed((int)property.emit);
 		GetLockedHeader<Header>().HighSpeed(0);
 		
 		if(!inHitDead)
 		{
-			GetUnLockedHeader<Header>().MoveAnimSpeed(s.animSpeed);
+			GetUnLockedHeader<Header>().MoveAnimSpeed(property.animSpeed);
 			GetLockedHeader<Header>().MoveAnimSpeed(1);
 		}
 		else
@@ -686,9 +686,9 @@ public class Player : MonoSingleton<Player>
 			GetLockedHeader<Header>().MoveAnimSpeed(0.7f);
 		}
 
-		var re = GetComponent<PlayerLineRender>();
-		re.width = s.capWith;
-        re.SetCenterWidth(s.centerWith);
+		var lineRender = GetComponent<PlayerLineRender>();
+		lineRender.width = property.capWith;
+        lineRender.SetCenterWidth(property.centerWith);
     }
 	bool isRide;
 	bool inHitDead;
@@ -773,14 +773,14 @@ public class Player : MonoSingleton<Player>
 
 	void ChangeEffectSize(Transform effect, float size)
 	{
-		var t = effect.GetComponentsInChildren<Transform>(true);
-		if(t != null)
+		var children = effect.GetComponentsInChildren<Transform>(true);
+		if(children != null)
 		{
-			for (int i = 0; i < t.Length; i++) 
+			for (int i = 0; i < children.Length; i++) 
 			{
-				if(t[i].transform != effect)
+				if(children[i].transform != effect)
 				{
-					t[i].transform.localScale = Vector3.one * size;
+					children[i].transform.localScale = Vector3.one * size;
 				}
 			}
 		}
@@ -850,8 +850,8 @@ public class Player : MonoSingleton<Player>
 		
 		giantWarningDuration.Reset();
 		
-		var re = GetComponent<PlayerLineRender>();
-		re.width = 2;
+		var lineRender = GetComponent<PlayerLineRender>();
+		lineRender.width = 2;
 
 		trackA.GetComponent<CircleCollider2D>().radius = scale * 0.5f;
 		trackB.GetComponent<CircleCollider2D>().radius = scale * 0.5f;
@@ -879,8 +879,8 @@ public class Player : MonoSingleton<Player>
 		iTween.PunchScale(trackA.gameObject,new Vector3(0.2f,0.2f,1),0.5f);
 		iTween.PunchScale(trackB.gameObject,new Vector3(0.2f,0.2f,1),0.5f);
 		
-		var re = GetComponent<PlayerLineRender>();
-		re.width = 1;
+		var lineRender = GetComponent<PlayerLineRender>();
+		lineRender.width = 1;
         ChangeSpeed(GetHighestSpeedGrade());
 		trackA.GetComponent<CircleCollider2D>().radius = 0.5f;
 		trackB.GetComponent<CircleCollider2D>().radius = 0.5f;
@@ -923,13 +923,13 @@ public class Player : MonoSingleton<Player>
 
 	public void ChangeSpringFrequency(float frequency,float damp)
 	{
-		var s = chain.GetComponentsInChildren<SpringJoint2D>();
-		if(s != null) 
+		var springs = chain.GetComponentsInChildren<SpringJoint2D>();
+		if(springs != null) 
 		{
-			for(int i = 0; i < s.Length; i++)
+			for(int i = 0; i < springs.Length; i++)
 			{
-				s[i].frequency = frequency;
-				s[i].dampingRatio = damp;
+				springs[i].frequency = frequency;
+				springs[i].dampingRatio = damp;
 			}
 		}
 	}
@@ -1028,19 +1028,19 @@ public class Player : MonoSingleton<Player>
 			scale = 1;
 		}
 
-		DistanceJoint2D[] a;
+		DistanceJoint2D[] joints;
 		var chainCount = chains.Count;
 		int len;
 		DistanceJoint2D joint;
 		for(int i = 0; i < chainCount; i++)
 		{
-			a = chains[i].GetComponents<DistanceJoint2D>();
-			if(a != null)
+			joints = chains[i].GetComponents<DistanceJoint2D>();
+			if(joints != null)
 			{
-				len = a.Length;
+				len = joints.Length;
 				for (int j = 0; j < len; j++) 
 				{
-					joint = a[j];
+					joint = joints[j];
 					if(joint.connectedBody != trackA && joint.connectedBody != trackB)
 					{
 	
@@ -1480,9 +1480,9 @@ public class Player : MonoSingleton<Player>
 		MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_player_unstickGround,GetUnLockedHeader<Header>().gameObject);
         GetUnLockedHeader<Header>().UnHappy();
 
-		GameObject ba = GameObject.Instantiate(Resources.Load("Prefabs/Effect/Ban") as GameObject);
-		ba.transform.parent = GetUnLockedHeader<Header>().transform;
-		ba.transform.position = GetUnLockedHeader<Header>().transform.position + Vector3.up * 0.5f;
+		GameObject ban = GameObject.Instantiate(Resources.Load("Prefabs/Effect/Ban") as GameObject);
+		ban.transform.parent = GetUnLockedHeader<Header>().transform;
+		ban.transform.position = GetUnLockedHeader<Header>().transform.position + Vector3.up * 0.5f;
 	}
 	public void Toggle()
 	{
@@ -1619,8 +1619,8 @@ public class Player : MonoSingleton<Player>
     }
 	public void Sticky()
 	{
-		var sjoint = GetUnLockedHeader<Rigidbody2D>();
-		SpringJoint2D spring = sjoint.gameObject.GetComponent<SpringJoint2D>();
+		var freeHead = GetUnLockedHeader<Rigidbody2D>();
+		SpringJoint2D spring = freeHead.gameObject.GetComponent<SpringJoint2D>();
 		if(spring)
 		{
 			Destroy(spring);
@@ -1628,8 +1628,8 @@ public class Player : MonoSingleton<Player>
 
 		// A zero-length spring pins the free head to where it is now, until Lock or UnSticky
 		// removes it.
-		spring = sjoint.gameObject.AddComponent<SpringJoint2D>();
-		spring.connectedAnchor = sjoint.position;
+		spring = freeHead.gameObject.AddComponent<SpringJoint2D>();
+		spring.connectedAnchor = freeHead.position;
 		spring.distance = 0;
 		spring.frequency = 2;
 		spring.dampingRatio = 6;
