@@ -101,49 +101,49 @@ public class CPC_WayPoint : MonoBehaviour
 	public bool IsIntersected(Vector2 from, Vector2 to, ref Vector2 result, ref Vector2 point)
 	{		
 		intersectedPoint = Vector2.zero;
-		var result2 = 0;
+		var intersects = 0;
 		for (var i = 0; i < points.Count; i++) {
-			Vector2 cros, dot, normal;
+			Vector2 segment, toCenter, normal;
 			if (i + 1 < points.Count) {				
 				// Every segment is tested, including the closing one from last to first, whatever
 				// looped is.
-				result2 = LineUtils.GetIntersection (from, to, (Vector2)points [i].position, (Vector2)points [i + 1].position, ref intersectedPoint);					
-				cros = (Vector2)(points [i + 1].position - points [i].position);
-				var center = new Vector2(points[i].position.x, points[i].position.y) +  cros * 0.5f;
-				dot = (center - from).normalized;
+				intersects = LineUtils.GetIntersection (from, to, (Vector2)points [i].position, (Vector2)points [i + 1].position, ref intersectedPoint);					
+				segment = (Vector2)(points [i + 1].position - points [i].position);
+				var center = new Vector2(points[i].position.x, points[i].position.y) +  segment * 0.5f;
+				toCenter = (center - from).normalized;
 				// Rotating the segment direction by Cross with back gives (y, -x). A segment along
 				// +x gets the normal (0, -1).
-				normal = (Vector2)Vector3.Cross (Vector3.back, cros.normalized);					
+				normal = (Vector2)Vector3.Cross (Vector3.back, segment.normalized);					
 			} else {				
-				result2 = LineUtils.GetIntersection (from, to, (Vector2)points [i].position, (Vector2)points [0].position, ref intersectedPoint);									
-				cros = (Vector2)(points [0].position - points [i].position);
-				var center = new Vector2(points[i].position.x, points[i].position.y) +  cros * 0.5f;
-				dot = (center - from).normalized;
-				normal = (Vector2)Vector3.Cross (Vector3.back, cros.normalized);				
+				intersects = LineUtils.GetIntersection (from, to, (Vector2)points [i].position, (Vector2)points [0].position, ref intersectedPoint);									
+				segment = (Vector2)(points [0].position - points [i].position);
+				var center = new Vector2(points[i].position.x, points[i].position.y) +  segment * 0.5f;
+				toCenter = (center - from).normalized;
+				normal = (Vector2)Vector3.Cross (Vector3.back, segment.normalized);				
 			}
 			var dir = (to - from);
-			var angle = Mathf.Acos (Vector2.Dot (normal, dot)) * Mathf.Rad2Deg;
+			var angle = Mathf.Acos (Vector2.Dot (normal, toCenter)) * Mathf.Rad2Deg;
 			// Above 90 degrees the normal points back toward from, and result is pushed against
 			// it.
 			if (angle > 90f) {
 				result = result - normal;
 			}
-			if (result2 == 1) {									
-				var angle2 = Mathf.Acos (Vector2.Dot (cros.normalized, dir.normalized)) * Mathf.Rad2Deg;					
+			if (intersects == 1) {									
+				var segmentAngle = Mathf.Acos (Vector2.Dot (segment.normalized, dir.normalized)) * Mathf.Rad2Deg;					
 				// Adds whichever sense of the segment direction lies within 90 degrees of the line
 				// from to.
-				if (angle2 > 90f) {										
-					result = result + -cros.normalized;
+				if (segmentAngle > 90f) {										
+					result = result + -segment.normalized;
 				} else {										
-					result = result + cros.normalized;
+					result = result + segment.normalized;
 				}			
 				point = intersectedPoint;										
 			}
 		}
 
-		// result2 is overwritten for each segment, so the returned flag is that of the closing
+		// intersects is overwritten for each segment, so the returned flag is that of the closing
 		// segment, while point keeps the last hit found.
-		return result2 == 1;		
+		return intersects == 1;		
 	}
 
 	// set the key curve types for each point which allows for easier modifications in the inspector
