@@ -17,10 +17,10 @@ public class CameraProperty
 
     }
 
-    public CameraProperty(float d ,float s,Vector3 o)
+    public CameraProperty(float duration ,float size,Vector3 offset)
     {
-        this.duration = d;
-        this.size = s;
-        this.offset = o;
+        this.duration = duration;
+        this.size = size;
+        this.offset = offset;
     }
 }

@@ -29,7 +29,7 @@ public class Car : Device
     Vector3 originalPos;
     Counter movingDuration;
 
-    WaitForSeconds w = new WaitForSeconds(0.2f);
+    WaitForSeconds rumbleInterval = new WaitForSeconds(0.2f);
 
     /// <summary>
     /// Replaces this board's path with a clone of the source board's path, keeping the camera the
@@ -42,13 +42,13 @@ public class Car : Device
             Car c = copy.GetComponent<Car>();
             if(c)
             {
-                Transform clipTransform = null;
+                Transform oldCamera = null;
 
                 // The old camera is read before the path object is destroyed, because it is gone
                 // afterwards.
                 if(path)
                 {
-                    clipTransform = path.selectedCamera;
+                    oldCamera = path.selectedCamera;
                     DestroyImmediate(path.gameObject);
                 }
 
@@ -58,7 +58,7 @@ public class Car : Device
                     // the "(Clone)" suffix Unity adds.
                     path = Instantiate(c.path, transform).GetComponent<CPC_WayPoint>();
                     path.name = c.path.name;
-                    path.selectedCamera = clipTransform;
+                    path.selectedCamera = oldCamera;
                 }
             }
         }
@@ -221,7 +221,7 @@ public class Car : Device
         while (inSkate)
         {
             MonoSingleton<SoundManager>.GetInstance().TriggerLight();
-            yield return w;
+            yield return rumbleInterval;
         }
         yield break;
     }

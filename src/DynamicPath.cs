@@ -179,8 +179,8 @@ public class DynamicPath : MonoBehaviour
             }
             else
             {
-                var pd = path.GetPoint(i - s - 1).direction + point.direction;
-                point.prevHandle = -pd.normalized * this.smooth;
+                var tangent = path.GetPoint(i - s - 1).direction + point.direction;
+                point.prevHandle = -tangent.normalized * this.smooth;
                 point.nextHandle = -point.prevHandle;
             }
         }

@@ -18,8 +18,8 @@ public class Face : MonoBehaviour
         {
             // With a negative X scale the sprite already faces the other way, so the 180 degree
             // offset is left out.
-            bool isacorn = transform.localScale.x < 0;
-            if (isacorn)
+            bool isMirrored = transform.localScale.x < 0;
+            if (isMirrored)
             {
                 return new Vector3(0, 0, Mathf.Atan2(direction.y, direction.x) * 180 / 3.1415926f);
             }

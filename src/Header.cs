@@ -726,9 +726,9 @@ public class Header : MonoBehaviour {
 
 	public void	MoveAnimSpeed(float animSpeed) {
 		if (normalState) {
-			SkeletonAnimation s = normalState.GetComponent<SkeletonAnimation>();
-			if (s) {
-				s.timeScale = animSpeed;
+			SkeletonAnimation skeleton = normalState.GetComponent<SkeletonAnimation>();
+			if (skeleton) {
+				skeleton.timeScale = animSpeed;
 			}
 		}
 	}

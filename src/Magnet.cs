@@ -37,8 +37,8 @@ public class Magnet : MonoBehaviour {
 
 	void Init(){
 		from = this.transform.position;
-		Vector2 fromTinder = target.position - center;
-		Vector3 side = Vector3.Cross(Vector3.forward , fromTinder);
+		Vector2 fromCenter = target.position - center;
+		Vector3 side = Vector3.Cross(Vector3.forward , fromCenter);
 		Vector3 direction = (target.position) - from;
 		direction.z = 0;
 		total = direction.magnitude;

@@ -105,23 +105,23 @@ public class OutScreenIndicator : MonoBehaviour
 
         // Bosses are checked against the far range and others against the middle range, so boss
         // arrows appear from farther away.
-        bool camera = false;
+        bool inRange = false;
         if (boss.activeInHierarchy)
         {
-            camera = MonoSingleton<CameraManager>.GetInstance().IsPositionInFarRange(entity.transform.position);
+            inRange = MonoSingleton<CameraManager>.GetInstance().IsPositionInFarRange(entity.transform.position);
         }
         else
         {
-            camera = MonoSingleton<CameraManager>.GetInstance().IsPositionInMiddleRange(entity.transform.position);
+            inRange = MonoSingleton<CameraManager>.GetInstance().IsPositionInMiddleRange(entity.transform.position);
         }
         if (isAlways)
         {
-            camera = true;
+            inRange = true;
             // A negative delayTime disables the startup hiding below.
             delayTime = -1;
         }
 
-        if (camera)
+        if (inRange)
         {
             // An entity near the viewport needs no arrow, unless isAlways is set.
             if (MonoSingleton<CameraManager>.GetInstance().IsPositionNearViewPort(entity.transform.position) && !isAlways)

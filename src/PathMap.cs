@@ -32,10 +32,10 @@ public class PathMap : MonoBehaviour {
         while(_maxTried > 0)
         {
             _maxTried--;
-            PathNode _perfectNode = nodes[Random.Range(0, nodes.Count)];
-            if(_perfectNode != except && _perfectNode.canReach)
+            PathNode _pickedNode = nodes[Random.Range(0, nodes.Count)];
+            if(_pickedNode != except && _pickedNode.canReach)
             {
-                _rtn = _perfectNode;
+                _rtn = _pickedNode;
                 break;
             }
         }
@@ -59,26 +59,26 @@ public class PathMap : MonoBehaviour {
             // nodes.Count steps.
             while (_walker != to && _walked.Count < nodes.Count)
             { 
-                float _closedDistance = float.MaxValue;
-                PathNode _closedNode = null;
+                float _closestDistance = float.MaxValue;
+                PathNode _closestNode = null;
                 for(int i = 0; i < _walker.links.Count; i++)
                 {
                     PathNode _link = _walker.links[i];
                     if(!_walked.Contains(_link) && _link.canReach)
                     {
                         float _distance = Vector3.Distance(to.transform.position, _link.transform.position);
-                        if(_distance < _closedDistance)
+                        if(_distance < _closestDistance)
                         {
-                            _closedNode = _link;
-                            _closedDistance = _distance;
+                            _closestNode = _link;
+                            _closestDistance = _distance;
                         }
                     }
                 }
-                if(!_closedNode)
+                if(!_closestNode)
                 {
                     break;
                 }
-                _walker = _closedNode;
+                _walker = _closestNode;
                 _walked.Add(_walker);
                 _rtn.Add(_walker);
             }

@@ -28,9 +28,9 @@ public class Record {
 	}
 
 	public void Decode(string code) {
-		string[] dataB = code.Split(':');
-		id = int.Parse(dataB[0]);
-		string[] data = dataB[1].Split(',');
+		string[] pair = code.Split(':');
+		id = int.Parse(pair[0]);
+		string[] data = pair[1].Split(',');
 		time = int.Parse(data[0]);
 		food = int.Parse(data[1]);
 		score = int.Parse(data[2]);

@@ -144,10 +144,10 @@ public class SlipEntity : MonoBehaviour {
 				// motion stop.
 				if(header == MonoSingleton<Player>.GetInstance().GetLockedHeader<Rigidbody2D>()){
 					Vector3 pos = MonoSingleton<Player>.GetInstance().GetHeaderDirection ().normalized * 0.5f;
-					float lay = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+					float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 					if(particle){
 						particle.transform.position = new Vector3(header.position.x - pos.x , header.position.y - pos.y, header.transform.position.z - 2);
-						particle.transform.localEulerAngles = new Vector3(0, 0, lay);
+						particle.transform.localEulerAngles = new Vector3(0, 0, angle);
 					}
 				}else{
 					particle.gameObject.SetActive(false);
@@ -192,9 +192,9 @@ public class SlipEntity : MonoBehaviour {
 					hint.gameObject.SetActive(true);
 					hint.gameObject.transform.position = transform.position;
 				}
-				float lay = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+				float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 				if(particle){
-					particle.transform.localEulerAngles = new Vector3(0, 0, lay);
+					particle.transform.localEulerAngles = new Vector3(0, 0, angle);
 				}
 				MonoSingleton<Player>.GetInstance().Disable();
 				Singleton<GameStatus>.GetInstance().tutorialOnSlip ++;
