@@ -224,8 +224,8 @@ public class Header : MonoBehaviour {
 	/// During hit-dead, every AcceptDamageEntity under the struck body gets a 100000 damage hit
 	/// pushed away from it. A true result tells the caller to skip the normal bounce.
 	/// </summary>
-	private bool	CheckIsHitDead(GameObject obj) {
-		Rigidbody2D trackBody = obj.GetComponentInParent<Rigidbody2D>();
+	private bool	CheckIsHitDead(GameObject hitObject) {
+		Rigidbody2D trackBody = hitObject.GetComponentInParent<Rigidbody2D>();
 		AcceptDamageEntity[] acceptEntity = null;
 		if (trackBody)
 			acceptEntity = trackBody.gameObject.GetComponentsInChildren<AcceptDamageEntity>();
@@ -588,15 +588,15 @@ public class Header : MonoBehaviour {
 	}
 
 	public void	PlayParticle(bool attack) {
-		GameObject obj = attack ? attackParticle : walkParticle;
+		GameObject particle = attack ? attackParticle : walkParticle;
 
 		// Only one particle set is active at a time. Stop followed by Play restarts the effects
 		// even while they are already playing.
 		walkParticle.gameObject.SetActive(!attack);
 		attackParticle.gameObject.SetActive(attack);
 
-		if (obj) {
-			ParticleSystem[]	systems = obj.GetComponentsInChildren<ParticleSystem>();
+		if (particle) {
+			ParticleSystem[]	systems = particle.GetComponentsInChildren<ParticleSystem>();
 			if (systems != null) {
 				int	length = systems.Length;
 				for (int l=0; l<length; l++) {

@@ -453,9 +453,9 @@ public class Player : MonoSingleton<Player>
 		}
 	}
 
-	void PlayParticle(GameObject obj)
+	void PlayParticle(GameObject particle)
 	{
-		var systems = obj.GetComponentsInChildren<ParticleSystem>(true);
+		var systems = particle.GetComponentsInChildren<ParticleSystem>(true);
 		if(systems != null)
 		{
 			for (int i = 0; i < systems.Length; i++) 
