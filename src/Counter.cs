@@ -6,22 +6,22 @@ using UnityEngine;
 /// </summary>
 public class Counter
 {
-	float _tick;
-	float _counter;
+	float _length;
+	float _duration;
 	bool _clamp;
 	bool _wrap;
-	public Counter(float tick)
+	public Counter(float length)
 	{
-		_tick = tick;
-		_counter = 0;
+		_length = length;
+		_duration = 0;
 	}
 	public float duration
 	{
 		get{
-			return _counter;
+			return _duration;
 		}
 		set{
-			_counter = value;
+			_duration = value;
 		}
 	}
 	
@@ -37,47 +37,47 @@ public class Counter
 	public float length
 	{
 		get{
-			return _tick;
+			return _length;
 		}
 		set{
-			_tick = value;
+			_length = value;
 		}
 	}
 	
 	public void Tick(float deltaTime)
 	{
-		_counter += deltaTime;
+		_duration += deltaTime;
 		
 		if(_clamp)
-			_counter = Mathf.Max(Mathf.Min(_tick, _counter), 0);
+			_duration = Mathf.Max(Mathf.Min(_length, _duration), 0);
 		else if(_wrap)
 		{
-			if(_counter < 0)
-				_counter = _tick + _counter;
-			if(_counter > _tick)
-				_counter = _counter - _tick;
+			if(_duration < 0)
+				_duration = _length + _duration;
+			if(_duration > _length)
+				_duration = _duration - _length;
 		}
 	}
 	
 	public bool IsExpired()
 	{
 		// A negative count also counts as expired, as when it is ticked backwards without clamp.
-		return _counter >= _tick || _counter < 0;
+		return _duration >= _length || _duration < 0;
 	}
 	
 	public void Reset()
 	{
-		_counter = 0;
+		_duration = 0;
 	}
-	public void Reset(float tick)
+	public void Reset(float length)
 	{
-		_tick = tick;
+		_length = length;
 		Reset();
 	}
 	
 	public float Percent()
 	{
 		// A zero length gives 0 rather than dividing by zero.
-		return _tick != 0 ? _counter / _tick : 0;
+		return _length != 0 ? _duration / _length : 0;
 	}
 }

@@ -4,7 +4,7 @@ public class GameFrameWork : Singleton<GameFrameWork >{
 	static public bool inited = false;
 	public bool end = false;
 	private bool paused;
-	private GameObject laucnher;
+	private GameObject launcher;
 
 	public void SetUp()
 	{
@@ -17,12 +17,12 @@ public class GameFrameWork : Singleton<GameFrameWork >{
 	{
 		// Only one launcher exists at a time: the previous one is destroyed before the language
 		// variant is created.
-		if (laucnher) {
-			GameObject.Destroy (laucnher);
+		if (launcher) {
+			GameObject.Destroy (launcher);
 		}
 
 		string lang = Singleton<TextManager>.GetInstance ().ui_resource_prefix;
-		laucnher = GameObject.Instantiate (Resources.Load("Prefabs/UI/Launch_"+lang) as GameObject);
+		launcher = GameObject.Instantiate (Resources.Load("Prefabs/UI/Launch_"+lang) as GameObject);
 		end = false;
 	}
 		
