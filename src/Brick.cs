@@ -128,7 +128,7 @@ public class Brick : CopyableBase {
 			// The drop group is placed under the segment root, so it is not a child of the brick.
 			var go = Instantiate<GameObject>(dropGroupPrototype, ProcedureSegment.GetSegmentRoot(transform));
 			go.transform.position = transform.position;
-			(go as GameObject).GetComponent<DropGroup>().Drop(hitDropList, hitMinDropCount, hitMaxDropCount, false);
+			go.GetComponent<DropGroup>().Drop(hitDropList, hitMinDropCount, hitMaxDropCount, false);
 		}
 	}
 
@@ -138,7 +138,7 @@ public class Brick : CopyableBase {
 		{
 			var go = Instantiate<GameObject>(dropGroupPrototype, ProcedureSegment.GetSegmentRoot(transform));
 			go.transform.position = transform.position;
-			(go as GameObject).GetComponent<DropGroup>().Drop(brokenDropList, brokenMinDropCount, brokenMaxDropCount, false);
+			go.GetComponent<DropGroup>().Drop(brokenDropList, brokenMinDropCount, brokenMaxDropCount, false);
 		}
 
 		AddParticle();
@@ -150,7 +150,7 @@ public class Brick : CopyableBase {
 	{
 		if(particle)
 		{
-			var instance = GameObject.Instantiate(particle, transform) as GameObject;
+			var instance = GameObject.Instantiate(particle, transform);
 
 			var syncDirections = instance.GetComponentsInChildren<SyncPosition>();
 			if(syncDirections != null) {

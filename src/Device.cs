@@ -58,8 +58,8 @@ public class Device : CopyableBase
 				// subclass overrides are the ones called.
 				if(stickers[i].canStick)
 				{
-					stickers[i].OnSticked.Add(new EventDelegate((MonoBehaviour)this, "OnSticked"));
-					stickers[i].OnUnSticked.Add(new EventDelegate((MonoBehaviour)this, "OnUnsticked"));
+					stickers[i].OnSticked.Add(new EventDelegate(this, "OnSticked"));
+					stickers[i].OnUnSticked.Add(new EventDelegate(this, "OnUnsticked"));
 				}
 			}
 		}

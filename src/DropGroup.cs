@@ -32,7 +32,7 @@ public class DropGroup : MonoBehaviour
             // A null pick still uses up one drop count.
             if (prefab)
             {
-                var clone = (GameObject)Instantiate(prefab, this.transform);
+                var clone = Instantiate(prefab, this.transform);
 
                 clone.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, clone.transform.position.z);
 

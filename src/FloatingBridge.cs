@@ -105,7 +105,7 @@ public class FloatingBridge : MonoBehaviour
             }
             while (steps.Count < count && count>0)
             {
-                steps.Add(GameObject.Instantiate(step, step.transform.parent) as GameObject);
+                steps.Add(GameObject.Instantiate(step, step.transform.parent));
                 steps[steps.Count - 1].name = "FloatingStep";
             }
             for (int i = 0; i < steps.Count; i++)

@@ -44,7 +44,7 @@ public class ForkGroup : CopyableBase {
 				original.GetComponentInChildren<Platform>().delayTime = delays[0];
 			}
 			for (int i = 1; i < count; i ++) {
-				GameObject clone = Instantiate(original.gameObject, original.transform.parent) as GameObject;
+				GameObject clone = Instantiate(original.gameObject, original.transform.parent);
 				clone.transform.localPosition = original.transform.localPosition + Vector3.left * xDetla * i * xDir;
 				float xNormalized = (float)i / (float)(count - 1);
 				// Half-sine arch: with yRevert off, the middle fork of five sits yAxisDistance up and

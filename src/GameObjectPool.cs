@@ -31,7 +31,7 @@ public class GameObjectPool : Singleton<GameObjectPool>
 		}
 		else
 		{
-			go = GameObject.Instantiate(obj) as GameObject;
+			go = GameObject.Instantiate(obj);
 			go.transform.parent = obj.transform.parent;
 			go.transform.position = obj.transform.position;
 			go.transform.localScale = obj.transform.localScale;

@@ -334,7 +334,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
         if (activated)
         {
-            closingObj = Object.Instantiate(Resources.Load("Prefabs/System/SceneClose") as GameObject) as GameObject;
+            closingObj = Object.Instantiate(Resources.Load("Prefabs/System/SceneClose") as GameObject);
             if (closingObj)
             {
                 closingObj.gameObject.SetActive(false);
@@ -723,7 +723,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
                 // The missing asset is skipped and the loop tries the next selection.
                 continue;
             }
-            GameObject instance = Instantiate(segment) as GameObject;
+            GameObject instance = Instantiate(segment);
             if (instance)
             {
                 if (instance.GetComponent<ProcedureSegment>())
@@ -921,7 +921,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
                     if (!looped)
                     {
-                        this.timeEstimateFromCheckPointer += (float)vs.estimateTime;
+                        this.timeEstimateFromCheckPointer += vs.estimateTime;
                         // Distance and the completion event count only ordinary segments, not
                         // checkpoint segments.
                         if (prevSeg && prevSeg.checkPointerLoader == null)

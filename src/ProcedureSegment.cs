@@ -32,7 +32,7 @@ public class ProcedureSegment : MonoBehaviour {
 	/// null when it is not inside one.
 	/// </summary>
 	public static Transform GetSegmentRoot(Transform from) {
-		ProcedureSegment segment = (ProcedureSegment)from.GetComponentInParent<ProcedureSegment>();
+		ProcedureSegment segment = from.GetComponentInParent<ProcedureSegment>();
 		if(segment != null)
 			return segment.transform;
 

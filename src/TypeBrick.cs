@@ -86,14 +86,14 @@ public class TypeBrick : Brick
 	}
 
 	void _AddNoRight(){
-		GameObject effect = Instantiate(uncorrectEffect) as GameObject;
+		GameObject effect = Instantiate(uncorrectEffect);
 		effect.transform.parent = null;
 		effect.transform.position = this.transform.position;
 		effect.transform.localScale = Vector3.one;
 	}
 
 	void _AddRight(){
-		GameObject effect = Instantiate(correctEffect) as GameObject;
+		GameObject effect = Instantiate(correctEffect);
 		effect.transform.parent = null;
 		effect.transform.position = this.transform.position;
 		effect.transform.localScale = Vector3.one;
@@ -106,7 +106,7 @@ public class TypeBrick : Brick
 			if (type != FoodType.Cat && type != FoodType.Dog) {
 				yield return 0;
 			}
-			GameObject effect = Instantiate (type == FoodType.Cat?catEffect:dogEffect) as GameObject;
+			GameObject effect = Instantiate (type == FoodType.Cat?catEffect:dogEffect);
 			effect.transform.parent = null;
 			effect.transform.position = this.transform.position;
 			effect.transform.localScale = Vector3.one;

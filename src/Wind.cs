@@ -160,7 +160,7 @@ public class Wind : MonoBehaviour
 							if (effected.Contains (Player.GetInstance ().GetUnLockedHeader<Rigidbody2D> ())) {
 								effected.Remove (Player.GetInstance ().GetUnLockedHeader<Rigidbody2D> ());
 							}
-							GameObject o = Instantiate (sticker, null)as GameObject;
+							GameObject o = Instantiate (sticker, null);
 							o.transform.position = new Vector3 (h.transform.position.x,
 								h.transform.position.y, h.transform.position.z);
 							h.AddInteractiveOn(o.GetComponentInChildren<Sticker> ());
