@@ -52,8 +52,7 @@ public class DropGroup : MonoBehaviour
 
                 if (offset != 0f)
                 {
-                    // 0.0174532924 converts degrees to radians.
-                    Vector3 target = new Vector3(Mathf.Cos(angle * 0.0174532924f), Mathf.Sin(angle * 0.0174532924f), 0);
+                    Vector3 target = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad), 0);
                     iTween.MoveTo(clone, clone.transform.position + target.normalized * offset, 0.75f);
 
                     angle += delta;

@@ -545,7 +545,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
     {
         // With a duration near int.MaxValue seconds, the periodic segment check effectively never
         // fires again.
-        checkRate = new Counter(2147483647);
+        checkRate = new Counter(int.MaxValue);
         if (GetComponent<MiniGameManager>())
         {
             GetComponent<MiniGameManager>().Exit();
