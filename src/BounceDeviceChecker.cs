@@ -18,9 +18,9 @@ public class BounceDeviceChecker : MonoBehaviour
 
             if (collider.GetComponentInParent<Door>())
             {
-                Door t = collider.GetComponentInParent<Door>();
-                rigidbody = t.GetComponentInChildren<Rigidbody2D>();
-                Collider2D[] childColliders = t.GetComponentsInChildren<Collider2D>();
+                Door door = collider.GetComponentInParent<Door>();
+                rigidbody = door.GetComponentInChildren<Rigidbody2D>();
+                Collider2D[] childColliders = door.GetComponentsInChildren<Collider2D>();
                 if(childColliders != null)
                 {
                     for(int i = 0; i < childColliders.Length; i++)
@@ -36,11 +36,11 @@ public class BounceDeviceChecker : MonoBehaviour
                 Destroy(collider.GetComponentInParent<Door>());
             }
 
-            SpinDoor r = collider.GetComponentInParent<SpinDoor>();
+            SpinDoor spinDoor = collider.GetComponentInParent<SpinDoor>();
 
-            if(r)
+            if(spinDoor)
             {
-                r.Break();
+                spinDoor.Break();
                 Destroy(collider.GetComponentInParent<SpinDoor>());
             }
 
@@ -51,10 +51,10 @@ public class BounceDeviceChecker : MonoBehaviour
                 enemy.gameObject.layer = LayerMask.NameToLayer("OnlyTerrain");
             }
 
-            Windmill r2 = collider.GetComponentInParent<Windmill>();
-            if(r2)
+            Windmill windmill = collider.GetComponentInParent<Windmill>();
+            if(windmill)
             {
-                r2.gameObject.layer = LayerMask.NameToLayer("OnlyTerrain");
+                windmill.gameObject.layer = LayerMask.NameToLayer("OnlyTerrain");
                 Destroy(collider.GetComponentInParent<Windmill>());
             }
 

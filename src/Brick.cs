@@ -29,7 +29,7 @@ public class Brick : CopyableBase {
 	Vector3 originalScale;
 	Vector3 normalScale;
 	int count;
-	WaitForEndOfFrame wp = new WaitForEndOfFrame();
+	WaitForEndOfFrame endOfFrame = new WaitForEndOfFrame();
 
 	void Awake()
 	{
@@ -172,11 +172,11 @@ public class Brick : CopyableBase {
 		MonoSingleton<SoundManager>.GetInstance().TriggerLight();
 	}
 
-	public IEnumerator _Punch(GameObject render)
+	public IEnumerator _Punch(GameObject target)
 	{
-		yield return wp;
+		yield return endOfFrame;
 		this.Shake();
-		iTween.PunchScale(render.gameObject, new Vector3(1.2f, 1.2f, 0), 1);
+		iTween.PunchScale(target.gameObject, new Vector3(1.2f, 1.2f, 0), 1);
 	}
 
 	public virtual void Break()

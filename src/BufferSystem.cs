@@ -24,8 +24,8 @@ public class BufferSystem : MonoBehaviour {
 		if (buffer != null && !buffers.Contains (buffer)) {
 			int hash = buffer.GetType ().GetHashCode ();
 			for (int i = 0; i < buffers.Count; i++) {
-				int hash2 = buffers [i].GetType ().GetHashCode ();
-				if (hash == hash2) {
+				int otherHash = buffers [i].GetType ().GetHashCode ();
+				if (hash == otherHash) {
 					buffers [i].Reset ();
 					return;
 				}
@@ -64,8 +64,8 @@ public class BufferSystem : MonoBehaviour {
 			string bufferPath = bufferMap [bufferHash];
             if(HasBuffer(bufferHash) == false)
             {
-                GameObject bufferProto = GameObject.Instantiate (Resources.Load (bufferPath) as GameObject);
-                AddBuffer(bufferProto.GetComponent<BaseBuffer>());
+                GameObject instance = GameObject.Instantiate (Resources.Load (bufferPath) as GameObject);
+                AddBuffer(instance.GetComponent<BaseBuffer>());
             }
 		}
 	}

@@ -10,7 +10,7 @@ public class Device : CopyableBase
 {
 	int cnt;
 	Vector3 originalScale;
-	WaitForEndOfFrame wp = new WaitForEndOfFrame();
+	WaitForEndOfFrame endOfFrame = new WaitForEndOfFrame();
 
 	public virtual void AddFootPrint(GameObject fp)
 	{
@@ -85,13 +85,13 @@ public class Device : CopyableBase
 		}
 	}
 
-	public IEnumerator _Punch(GameObject render)
+	public IEnumerator _Punch(GameObject target)
 	{
-		yield return wp;
+		yield return endOfFrame;
 		
 		this.Shake();
 		
-		iTween.PunchScale(render.gameObject, new Vector3(0.2f, 0.2f, 0), 1);
+		iTween.PunchScale(target.gameObject, new Vector3(0.2f, 0.2f, 0), 1);
 	}
 
 	public virtual void OnUnsticked()

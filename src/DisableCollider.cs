@@ -30,8 +30,8 @@ public class DisableCollider : MonoBehaviour {
         }
 
         Creature body = collision.GetComponentInParent<Creature>();
-        GameObject parent = collision.gameObject;
-        string objName = body != null ? body.name : parent.name;
+        GameObject hitObject = collision.gameObject;
+        string objName = body != null ? body.name : hitObject.name;
 
         // The match is a substring test, so "Cat" also matches "Cat (1)" or "BigCat".
         if (disableObj != null && objName.Contains(disableObj.name) && !colliders.Contains(collision)) {

@@ -72,9 +72,9 @@ public class Food : MonoBehaviour
         iTween.PunchRotation(gameObject, new Vector3(0f, 0f, angle), time);
     }
 
-    public void Record(int s)
+    public void Record(int score)
     {
-        recordScore = s;
+        recordScore = score;
     }
     /// <summary>
     /// Re-adds the score recorded by the group, used by the group bonus to pay each food out again.

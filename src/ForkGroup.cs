@@ -35,7 +35,7 @@ public class ForkGroup : CopyableBase {
 		original = GetComponentInChildren<Fork>();
 		if (original) {
 			// count 1 divides by zero here; count 5 with distance 10 puts forks 2.5 apart.
-			float xDetla = xAxisDistance / (count - 1);
+			float xDelta = xAxisDistance / (count - 1);
 			float xDir = xRevert ? -1 : 1;
 			float yDir = yRevert ? -1 : 1;
 			original.GetComponentInChildren<Platform>().axis = (Vector2)transform.TransformDirection(vibreateAxis);
@@ -45,7 +45,7 @@ public class ForkGroup : CopyableBase {
 			}
 			for (int i = 1; i < count; i ++) {
 				GameObject clone = Instantiate(original.gameObject, original.transform.parent);
-				clone.transform.localPosition = original.transform.localPosition + Vector3.left * xDetla * i * xDir;
+				clone.transform.localPosition = original.transform.localPosition + Vector3.left * xDelta * i * xDir;
 				float xNormalized = (float)i / (float)(count - 1);
 				// Half-sine arch: with yRevert off, the middle fork of five sits yAxisDistance up and
 				// the two end forks sit at 0.

@@ -280,7 +280,7 @@ public class GroupFood : CopyableBase
         timeDuration.Reset();
     }
 
-    public void Consume(Food food, int p)
+    public void Consume(Food food, int score)
     {
         if (copys.Contains(food))
         {
@@ -295,9 +295,9 @@ public class GroupFood : CopyableBase
         }
         
         activated = true;
-        point += p;
+        point += score;
 
-        food.Record(p);
+        food.Record(score);
 
         // Bonus needs all of: the group emptied, time left, and enough points.
         if (bonus && copys.Count == 0 && !timeDuration.IsExpired() && point >= pointLimit)
@@ -458,7 +458,7 @@ public class GroupFood : CopyableBase
             {
                 // Whole seconds left on the bonus clock; the final flashing starts at 2 s or less,
                 // and only while the hint lights are still on.
-                int d = (int)(timeDuration.length - timeDuration.duration);
+                int secondsLeft = (int)(timeDuration.length - timeDuration.duration);
                 {
                     // Hint lights go up once, on the first Update after the group is activated.
                     if (!hinted && copys.Count > 0)
@@ -469,7 +469,7 @@ public class GroupFood : CopyableBase
 
                 }
 
-                if (d <= 2 && !finalCall && lights.Count > 0)
+                if (secondsLeft <= 2 && !finalCall && lights.Count > 0)
                 {
                     finalCall = true;
                     StartCoroutine(_FinalCall());

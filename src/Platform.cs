@@ -105,7 +105,7 @@ public class Platform : CopyableBase {
 		resetDeltas = new float[] {s1ResetTime, s2ResetTime, s3ResetTime, s4ResetTime};
     }
     
-	private int round = -1;
+	private int currentStage = -1;
 
 	// Update is called once per frame
 	void Update () {
@@ -113,20 +113,20 @@ public class Platform : CopyableBase {
 		if (activated && delayCounter.IsExpired()) {
 			time += Time.deltaTime;
 			
-			// Quarter-cycle index; for example vibrateTime 2 and time 1.3 gives r 2 and stage c 2.
-			int r = (int)(time / (vibrateTime * 0.25f));
-			int c = r % 4;
-			if (round != c) {
-				round = c;
+			// Quarter-cycle index; for example vibrateTime 2 and time 1.3 gives quarter 2 and stage 2.
+			int quarter = (int)(time / (vibrateTime * 0.25f));
+			int stage = quarter % 4;
+			if (currentStage != stage) {
+				currentStage = stage;
 				// Each stage gets a fresh pause of resetTime plus that stage's own extra time.
-				resetCounter = new Counter(resetTime + resetDeltas[round]);
-				if (callbacks[round].Count > 0) {
-					EventDelegate.Execute(callbacks[round]);
+				resetCounter = new Counter(resetTime + resetDeltas[currentStage]);
+				if (callbacks[currentStage].Count > 0) {
+					EventDelegate.Execute(callbacks[currentStage]);
 				}
 			}
 			
 			// The masks are read divided by 2, so bit n+1 marks stage n.
-			if (((_resetInStage / 2) & (int)Mathf.Pow(2, c)) != 0) {
+			if (((_resetInStage / 2) & (int)Mathf.Pow(2, stage)) != 0) {
 				resetCounter.Tick(Time.deltaTime);
 				if (!resetCounter.IsExpired()) {
 					// Undoing the time advance holds the platform still until the reset counter
@@ -137,9 +137,9 @@ public class Platform : CopyableBase {
 			
 			if (_collideDetectInStage > 0) {
 				// Recomputed because the reset hold above may have moved time.
-				r = (int)(time / (vibrateTime * 0.25f));
-				c = r % 4;
-				if (((_collideDetectInStage / 2) & (int)Mathf.Pow(2, c)) != 0) {
+				quarter = (int)(time / (vibrateTime * 0.25f));
+				stage = quarter % 4;
+				if (((_collideDetectInStage / 2) & (int)Mathf.Pow(2, stage)) != 0) {
 					if (colliderBody) {
 						colliderBody.enabled = true;
 					}
@@ -150,14 +150,14 @@ public class Platform : CopyableBase {
 				}
 			}
 			
-			Vector3 l = new Vector3(axis.x, axis.y, 0);
+			Vector3 direction = new Vector3(axis.x, axis.y, 0);
 			// Stages 2 and 3 move along the opposite direction; odd stages reverse the percent, so
 			// the path goes out, back, out on the other side, and back.
-			if (c > 1) {
-				l = new Vector3(-axis.x, -axis.y, 0);
+			if (stage > 1) {
+				direction = new Vector3(-axis.x, -axis.y, 0);
 			}
-			float percent = (time - r * vibrateTime * 0.25f) / (vibrateTime * 0.25f);
-			if ((c & 1) != 0) {
+			float percent = (time - quarter * vibrateTime * 0.25f) / (vibrateTime * 0.25f);
+			if ((stage & 1) != 0) {
 				percent = 1 - percent;
 			}
 
@@ -165,15 +165,15 @@ public class Platform : CopyableBase {
 				// A vibrateTime of zero gives an infinite percent; the move is skipped so the body
 				// is not sent to an infinite position.
 				if (!float.IsInfinity(percent)) {
-					Vector3 o = originalPos;
+					Vector3 origin = originalPos;
 					if (rigidBody.transform.parent) {
 						// originalPos is local, but MovePosition takes world space.
-						o = rigidBody.transform.parent.TransformPoint(originalPos);
+						origin = rigidBody.transform.parent.TransformPoint(originalPos);
 					}
-					rigidBody.MovePosition(o + l.normalized * vibrateDistance * percent);
+					rigidBody.MovePosition(origin + direction.normalized * vibrateDistance * percent);
 				}
 			} else {
-				transform.localPosition = originalPos + l.normalized * vibrateDistance * percent;
+				transform.localPosition = originalPos + direction.normalized * vibrateDistance * percent;
 			}
 		}
 	}

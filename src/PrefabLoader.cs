@@ -23,16 +23,16 @@ public class PrefabLoader : MonoBehaviour {
     private StringBuilder builder = new StringBuilder();
 
     /// <summary>
-    /// Builds a slash-separated path from p down to c for Transform.Find; it returns an empty
-    /// string when c equals p.
+    /// Builds a slash-separated path from root down to child for Transform.Find; it returns an empty
+    /// string when child equals root.
     /// </summary>
-    private string GetPath(Transform p, Transform c) {
+    private string GetPath(Transform root, Transform child) {
         builder.Length = 0;
-        Transform trans = c;
-        while (trans.parent && trans != p) {
+        Transform trans = child;
+        while (trans.parent && trans != root) {
             builder.Insert(0, trans.name);
             trans = trans.parent;
-            if (trans != p) {
+            if (trans != root) {
                 builder.Insert(0, "/");
             }
         }

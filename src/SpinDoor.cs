@@ -35,10 +35,10 @@ public class SpinDoor : Creature {
 	public void Break() {
 		OnLeaveView();
 		if (this.rigdBody) {
-			Collider2D[] cl = this.rigdBody.GetComponentsInChildren<Collider2D>();
-			if (cl != null) {
-				for (int i = 0; i < cl.Length; i ++) {
-					cl[i].isTrigger = true;
+			Collider2D[] colliders = this.rigdBody.GetComponentsInChildren<Collider2D>();
+			if (colliders != null) {
+				for (int i = 0; i < colliders.Length; i ++) {
+					colliders[i].isTrigger = true;
 				}
 			}
 		}

@@ -17,8 +17,8 @@ public class TimeManager : MonoSingleton<TimeManager> {
 		slowDuration.Reset();
 	}
 
-	public void VerySlow(bool flag) {
-		if(flag) {
+	public void VerySlow(bool on) {
+		if(on) {
 
 			// VerySlow leaves fixedDeltaTime as it was.
 			Time.timeScale = 0;
@@ -27,8 +27,8 @@ public class TimeManager : MonoSingleton<TimeManager> {
 		}
 	}
 
-	public void Slow(bool flag) {
-		if(flag) {
+	public void Slow(bool on) {
+		if(on) {
 			Time.timeScale = slowSpeed;
 			Time.fixedDeltaTime = 0.02F * Time.timeScale;
 		}	else {

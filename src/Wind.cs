@@ -160,14 +160,14 @@ public class Wind : MonoBehaviour
 							if (effected.Contains (Player.GetInstance ().GetUnLockedHeader<Rigidbody2D> ())) {
 								effected.Remove (Player.GetInstance ().GetUnLockedHeader<Rigidbody2D> ());
 							}
-							GameObject o = Instantiate (sticker, null);
-							o.transform.position = new Vector3 (h.transform.position.x,
+							GameObject slipSticker = Instantiate (sticker, null);
+							slipSticker.transform.position = new Vector3 (h.transform.position.x,
 								h.transform.position.y, h.transform.position.z);
-							h.AddInteractiveOn(o.GetComponentInChildren<Sticker> ());
+							h.AddInteractiveOn(slipSticker.GetComponentInChildren<Sticker> ());
 							Player.GetInstance ().Lock (h.GetComponent<Rigidbody2D>());
 							// The push goes away from basedObj, because dir points from the header
 							// toward basedObj.
-							o.GetComponent<SlipEntity> ().SlipD (-dir);
+							slipSticker.GetComponent<SlipEntity> ().SlipD (-dir);
 						}
 					} else {
 						// Each enemy body gets one impulse per enable, because enemyEffected is
@@ -176,12 +176,12 @@ public class Wind : MonoBehaviour
 							continue;
 						}
 						enemyEffected.Add (list [i].GetComponent<Rigidbody2D>());
-						Rigidbody2D ri = list[i].GetComponent<Rigidbody2D>();
-						if(ri){
-							Vector3 dir = basedObj.transform.position - ri.transform.position;
+						Rigidbody2D body = list[i].GetComponent<Rigidbody2D>();
+						if(body){
+							Vector3 dir = basedObj.transform.position - body.transform.position;
 							// The impulse is force units away from basedObj, with a default of 7.
-							ri.AddForce(-dir.normalized * force,ForceMode2D.Impulse);
-							Debug.Log ("Add Wind Force " + ri.name + " force");
+							body.AddForce(-dir.normalized * force,ForceMode2D.Impulse);
+							Debug.Log ("Add Wind Force " + body.name + " force");
 						}
 					}
 				}
