@@ -144,24 +144,24 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
     public ProcedureSegment GetPrevSegment()
     {
-        ProcedureSegment current = null;
+        ProcedureSegment prev = null;
         int prevIndex = visualSegmentIndex - 1;
         if (prevIndex >= 0 && prevIndex < segments.Count)
         {
-            current = segments[prevIndex];
+            prev = segments[prevIndex];
         }
-        return current;
+        return prev;
     }
 
     public ProcedureSegment GetNextSegment()
     {
-        ProcedureSegment current = null;
-        int prevIndex = visualSegmentIndex + 1;
-        if (prevIndex >= 0 && prevIndex < segments.Count)
+        ProcedureSegment next = null;
+        int nextIndex = visualSegmentIndex + 1;
+        if (nextIndex >= 0 && nextIndex < segments.Count)
         {
-            current = segments[prevIndex];
+            next = segments[nextIndex];
         }
-        return current;
+        return next;
     }
 
     public ProcedureSegment GetCurrentSegment()
@@ -553,7 +553,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
         }
     }
 
-    private void OnPlayerDied(GameEvent obj)
+    private void OnPlayerDied(GameEvent evt)
     {
         if (!this.autoSave)
         {
@@ -675,7 +675,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
         SaveTime();
 	}
 
-    void OnGameLoaded(GameEvent obj)
+    void OnGameLoaded(GameEvent evt)
     {
         ProcedureManager.visitInAlive = true;
     }
@@ -847,21 +847,21 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
         // The index is set to 1 before the loop. UpdateSegments recomputes it from the entered
         // segments on its next check.
         this.visualSegmentIndex = 1;
-        int c = this.segments.Count;
-        ProcedureSegment vs = null;
-        for (int i = 0; i < c; i++)
+        int count = this.segments.Count;
+        ProcedureSegment segment = null;
+        for (int i = 0; i < count; i++)
         {
-            vs = this.segments[i];
-            if (ps == vs)
+            segment = this.segments[i];
+            if (ps == segment)
             {
-                vs.enter.triggered = true;
-                ProcedureManager.visitIndex = vs.seq;
+                segment.enter.triggered = true;
+                ProcedureManager.visitIndex = segment.seq;
                 break;
             }
             // Segments before the target are marked fully passed, so UpdateSegments treats the
             // target as the current one.
-            vs.enter.triggered = true;
-            vs.exit.triggered = true;
+            segment.enter.triggered = true;
+            segment.exit.triggered = true;
         }
     }
 
@@ -882,28 +882,28 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
     public void UpdateSegments()
     {
-        int c = this.segments.Count;
-        ProcedureSegment vs = null;
+        int count = this.segments.Count;
+        ProcedureSegment segment = null;
         ProcedureSegment prevSeg = null;
-        for (int i = 0; i < c; i++)
+        for (int i = 0; i < count; i++)
         {
-            vs = this.segments[i];
-            if (vs.HasEntered() && !vs.HasLeaved())
+            segment = this.segments[i];
+            if (segment.HasEntered() && !segment.HasLeaved())
             {
                 this.visualSegmentIndex = i;
 
                 // Progress is handled only when moving to a higher sequence than the one visited,
                 // and only while the player is alive.
-                if (vs.seq > ProcedureManager.visitIndex && !MonoSingleton<Player>.GetInstance().isDead)
+                if (segment.seq > ProcedureManager.visitIndex && !MonoSingleton<Player>.GetInstance().isDead)
                 {
                     CameraControl.activatedCtrl = null;
-                    SetCameraProperty(vs);
+                    SetCameraProperty(segment);
 
-                    if (vs.seq > ProcedureManager.visitIndex && this.autoSave)
+                    if (segment.seq > ProcedureManager.visitIndex && this.autoSave)
                     {
                         MonoSingleton<Player>.GetInstance().Save();
                     }
-                    ProcedureManager.visitIndex = vs.seq;
+                    ProcedureManager.visitIndex = segment.seq;
                     prevSeg = (i - 1 >= 0) ? this.segments[i - 1] : null;
 
                     // Leaving a checkpoint segment starts a new stretch. The time, estimate and
@@ -921,7 +921,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
                     if (!looped)
                     {
-                        this.timeEstimateFromCheckPointer += vs.estimateTime;
+                        this.timeEstimateFromCheckPointer += segment.estimateTime;
                         // Distance and the completion event count only ordinary segments, not
                         // checkpoint segments.
                         if (prevSeg && prevSeg.checkPointerLoader == null)
@@ -944,7 +944,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
                         MonoSingleton<BackgroundPicker>.GetInstance().Change((int)segments[0].scene);
                     }
 
-                    if (Singleton<ProcedureSegmentCreator>.GetInstance().HasBoss(vs.seq))
+                    if (Singleton<ProcedureSegmentCreator>.GetInstance().HasBoss(segment.seq))
                     {
                         MonoSingleton<SoundManager>.GetInstance().ChangeToBoss();
                     }
@@ -961,16 +961,16 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
         // the next check.
         for (int i = visualSegmentIndex - maginSize; i > 0 && segments.Count > 0; i--)
         {
-            GameObject obj = segments[0].gameObject;
+            GameObject oldest = segments[0].gameObject;
             segments.RemoveAt(0);
 
-            ProcedureSegment ps = obj.GetComponent<ProcedureSegment>();
+            ProcedureSegment ps = oldest.GetComponent<ProcedureSegment>();
             if (ps && looped && ps.path != null)
             {
                 MonoSingleton<MiniGameManager>.GetInstance().RemovePathAtBottom(ps.path);
             }
 
-            Destroy(obj);
+            Destroy(oldest);
         }
 
         if (closingObj)

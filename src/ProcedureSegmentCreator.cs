@@ -36,11 +36,11 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 	/// </summary>
 	public List<ProcedureSegmentParts> InitSegmentParts(List<ProcedureSegmentParts> data) {
 
-		List<ProcedureSegmentParts> tmpData = new List<ProcedureSegmentParts>();
+		List<ProcedureSegmentParts> expanded = new List<ProcedureSegmentParts>();
 		for(int i = 0; i < data.Count; i++) {
 
 			if(!data[i].runAsSequence) {
-				tmpData.Add(data[i]);
+				expanded.Add(data[i]);
 			} else {
 				for(int j = 0; j < data[i].segments.Count; j++) {
 					GameObject gameObj = new GameObject("ProcedureSegmentParts-Temp");
@@ -48,19 +48,19 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 					parts.chaperName = data[i].chaperName;
 					parts.distance = data[i].distance;
 					parts.segments.Add(data[i].segments[j]);
-					tmpData.Add(parts);
+					expanded.Add(parts);
 					parts.enabled = false;
 					gameObj.SetActive(false);
 				}
 			}
 		}
-		return tmpData;
+		return expanded;
 	}
 
-	public void SetSequenceList(List<GameObject> s) {
+	public void SetSequenceList(List<GameObject> sequenceObjects) {
 		sequence = new List<ProcedureSegmentParts>();
-		for(int i = 0; i < s.Count; i++) {
-			sequence.AddRange(InitSegmentParts(s[i].GetComponent<SequenceData>().sequence));
+		for(int i = 0; i < sequenceObjects.Count; i++) {
+			sequence.AddRange(InitSegmentParts(sequenceObjects[i].GetComponent<SequenceData>().sequence));
 		}
 
 		InitSequence();
@@ -91,11 +91,11 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 		return from;
 	}
 
-	public int GetBossSegmentIndex(int num) {
+	public int GetBossSegmentIndex(int bossNumber) {
 		int cnt = 0;
 		for(int i = 0; i < specials.Count; i++) {
 			if(specials[i] == 3) {
-				if(cnt == num) return i - 1;
+				if(cnt == bossNumber) return i - 1;
 				cnt++;
 
 			}
@@ -128,8 +128,8 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 		return 0;
 	}
 
-	public void SetGeneratedIndex(int s) {
-		gen = s;
+	public void SetGeneratedIndex(int index) {
+		gen = index;
 	}
 
 	public int GetGeneratedIndex() {
@@ -146,13 +146,13 @@ public class ProcedureSegmentCreator : Singleton<ProcedureSegmentCreator> {
 	}
 
 	/// <summary>
-	/// Generates up to s more segments and stops early once the sequence runs out. Every call then
+	/// Generates up to count more segments and stops early once the sequence runs out. Every call then
 	/// moves the end tag 4 to the end, even if nothing was generated, so specials stays one ahead
 	/// of generated.
 	/// </summary>
-	public void ExtentSequenceBy(int s) {
+	public void ExtentSequenceBy(int count) {
 		if(!looped) {
-		int size = seq + s;
+		int size = seq + count;
 		while(seq < size) {
 			string path = Generate();
 			if(path == null) break;
