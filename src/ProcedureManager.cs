@@ -733,8 +733,7 @@ public class ProcedureManager : MonoSingleton<ProcedureManager>
 
                     ProcedureSegment ps = instance.GetComponent<ProcedureSegment>();
                     ps.seq = id;
-                    string displayName = Singleton<ProcedureSegmentCreator>.GetInstance().GetDisplayNameOn(id);
-                    ps.displayName = displayName;
+                    ps.displayName = Singleton<ProcedureSegmentCreator>.GetInstance().GetDisplayNameOn(id);
                     // Each segment is placed at the exit of the previous one, so the level stays
                     // continuous. The first segment goes at originalPosition.
                     if (segments.Count > 0)

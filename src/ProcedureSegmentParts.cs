@@ -76,7 +76,6 @@ public class ProcedureSegmentParts : MonoBehaviour {
 	/// </summary>
 	public int Select() {
 		int sum = 0;
-		List<ProcedureSegmentPart> all = new List<ProcedureSegmentPart>();
 		for(int i = 0; i < segments.Count; i++) {
 			if(!records.Contains(i)) {
 				sum += segments[i].probability;
