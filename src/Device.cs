@@ -10,7 +10,7 @@ public class Device : CopyableBase
 {
 	int cnt;
 	Vector3 originalScale;
-	WaitForEndOfFrame wp = new WaitForEndOfFrame();
+	WaitForEndOfFrame endOfFrame = new WaitForEndOfFrame();
 
 	public virtual void AddFootPrint(GameObject fp)
 	{
@@ -58,8 +58,8 @@ public class Device : CopyableBase
 				// subclass overrides are the ones called.
 				if(stickers[i].canStick)
 				{
-					stickers[i].OnSticked.Add(new EventDelegate((MonoBehaviour)this, "OnSticked"));
-					stickers[i].OnUnSticked.Add(new EventDelegate((MonoBehaviour)this, "OnUnsticked"));
+					stickers[i].OnSticked.Add(new EventDelegate(this, "OnSticked"));
+					stickers[i].OnUnSticked.Add(new EventDelegate(this, "OnUnsticked"));
 				}
 			}
 		}
@@ -85,13 +85,13 @@ public class Device : CopyableBase
 		}
 	}
 
-	public IEnumerator _Punch(GameObject render)
+	public IEnumerator _Punch(GameObject target)
 	{
-		yield return wp;
+		yield return endOfFrame;
 		
 		this.Shake();
 		
-		iTween.PunchScale(render.gameObject, new Vector3(0.2f, 0.2f, 0), 1);
+		iTween.PunchScale(target.gameObject, new Vector3(0.2f, 0.2f, 0), 1);
 	}
 
 	public virtual void OnUnsticked()
