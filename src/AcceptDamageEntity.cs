@@ -126,7 +126,7 @@ public class AcceptDamageEntity : CopyableBase {
             while(parent != null && parent.parent != null){
                 parent = parent.transform.parent;
             }
-            GameObject go = Instantiate(hitParticle , parent) as GameObject;
+            GameObject go = Instantiate(hitParticle , parent);
             CircleCollider2D cd = this.GetComponent<CircleCollider2D>();
             float radius = cd == null ? 0 : cd.radius;
             Vector2 offset = cd == null ? Vector2.zero : cd.offset;

@@ -45,7 +45,7 @@ public class AcceptDamageInDirection : AcceptDamageEntity {
             while(parent != null && parent.parent != null){
                 parent = parent.transform.parent;
             }
-            GameObject go = Instantiate(blockParticle , parent) as GameObject;
+            GameObject go = Instantiate(blockParticle , parent);
             float radius = this.GetComponent<CircleCollider2D>() == null ? 0 : this.GetComponent<CircleCollider2D>().radius;
             go.transform.position = this.transform.position  +  radius * this.transform.localScale.y * direction.normalized;
             go.transform.localScale = Vector3.one;

@@ -172,7 +172,7 @@ public class ArcherEntity :AIEntity
             {
                 // Bullets are parented under the segment root rather than the archer, so they
                 // outlive the archer and are cleared with their segment.
-                GameObject newBullet = Instantiate(bullet, ProcedureSegment.GetSegmentRoot(transform)) as GameObject;
+                GameObject newBullet = Instantiate(bullet, ProcedureSegment.GetSegmentRoot(transform));
                 newBullet.transform.position = bulletSpawnAt.transform.position;
                 newBullet.transform.localScale = bullet.transform.localScale;
                 newBullet.transform.localEulerAngles = new Vector3(0, 0, sDegree);

@@ -63,7 +63,7 @@ public class AreaEntity : MonoBehaviour {
                 if(revealed)
                     percent = 1- percent;
                 // Example: percent 0.5 gives alpha (byte)127.5 = 127.
-                area.vertexColor = new Color32(255, 255, 255, (byte)((float)255 * percent));
+                area.vertexColor = new Color32(255, 255, 255, (byte)(255 * percent));
                 UpdateMaterial();
             }    
         }

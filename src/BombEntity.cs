@@ -40,7 +40,7 @@ public class BombEntity : CopyableBase
                 // destroyed before exploding leaves no burst.
                 if (storageDuration.IsExpired())
                 {
-                    GameObject almostParticle = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform)) as GameObject;
+                    GameObject almostParticle = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform));
                     almostParticle.transform.position = transform.position;
                     GameLayerSet.SetLayer(almostParticle.gameObject, GameLayer.GameParticle);
                     almostParticle.transform.localScale = Vector3.one;

@@ -73,7 +73,7 @@ public class BulletEntity :ProjectileEntity
 
             if (particle)
             {
-                GameObject obj = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform)) as GameObject;
+                GameObject obj = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform));
                 obj.transform.position = transform.position;
             }
 

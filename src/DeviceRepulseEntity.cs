@@ -36,7 +36,7 @@ public class DeviceRepulseEntity : RepulseEntity
 
             if (this.particle)
             {
-                var clone = (GameObject)Instantiate(this.particle, ProcedureSegment.GetSegmentRoot(this.transform));
+                var clone = Instantiate(this.particle, ProcedureSegment.GetSegmentRoot(this.transform));
                 clone.transform.position = this.transform.position;
                 clone.transform.localScale = Vector3.one;
             }

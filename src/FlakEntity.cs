@@ -98,7 +98,7 @@ public class FlakEntity : ProjectileEntity
 
                 if (particle)
                 {
-                    GameObject particleInstance = GameObject.Instantiate(particle) as GameObject;
+                    GameObject particleInstance = GameObject.Instantiate(particle);
                     particleInstance.transform.parent = null;
                     particleInstance.transform.position = new Vector3(targetPos.x, targetPos.y, transform.position.z);
                     particleInstance.transform.localScale = Vector3.one;
