@@ -41,16 +41,14 @@ public class DamageDevice : MonoBehaviour {
 		if (acceptDamageEntities != null) {
 			var offset = this.transform.position - body.transform.position;
 
-			Vector2 v;
+			Vector2 velocity;
 			// Knock-back uses the victim's own velocity when it is moving. Otherwise it uses the
 			// vector from victim to device.
 			if (this.bounceWithReverseVecocity && body.velocity.magnitude > 0f) {
-				v = body.velocity;
+				velocity = body.velocity;
 			} else {
-				v = new Vector2 (offset.x, offset.y);
+				velocity = new Vector2 (offset.x, offset.y);
 			}
-
-			Vector2 velocity = v;
 
             foreach(var acceptEntity in acceptDamageEntities)
             {

@@ -13,11 +13,9 @@ public class Eliminator : MonoBehaviour
         var go = collision.GetComponentInParent<ProjectileEntity>() != null ? collision.GetComponentInParent<ProjectileEntity>().gameObject :
             collision.GetComponentInParent<Creature>() != null ? collision.GetComponentInParent<Creature>().gameObject : collision.gameObject;
 
-        var goName = go.name;
-
         // The match is by substring of the name, so clones named with a "(Clone)" suffix also
         // match.
-        if (this.eliminateObj != null && goName.Contains(this.eliminateObj.name))
+        if (this.eliminateObj != null && go.name.Contains(this.eliminateObj.name))
         {
             Destroy(go);
             if (this.OnEliminate != null)

@@ -165,8 +165,7 @@ public class HitpointBar : MonoBehaviour {
         {
             group.gameObject.SetActive(true);
             showDuration.Tick(Time.deltaTime);
-            float v = (float)hitPoint / originalPoint;
-            progress.fillAmount = v;
+            progress.fillAmount = (float)hitPoint / originalPoint;
             // The trailing bar closes 5% of the gap each frame, so its speed follows the frame
             // rate.
             middle.fillAmount += (progress.fillAmount - middle.fillAmount) * 0.05f;
@@ -201,8 +200,7 @@ public class HitpointBar : MonoBehaviour {
         hitPoint = value;
         if (instant)
         {
-            float v = (float)hitPoint / originalPoint;
-            progress.fillAmount = v;
+            progress.fillAmount = (float)hitPoint / originalPoint;
             middle.fillAmount = progress.fillAmount;
         }
         // Any hit that leaves hp above zero shows the bar again and restarts showDuration.
