@@ -8,7 +8,7 @@ public class BeeKing : MonoBehaviour
         Singleton<GameEventSystem>.GetInstance().AddEventListener(GameEventType.Part_L08_SmallBeeDead, OnSmallBeeDead);
     }
 
-    private void OnSmallBeeDead(GameEvent obj)
+    private void OnSmallBeeDead(GameEvent evt)
     {
         // The check runs on every small bee death, and only the children under Flying/SmallBee are
         // counted.

@@ -45,12 +45,12 @@ public class Bob : Device
 		startRot = (transform.localEulerAngles.z);
 		// Unit vector for the object's rotated down direction, which is rotation minus 90 degrees.
 		direction = new Vector2(Mathf.Cos(Mathf.Deg2Rad * (startRot - 90)), Mathf.Sin(Mathf.Deg2Rad * (startRot - 90)));
-		// delta is the angle between that direction and axis; delta2 tells which side axis lies
+		// delta is the angle between that direction and axis; sideAngle tells which side axis lies
 		// on. endRot mirrors the start across axis, so the swing spans 2 * delta. Example: axis 30
 		// degrees off gives endRot = startRot ± 60.
 		float delta =Mathf.Acos(Vector2.Dot(direction.normalized, axis.normalized)) * Mathf.Rad2Deg;
-		float delta2 = Mathf.Acos(Vector2.Dot(axis.normalized, Vector3.Cross(Vector3.back, direction.normalized))) * Mathf.Rad2Deg;
-		bool lower = delta2 < 90;
+		float sideAngle = Mathf.Acos(Vector2.Dot(axis.normalized, Vector3.Cross(Vector3.back, direction.normalized))) * Mathf.Rad2Deg;
+		bool lower = sideAngle < 90;
 		endRot = lower ? startRot - delta * 2 : startRot + delta * 2;
 		
 		delayCounter = new Counter(dealyAtBeginTime);

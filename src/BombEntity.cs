@@ -40,10 +40,10 @@ public class BombEntity : CopyableBase
                 // destroyed before exploding leaves no burst.
                 if (storageDuration.IsExpired())
                 {
-                    GameObject almostParticle = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform));
-                    almostParticle.transform.position = transform.position;
-                    GameLayerSet.SetLayer(almostParticle.gameObject, GameLayer.GameParticle);
-                    almostParticle.transform.localScale = Vector3.one;
+                    GameObject burstParticle = Instantiate(particle, ProcedureSegment.GetSegmentRoot(transform));
+                    burstParticle.transform.position = transform.position;
+                    GameLayerSet.SetLayer(burstParticle.gameObject, GameLayer.GameParticle);
+                    burstParticle.transform.localScale = Vector3.one;
                 }
             }
         }
@@ -182,9 +182,9 @@ public class BombEntity : CopyableBase
 			{
                 // The explosion uses a copy of the range damage so the copy keeps running after
                 // this bomb is destroyed.
-                GameObject temp = Instantiate(rangeDamage.gameObject);
-                temp.transform.position = rangeDamage.transform.position;
-                temp.GetComponent<RangeDamage>().Activate();
+                GameObject explosion = Instantiate(rangeDamage.gameObject);
+                explosion.transform.position = rangeDamage.transform.position;
+                explosion.GetComponent<RangeDamage>().Activate();
                 MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_bomb_explode, false, gameObject);
 
                 if(GetComponent<EnemyEntity>())
@@ -194,7 +194,7 @@ public class BombEntity : CopyableBase
                 
                 // The bomb stays alive until the copied damage's durationTime has passed, then
                 // removes itself.
-                StartCoroutine(_Destory(temp.GetComponent<RangeDamage>().durationTime));
+                StartCoroutine(_Destory(explosion.GetComponent<RangeDamage>().durationTime));
 
                 MonoSingleton<CameraManager>.GetInstance().Punch(2f);
                 MonoSingleton<SoundManager>.GetInstance().TriggerWarning();

@@ -20,12 +20,12 @@ public class Creature : MonoBehaviour {
     public virtual void Hide()
     {
         // Assumes a child Rigidbody2D exists.
-        var r = GetComponentInChildren<Rigidbody2D>();
-        foreach( var e in GetComponentsInChildren<AcceptDamageEntity>())
+        var body = GetComponentInChildren<Rigidbody2D>();
+        foreach( var receiver in GetComponentsInChildren<AcceptDamageEntity>())
         {
-            e.enabled = false;
+            receiver.enabled = false;
         }
-        iTween.ScaleTo(r.gameObject, Vector3.zero, hideTime);
+        iTween.ScaleTo(body.gameObject, Vector3.zero, hideTime);
         StartCoroutine(_Destory());
     }
 
@@ -78,8 +78,8 @@ public class Creature : MonoBehaviour {
     /// </summary>
     public void UpdateView()
     {
-        var p = rigdBody == null ? transform.position : rigdBody.transform.position;
-        if (MonoSingleton<CameraManager>.GetInstance().IsPositionInViewPort(p))
+        var position = rigdBody == null ? transform.position : rigdBody.transform.position;
+        if (MonoSingleton<CameraManager>.GetInstance().IsPositionInViewPort(position))
         {
             if (!inView)
             {

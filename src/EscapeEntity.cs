@@ -67,8 +67,8 @@ public class EscapeEntity : AIEntity
         // A turn of 60 degrees or more between steps counts as being stuck; after 1.5 s of such
         // turns it reverses. On the first step lastDelta is zero, so the dot product is 0 and the
         // angle is 90, which counts as a turn.
-        float a = Mathf.Acos(Vector2.Dot(delta.normalized, lastDelta.normalized)) * Mathf.Rad2Deg;
-        if (a >= 60)
+        float turnAngle = Mathf.Acos(Vector2.Dot(delta.normalized, lastDelta.normalized)) * Mathf.Rad2Deg;
+        if (turnAngle >= 60)
         {
             stickCounter.Tick(Time.deltaTime);
         }

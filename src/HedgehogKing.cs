@@ -108,7 +108,7 @@ public class HedgehogKing : MonoBehaviour
 		stateManager.GoToState<HedgehogKing_StageOneEscape>();
 	}
 
-	public void HighSpeed(bool flag)
+	public void HighSpeed(bool active)
 	{
 		ParticleSystem[] particles = moveParticle.GetComponentsInChildren<ParticleSystem>(true);
 
@@ -116,11 +116,11 @@ public class HedgehogKing : MonoBehaviour
 		{
 			foreach (ParticleSystem system in particles)
 			{
-				// Looping is turned off when flag is false, so running particles finish their
+				// Looping is turned off when active is false, so running particles finish their
 				// cycle instead of stopping at once.
-				var emission = system.main;
-				emission.loop = flag;
-				if (flag)
+				var main = system.main;
+				main.loop = active;
+				if (active)
 				{
 					if (!system.isPlaying)
 					{

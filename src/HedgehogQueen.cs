@@ -95,7 +95,7 @@ public class HedgehogQueen : MonoBehaviour
 		StopAllCoroutines();
 	}
 
-	public void HighSpeed(bool flag)
+	public void HighSpeed(bool active)
 	{
 		ParticleSystem[] particles = moveParticle.GetComponentsInChildren<ParticleSystem>(true);
 
@@ -103,9 +103,9 @@ public class HedgehogQueen : MonoBehaviour
 		{
 			foreach (ParticleSystem system in particles)
 			{
-				var emission = system.main;
-				emission.loop = flag;
-				if (flag)
+				var main = system.main;
+				main.loop = active;
+				if (active)
 				{
 					if (!system.isPlaying)
 					{

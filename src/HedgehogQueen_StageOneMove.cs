@@ -107,9 +107,9 @@ public class HedgehogQueen_StageOneMove : State<HedgehogQueen_StageOneMove>
         speed += (targetSpeed - speed) * 0.05f;
     }
 
-    public void ChangeSpeed(float s)
+    public void ChangeSpeed(float newSpeed)
     {
-        targetSpeed = s;
+        targetSpeed = newSpeed;
         // Only magnitude is kept; reversing direction is left to Flip.
         targetSpeed = Mathf.Abs(targetSpeed);
     }

@@ -109,10 +109,10 @@ public class HideEntity : AIEntity
 
         if (gameObject.GetComponentInChildren<BombEntity>())
         {
-            var e = gameObject.GetComponentInChildren<BombEntity>().transform;
-            e.transform.Find("ActiveState").gameObject.SetActive(false);
+            var bomb = gameObject.GetComponentInChildren<BombEntity>().transform;
+            bomb.transform.Find("ActiveState").gameObject.SetActive(false);
             // The bomb is moved to the segment root so it is not destroyed along with this enemy.
-            e.transform.parent = ProcedureSegment.GetSegmentRoot(this.transform);
+            bomb.transform.parent = ProcedureSegment.GetSegmentRoot(this.transform);
         }
 
         if (!combo)
@@ -139,8 +139,8 @@ public class HideEntity : AIEntity
 
         if (gameObject.GetComponentInChildren<BombEntity>())
         {
-            var e = gameObject.GetComponentInChildren<BombEntity>().transform;
-            e.gameObject.SetActive(false);
+            var bomb = gameObject.GetComponentInChildren<BombEntity>().transform;
+            bomb.gameObject.SetActive(false);
         }
 
         EventDelegate.Execute(OnLeave);

@@ -110,29 +110,29 @@ public class HideGroup : MonoBehaviour {
         while(_spawnAmount > 0)
         {
             _spawnAmount--;
-            int _ramdom = Random.Range(0, activatePossibles.Count);
+            int _spawnerIndex = Random.Range(0, activatePossibles.Count);
             // When no spawner is free, Range(0, 0) returns 0, which this check skips, so the round
             // spawns less than planned.
-            if(_ramdom < activatePossibles.Count)
+            if(_spawnerIndex < activatePossibles.Count)
             {
-                activatePossibles[_ramdom].Check();
-                GameObject _obj = activatePossibles[_ramdom].ExcuteImmediately();
-                if(_obj && _obj.GetComponent<HideEntity>())
+                activatePossibles[_spawnerIndex].Check();
+                GameObject _spawnedObject = activatePossibles[_spawnerIndex].ExcuteImmediately();
+                if(_spawnedObject && _spawnedObject.GetComponent<HideEntity>())
                 {
                     spawnedCount++;
-                    spawned.Add(_obj.GetComponent<HideEntity>());
+                    spawned.Add(_spawnedObject.GetComponent<HideEntity>());
                     if(sharedHitPoint > 0)
                     {
-                        _obj.GetComponentInChildren<EnemyEntity>().hitPoint = sharedHitPoint;
-                        _obj.GetComponentInChildren<EnemyEntity>().realHitPoint = realSharedHitPoint;
+                        _spawnedObject.GetComponentInChildren<EnemyEntity>().hitPoint = sharedHitPoint;
+                        _spawnedObject.GetComponentInChildren<EnemyEntity>().realHitPoint = realSharedHitPoint;
                     }
                     spawnedLife.Add(spawnedEntityExistTime + Random.Range(0, randomOnExist));
                     spanwedDelay.Add(Random.Range(0, randomOnAppear));
                     // Entities start hidden and are shown in Check once their appear delay runs
                     // out.
-                    _obj.gameObject.SetActive(false);
-                    unactivatePossibles.Add(possibles.IndexOf(activatePossibles[_ramdom]));
-                    activatePossibles.RemoveAt(_ramdom);
+                    _spawnedObject.gameObject.SetActive(false);
+                    unactivatePossibles.Add(possibles.IndexOf(activatePossibles[_spawnerIndex]));
+                    activatePossibles.RemoveAt(_spawnerIndex);
                 }
             }
             

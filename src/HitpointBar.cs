@@ -33,17 +33,17 @@ public class HitpointBar : MonoBehaviour {
         undeadIcon.color = undeadColor;
     }
 
-    public void SetHitable(bool flag)
+    public void SetHitable(bool hitable)
     {
         if (showHpbar)
         {
-            progress.color = (flag ? normalColor : undeadColor);
-            middle.gameObject.SetActive(flag);
-            undeadIcon.gameObject.SetActive(!flag);
+            progress.color = (hitable ? normalColor : undeadColor);
+            middle.gameObject.SetActive(hitable);
+            undeadIcon.gameObject.SetActive(!hitable);
             undeadIcon.GetComponent<RectTransform>().anchoredPosition = new Vector2(-width / 2f - 20f, 0f);
             // An invulnerable bar pushes the right marker 40 further out to clear the icon. With
             // width 70: left at 45, icon at -55, right at -45 or -85.
-            float xtarget = (flag ? -width / 2f - 10f : -width / 2f - 50f);
+            float xtarget = (hitable ? -width / 2f - 10f : -width / 2f - 50f);
 
             left.anchoredPosition = new Vector2(width / 2f + 10f, left.anchoredPosition.y);
             right.anchoredPosition = new Vector2(xtarget, right.anchoredPosition.y);
@@ -70,33 +70,33 @@ public class HitpointBar : MonoBehaviour {
         }
     }
 
-    public void Init(GameObject e, int hp, float h, float w, bool hitable, bool se, bool ke, float kh)
+    public void Init(GameObject owner, int hp, float barHeight, float widthScale, bool hitable, bool showBar, bool showKey, float keyHeight)
     {
         // With zero hp the bar is left without an entity, so LateUpdate destroys it next frame.
         // Returning here also keeps originalPoint from being zero in the ratios below.
         if (hp == 0)
             return;
 
-        showHpbar = se;
+        showHpbar = showBar;
 
         showDuration = new Counter(3f);
         originalPoint = hp;
-        entity = e;
+        entity = owner;
         canvas = GetComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceCamera;
         canvas.worldCamera = MonoSingleton<UIManager>.GetInstance().uiCamera;
-        height = h;
-        // Multiplies the field, so every Init call scales it again; w = 1.5 turns 70 into 105.
-        width *= w;        
+        height = barHeight;
+        // Multiplies the field, so every Init call scales it again; widthScale = 1.5 turns 70 into 105.
+        width *= widthScale;        
         SetHitable(hitable);
         progress.GetComponent<RectTransform>().sizeDelta = new Vector2(width, progress.GetComponent<RectTransform>().sizeDelta.y);
         middle.GetComponent<RectTransform>().sizeDelta = new Vector2(width, middle.GetComponent<RectTransform>().sizeDelta.y);
         background.GetComponent<RectTransform>().sizeDelta = new Vector2(width, background.GetComponent<RectTransform>().sizeDelta.y);
 
         hitPoint = originalPoint;
-        keyEntity = ke;
-        keyIcon.gameObject.SetActive(ke);
-        keyIconHeight = kh;
+        keyEntity = showKey;
+        keyIcon.gameObject.SetActive(showKey);
+        keyIconHeight = keyHeight;
 
         left.gameObject.SetActive(false);
         right.gameObject.SetActive(false);

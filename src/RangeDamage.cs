@@ -112,10 +112,10 @@ public class RangeDamage : CopyableBase
 			}
 		}
 	}
-	void PlayParticle(bool flag)
+	void PlayParticle(bool play)
 	{
 		if(particle)
-			particle.gameObject.SetActive(flag);
+			particle.gameObject.SetActive(play);
 	}
 	
 	void OnTriggerEnter2D(Collider2D collider)

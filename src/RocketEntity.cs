@@ -44,8 +44,8 @@ public class RocketEntity : AcceptDamageEntity {
 		direction = Vector2.Reflect (direction, normal.normalized);
 		// The angle round trip keeps the direction unit length; the normalize after it guards
 		// against float drift.
-		float lay = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
-		direction = new Vector2 (Mathf.Cos (lay * Mathf.Deg2Rad), Mathf.Sin (lay * Mathf.Deg2Rad));
+		float degree = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+		direction = new Vector2 (Mathf.Cos (degree * Mathf.Deg2Rad), Mathf.Sin (degree * Mathf.Deg2Rad));
 		direction = direction.normalized;
 		MonoSingleton<SoundManager> .GetInstance ().PlaySound (SE_rocket_hit, gameObject);
 	}

@@ -93,10 +93,10 @@ public class ScrollingEntity : MonoBehaviour {
 				}
 				lockedHeader = lastLocked;
 				lockedHeader.CanStick();
-				Sticker tris = lockedHeader.GetTopInteractiveSticker();
+				Sticker topSticker = lockedHeader.GetTopInteractiveSticker();
 				// If another sticker already sits on top of the header, this zone leaves it alone
 				// and stops processing for this step.
-				if(tris != null && tris != sticker1)
+				if(topSticker != null && topSticker != sticker1)
 					return;
 				Vector3 pos = lockedHeader.transform.position;
 				// The sticker keeps this entity's z, so only its x and y follow the header.

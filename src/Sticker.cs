@@ -85,14 +85,14 @@ public class Sticker : MonoBehaviour
 
     void Start()
     {
-        Collider2D[] cs = GetComponents<Collider2D>();
-        if (cs != null)
+        Collider2D[] colliders = GetComponents<Collider2D>();
+        if (colliders != null)
         {
-            for (int i = 0, max = cs.Length; i < max; i++)
+            for (int i = 0, max = colliders.Length; i < max; i++)
             {
                 // Every collider becomes a trigger, so contact with the player is reported only
                 // through the OnTrigger callbacks below.
-                cs[i].isTrigger = true;
+                colliders[i].isTrigger = true;
             }
         }
     }
