@@ -62,12 +62,12 @@ public class AcceptDamageInDirection : AcceptDamageEntity {
         float degree = Mathf.Acos(Vector3.Dot(reverse.normalized , GetAxis())) * Mathf.Rad2Deg;
 		// A source with no Header above it gets through from any side whenever frontDegree is
 		// above zero; the angle test only matters for Header sources.
-		bool isHurtSelf = from.GetComponentInParent<Header>() != null;
+		bool fromHeader = from.GetComponentInParent<Header>() != null;
         if(!revert)
         {
             // For example, with frontDegree 90 a Header hit coming from 60 degrees counts and one
             // from 120 degrees is blocked.
-            if(degree < frontDegree || (!isHurtSelf && frontDegree > 0))
+            if(degree < frontDegree || (!fromHeader && frontDegree > 0))
             {
                 this.Hurt(from , damge); 
                 this.ApplyParticle(direction);
@@ -83,7 +83,7 @@ public class AcceptDamageInDirection : AcceptDamageEntity {
         }
         // The reverse case: only hits from frontDegree or more count.
         if(revert){
-            if(degree >= frontDegree  || (!isHurtSelf && frontDegree > 0))
+            if(degree >= frontDegree  || (!fromHeader && frontDegree > 0))
             {
                 this.Hurt(from , damge); 
                 this.ApplyParticle(direction);

@@ -9,7 +9,7 @@ public class BreakableEntity : AcceptDamageEntity {
 
     Destructible2D.D2dDestructible body;
     public float force = 2.0f;
-    Vector3 original;
+    Vector3 pushOrigin;
 
 	// Use this for initialization
 	void Start () {
@@ -30,7 +30,7 @@ public class BreakableEntity : AcceptDamageEntity {
             {
                 // Each fragment is pushed away from the offset hit point, so pieces fly outward
                 // from there.
-                Vector3 dist = bodys[i].transform.position - original;
+                Vector3 dist = bodys[i].transform.position - pushOrigin;
                 bodys[i].bodyType = RigidbodyType2D.Dynamic;
                 bodys[i].AddForce(dist.normalized * force,  ForceMode2D.Impulse);
             }
@@ -46,7 +46,7 @@ public class BreakableEntity : AcceptDamageEntity {
         }
 
         // The push origin is this object's position moved by the hit direction.
-        original = transform.position + new Vector3(direction.x,direction.y,0);
+        pushOrigin = transform.position + new Vector3(direction.x,direction.y,0);
 
         StartCoroutine(_ApplyDamage());
     }

@@ -16,23 +16,23 @@ public class DamageDevice : MonoBehaviour {
         this.Hit(collision.gameObject);
     }
 
-    public void Hit(GameObject collision)
+    public void Hit(GameObject victim)
     {
         if (!this.enabled)
         {
             return;
         }
 
-        var body = collision.GetComponent<Rigidbody2D>();
+        var body = victim.GetComponent<Rigidbody2D>();
         if (!body)
         {
             return;
         }
-        var enity = body.GetComponentInParent<Creature>();
+        var creature = body.GetComponentInParent<Creature>();
         AcceptDamageEntity[] acceptDamageEntities;
-        if(enity)
+        if(creature)
         {
-            acceptDamageEntities = enity.GetComponentsInChildren<AcceptDamageEntity>();          
+            acceptDamageEntities = creature.GetComponentsInChildren<AcceptDamageEntity>();          
         }
         else
         {

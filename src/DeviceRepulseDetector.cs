@@ -29,14 +29,14 @@ public class DeviceRepulseDetector : MonoBehaviour
         }
     }
 
-    void Check(GameObject collision)
+    void Check(GameObject other)
     {
         if (MonoSingleton<Player>.GetInstance().IsInHitDead() && this.GetComponentInParent<DeviceRepulseEntity>())
         {
-            var velocity = (Vector2)this.transform.position - (Vector2)collision.transform.position;
+            var velocity = (Vector2)this.transform.position - (Vector2)other.transform.position;
             // Distance 5 makes the angular-velocity weight in DeviceRepulseEntity come out as (5 -
             // 5) / 5 = 0.
-            this.GetComponentInParent<DeviceRepulseEntity>().Damage(velocity, 5.0f, collision, 1);
+            this.GetComponentInParent<DeviceRepulseEntity>().Damage(velocity, 5.0f, other, 1);
         }
     }
 }
