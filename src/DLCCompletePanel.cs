@@ -64,7 +64,7 @@ public class DLCCompletePanel : Panel<DLCCompletePanel> {
         // shown instead.
         if(UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable) {
             MonoSingleton<MessageBox>.GetInstance().Display(
-                Singleton<TextManager>.GetInstance().GetText("text_069"), OnCancel, string.Empty, (System.Action<string>)null, false);
+                Singleton<TextManager>.GetInstance().GetText("text_069"), OnCancel, string.Empty, null, false);
             return;
         }
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowDLCLeaderBoard);

@@ -31,8 +31,7 @@ public class MessageBox : MonoSingleton<MessageBox>
 		cancelLabel = cancelBtn.GetComponentInChildren<LocalText> ().key;
         if(textLabel && textLabel.GetComponent<ExText>())
         {
-            var etLabel=textLabel.GetComponent<ExText>();
-            etLabel.onHrefClick.AddListener(OnHrefClick);
+            textLabel.GetComponent<ExText>().onHrefClick.AddListener(OnHrefClick);
         }
         Hide ();
 	}

@@ -33,10 +33,9 @@ public class MessageScrollingBox : MonoSingleton<MessageScrollingBox>
 		// them instead of keeping the previous call's custom caption.
 		confirmLabel = confirmBtn.GetComponentInChildren<LocalText>().key;
 		cancelLabel = cancelBtn.GetComponentInChildren<LocalText>().key;
-		if ((bool)textLabel && (bool)textLabel.GetComponent<ExText>())
+		if (textLabel && textLabel.GetComponent<ExText>())
 		{
-			ExText component = textLabel.GetComponent<ExText>();
-			component.onHrefClick.AddListener(OnHrefClick);
+			textLabel.GetComponent<ExText>().onHrefClick.AddListener(OnHrefClick);
 		}
 		// Starts hidden until Display is called.
 		Hide();

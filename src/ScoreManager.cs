@@ -18,19 +18,19 @@ public class ScoreManager : Singleton<ScoreManager> {
 		GameObject pre = null;
 		switch(s) {
 		case 1:
-				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype) as GameObject;
+				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype);
 				break;
 		case 2:
-				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype) as GameObject;
+				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype);
 				break;
 		case 3:
-				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype) as GameObject;
+				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().oneScorePrototype);
 				break;
 		case 5:
-				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().fiveScorePrototype) as GameObject;
+				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().fiveScorePrototype);
 				break;
 		case 50:
-				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().fiftyScorePrototype) as GameObject;
+				pre = TimedObjectDestructor.Instantiate(EffectLib.GetInstance().fiftyScorePrototype);
 				break;
 		}
 

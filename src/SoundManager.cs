@@ -35,8 +35,7 @@ public class SoundManager : MonoSingleton<SoundManager> {
 		muteBGM = Singleton<GameStatus>.GetInstance().muteBGM == 1;
 		mustSE = Singleton<GameStatus>.GetInstance().muteSE == 1;
 
-		Rigidbody temp = gameObject.AddComponent<Rigidbody>();
-		temp.isKinematic = true;
+		gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		Debug.Log("InitSoundBank 1");
 		GameObject.Find("WwiseGlobal").GetComponent<AkTerminator>().enabled = true;
 		GameObject.Find("WwiseGlobal").GetComponent<AkInitializer>().enabled = true;
