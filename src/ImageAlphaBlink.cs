@@ -9,17 +9,17 @@ public class ImageAlphaBlink : MonoBehaviour {
     public float alphaFrom = 0f;
     public float alphaTo = 0.5f;
     private Counter duration;
-    private Outline render;
+    private Outline outline;
     
 
     void Start () {
-        render = this.GetComponentInChildren<Outline>();
+        outline = this.GetComponentInChildren<Outline>();
         duration = new Counter(rate);
         duration.Clamp();
     }
     
     void Update () {
-        if(render){
+        if(outline){
             duration.Tick(Time.deltaTime);
             if(duration.IsExpired()){
                   duration.Reset();
@@ -27,7 +27,7 @@ public class ImageAlphaBlink : MonoBehaviour {
 
             // The sine swings from -1 to 1, so with the defaults 0 and 0.5 the alpha runs from
             // -0.5 to 0.5 and sits clamped at zero for half the cycle.
-            render.effectColor = new Color(render.effectColor.r ,render.effectColor.g, render.effectColor.b , alphaFrom + (alphaTo - alphaFrom) * Mathf.Sin(duration.Percent() * 2 * 3.1415927f));
+            outline.effectColor = new Color(outline.effectColor.r ,outline.effectColor.g, outline.effectColor.b , alphaFrom + (alphaTo - alphaFrom) * Mathf.Sin(duration.Percent() * 2 * Mathf.PI));
         }     
     }
 }
