@@ -47,7 +47,7 @@ public class DLCGameOver : Panel<DLCGameOver> {
         }
     }
 
-    private void OnGameOver(GameEvent obj) {
+    private void OnGameOver(GameEvent evt) {
         gameObject.SetActive(true);
         GetComponent<UnityEngine.Animator>().SetBool("Leave", false);
         progressBar.fillAmount = 0;

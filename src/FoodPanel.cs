@@ -58,7 +58,7 @@ public class FoodPanel : Panel<FoodPanel> {
         icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition = new UnityEngine.Vector2(iconCurrent.x - dirty, icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition.y);
     }
 
-    private void OnHidePanel(GameEvent obj) {
+    private void OnHidePanel(GameEvent evt) {
         gameObject.SetActive(false);
     }
 

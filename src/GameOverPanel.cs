@@ -51,7 +51,7 @@ public class GameOverPanel : Panel<GameOverPanel> {
         }
     }
 
-    private void OnGameOver(GameEvent obj) {
+    private void OnGameOver(GameEvent evt) {
         gameObject.SetActive(true);
         GetComponent<UnityEngine.Animator>().SetBool("Leave", false);
         progressBar.fillAmount = 0;

@@ -21,7 +21,7 @@ public class MapPanel : MonoBehaviour
 	/// <summary>
 	/// Receiving ShowMap currently does nothing, so the panel is not opened by this listener.
 	/// </summary>
-	void OnShowMap (GameEvent obj)
+	void OnShowMap (GameEvent evt)
 	{
 	}
 

@@ -172,7 +172,7 @@ public class OptionPanel : Panel<OptionPanel>
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowChangeName);
     }
 
-    void Refresh(GameEvent obj)
+    void Refresh(GameEvent evt)
     {
         // Skipped while hidden. Show calls Refresh after activating, so the values are re-read on
         // every open.
@@ -233,7 +233,7 @@ public class OptionPanel : Panel<OptionPanel>
         Refresh(null);
     }
 
-    private void RefreshLang(GameEvent obj)
+    private void RefreshLang(GameEvent evt)
     {
         dropDownPanel.gameObject.SetActive(false);
         // IndexOf gives -1 when the prefix is not in configLang. Then no item is selected and the

@@ -41,12 +41,12 @@ public class Panel<T> : MonoBehaviour where T : Panel<T>
         gameObject.SetActive(false);
     }
 
-    public virtual void Show(GameEvent go)
+    public virtual void Show(GameEvent evt)
     {
         Show();
     }
 
-    public virtual void Hide(GameEvent go)
+    public virtual void Hide(GameEvent evt)
     {
         Hide();
     }

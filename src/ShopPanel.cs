@@ -72,7 +72,7 @@ public class ShopPanel : Panel<ShopPanel>
         EventTriggerListener.Get(close.gameObject).onUp -= Hide;
     }
 
-    private void OnRefreshShop(GameEvent obj)
+    private void OnRefreshShop(GameEvent evt)
     {
         // Button handlers are removed and then re-added across the whole pool, so no row ever
         // holds two subscriptions.
