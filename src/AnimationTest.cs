@@ -15,9 +15,9 @@ public class AnimationTest:MonoBehaviour {
 			show = !show;
 			if (show) {
 				anim.gameObject.SetActive (true);
-				var tte = anim.AnimationState.GetCurrent(0);
+				var track = anim.AnimationState.GetCurrent(0);
 				// Rewinds track 0 to its beginning.
-				tte.TrackTime = 0;
+				track.TrackTime = 0;
 			} else {
 				anim.gameObject.SetActive (false);
 			}

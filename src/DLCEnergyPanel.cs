@@ -69,12 +69,12 @@ public class DLCEnergyPanel : Panel<DLCEnergyPanel> {
 
     /// <summary>
     /// The level blocks run in order, so the highest reached level sets the counter icon and
-    /// outline colour last. pg and rpg pick the bar still charging: level 0 fills bar 1, level 1
-    /// bar 2, level 2 bar 3, level 3 none.
+    /// outline colour last. progress and readyProgress pick the bars still charging: level 0 fills
+    /// bar 1, level 1 bar 2, level 2 bar 3, level 3 none.
     /// </summary>
     private void Update() {
-        UnityEngine.UI.Image pg = null;
-        UnityEngine.UI.Image rpg = null;
+        UnityEngine.UI.Image progress = null;
+        UnityEngine.UI.Image readyProgress = null;
         int level = MonoSingleton<MiniGameManager>.GetInstance().skateCount;
         if(level >= 1) {
             progress1.fillAmount = 1;
@@ -87,8 +87,8 @@ public class DLCEnergyPanel : Panel<DLCEnergyPanel> {
             }
             outlineEffect.effectColor = grade1Color;
         } else {
-            pg = progress1;
-            rpg = readyProgress1;
+            progress = progress1;
+            readyProgress = readyProgress1;
             progress2.fillAmount = 0;
             progress3.fillAmount = 0;
             readyProgress2.fillAmount = 0;
@@ -110,8 +110,8 @@ public class DLCEnergyPanel : Panel<DLCEnergyPanel> {
             outlineEffect.effectColor = grade2Color;
         } else {
             if(level < 2 && level >= 1) {
-                pg = progress2;
-                rpg = readyProgress2;
+                progress = progress2;
+                readyProgress = readyProgress2;
             }
             progress3.fillAmount = 0;
             readyProgress3.fillAmount = 0;
@@ -131,8 +131,8 @@ public class DLCEnergyPanel : Panel<DLCEnergyPanel> {
             }
         } else {
             if(level < 3 && level >= 2) {
-                pg = progress3;
-                rpg = readyProgress3;
+                progress = progress3;
+                readyProgress = readyProgress3;
             }
             fullIndicator.gameObject.SetActive(false);
         }
@@ -141,18 +141,18 @@ public class DLCEnergyPanel : Panel<DLCEnergyPanel> {
         // the main bar. Example: 0.05 gives ready 0.5 and main 0; 0.55 gives ready 1 and main
         // (0.55 - 0.1) / 0.9 = 0.5.
         float rate = 0.1f;
-        if(rpg != null) {
-            rpg.fillAmount = (value >= rate) ? 1.0f : (value / rate);
+        if(readyProgress != null) {
+            readyProgress.fillAmount = (value >= rate) ? 1.0f : (value / rate);
         }
         if(value >= rate) {
             value = (value - rate) / (1 - rate);
         } else {
             value = 0;
         }
-        if(pg != null) {
+        if(progress != null) {
             // Moves 30% of the remaining gap each frame, so the easing speed depends on frame
             // rate.
-            pg.fillAmount += (value - pg.fillAmount) * 0.3f;
+            progress.fillAmount += (value - progress.fillAmount) * 0.3f;
         }
         if(level >= 3) {
             outlineBody.color = outlineCircle.color = fullOutlineColor;

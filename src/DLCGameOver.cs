@@ -36,14 +36,14 @@ public class DLCGameOver : Panel<DLCGameOver> {
         // OnGameOver sets delay to 4, so the bar starts moving 0.5 s after showing and keeps
         // easing from then on.
         if(delay < 3.5f) {
-            float pr = MonoSingleton<MiniGameManager>.GetInstance().GetBestPercent();
+            float percent = MonoSingleton<MiniGameManager>.GetInstance().GetBestPercent();
             // Eases 4% of the remaining gap per frame.
-            progressBar.fillAmount += (pr - progressBar.fillAmount) * 0.04f;
-            float ax = -314;
+            progressBar.fillAmount += (percent - progressBar.fillAmount) * 0.04f;
+            float startX = -314;
             // Maps progress 0..1 to x from -314 to 314, e.g. 0.5 gives 0.
-            float nx = ax + 628 * pr;
-            UnityEngine.Vector2 targ = new UnityEngine.Vector2(nx, avatar.anchoredPosition.y);
-            avatar.anchoredPosition += (targ - avatar.anchoredPosition) * 0.04f;
+            float targetX = startX + 628 * percent;
+            UnityEngine.Vector2 target = new UnityEngine.Vector2(targetX, avatar.anchoredPosition.y);
+            avatar.anchoredPosition += (target - avatar.anchoredPosition) * 0.04f;
         }
     }
 
@@ -51,21 +51,21 @@ public class DLCGameOver : Panel<DLCGameOver> {
         gameObject.SetActive(true);
         GetComponent<UnityEngine.Animator>().SetBool("Leave", false);
         progressBar.fillAmount = 0;
-        float pr = MonoSingleton<MiniGameManager>.GetInstance().GetBestPercent();
-        float ax = -314;
+        float percent = MonoSingleton<MiniGameManager>.GetInstance().GetBestPercent();
+        float startX = -314;
         // Hint bands: below 0.5, 0.5 up to under 1, and 1 or more, which also shows the light.
-        if(pr < 0.5f) {
+        if(percent < 0.5f) {
             lightImg.gameObject.SetActive(false);
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("DLC_text15");
-        } else if(pr >= 0.5f && pr < 1) {
+        } else if(percent >= 0.5f && percent < 1) {
             lightImg.gameObject.SetActive(false);
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("DLC_text16");
         } else {
             lightImg.gameObject.SetActive(true);
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("DLC_text17");
         }
-        UnityEngine.Vector2 targ = new UnityEngine.Vector2(ax, avatar.anchoredPosition.y);
-        avatar.anchoredPosition = targ;
+        UnityEngine.Vector2 target = new UnityEngine.Vector2(startX, avatar.anchoredPosition.y);
+        avatar.anchoredPosition = target;
         delay = 4;
     }
 }

@@ -41,13 +41,13 @@ public class GameOverPanel : Panel<GameOverPanel> {
         else if(delay < 3)
         {
         
-            float pr = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
-            progressBar.fillAmount += (pr - progressBar.fillAmount) * 0.04f;
-            float ax = -314;
+            float percent = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
+            progressBar.fillAmount += (percent - progressBar.fillAmount) * 0.04f;
+            float startX = -314;
             // Progress 0..1 maps to x from -314 to 314, easing 4% of the gap per frame.
-            float nx = ax + 628 * pr;
-            UnityEngine.Vector2 targ = new UnityEngine.Vector2(nx, avatar.anchoredPosition.y);
-            avatar.anchoredPosition += (targ - avatar.anchoredPosition) * 0.04f;
+            float targetX = startX + 628 * percent;
+            UnityEngine.Vector2 target = new UnityEngine.Vector2(targetX, avatar.anchoredPosition.y);
+            avatar.anchoredPosition += (target - avatar.anchoredPosition) * 0.04f;
         }
     }
 
@@ -55,18 +55,18 @@ public class GameOverPanel : Panel<GameOverPanel> {
         gameObject.SetActive(true);
         GetComponent<UnityEngine.Animator>().SetBool("Leave", false);
         progressBar.fillAmount = 0;
-        float pr = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
+        float percent = MonoSingleton<ProcedureManager>.GetInstance().GetPercentDuringCamp();
         // Hint bands: below 0.5, 0.5 up to under 0.8, and 0.8 or more.
-        if(pr < 0.5f) {
+        if(percent < 0.5f) {
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_055");
-        } else  if(pr >= 0.5f && pr < 0.8f){
+        } else  if(percent >= 0.5f && percent < 0.8f){
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_056");
         } else {
             hintLabel.text = Singleton<TextManager>.GetInstance().GetText("text_057");
         }
-        float ax = -314;
-        UnityEngine.Vector2 targ = new UnityEngine.Vector2(ax, avatar.anchoredPosition.y);
-        avatar.anchoredPosition = targ;
+        float startX = -314;
+        UnityEngine.Vector2 target = new UnityEngine.Vector2(startX, avatar.anchoredPosition.y);
+        avatar.anchoredPosition = target;
 
         // Hide Input
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.HideInput);

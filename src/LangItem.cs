@@ -30,9 +30,9 @@ public class LangItem : MonoBehaviour
         }
     }
 
-    public void SetSelect(bool flag)
+    public void SetSelect(bool selected)
     {
         // Colours come from the option panel, so both colours stay set in one place.
-        GetComponentInChildren<Text>().color = flag ? Panel<OptionPanel>.GetInstance().langSelectColor : Panel<OptionPanel>.GetInstance().langNormalColor;
+        GetComponentInChildren<Text>().color = selected ? Panel<OptionPanel>.GetInstance().langSelectColor : Panel<OptionPanel>.GetInstance().langNormalColor;
     }
 }

@@ -21,13 +21,13 @@ public class MaxPanel : Panel<MaxPanel>
         EventTriggerListener.Get(close.gameObject).onUp -= Hide;
     }
 
-    public void Display(Sprite source,string txt)
+    public void Display(Sprite source,string key)
     {
         // Show runs first so the children are active when their components are set and the
         // particles are found.
         Show();
         icon.sprite = source;
-        label.text = Singleton<TextManager>.GetInstance().GetText(txt);
+        label.text = Singleton<TextManager>.GetInstance().GetText(key);
         MonoSingleton<SoundManager>.GetInstance().PlaySound(SE_display);
         // Stop then Play restarts every child effect from the beginning, even ones still running
         // from an earlier Display.

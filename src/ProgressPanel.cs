@@ -125,12 +125,12 @@ public class ProgressPanel : Panel<ProgressPanel>
             if (specials[i].activeInHierarchy)
             {
                 ProgressItem item = specials[i].GetComponent<ProgressItem>();
-                float percent2 = ProcedureManager.GetInstance().GetBossSegPercent(i);
+                float bossPercent = ProcedureManager.GetInstance().GetBossSegPercent(i);
                 Debug.Log("Show Progress i " + i + " needAnim:" + needAnim +" remain:" + remain);
                 // The first count - remain markers are finished. With 4 bosses and 1 remaining,
                 // markers 0 to 2 are done, and only marker 2 animates when needAnim is set.
                 item.Finish(i < count - remain, needAnim && i + 1 == count - remain);
-                item.GetComponent<RectTransform>().anchoredPosition = new Vector2(start + iconWidth * 2f * (percent2), item.GetComponent<RectTransform>().anchoredPosition.y);
+                item.GetComponent<RectTransform>().anchoredPosition = new Vector2(start + iconWidth * 2f * (bossPercent), item.GetComponent<RectTransform>().anchoredPosition.y);
             }
         }
         needAnim = false;

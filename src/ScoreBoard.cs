@@ -11,8 +11,8 @@ public class ScoreBoard : MonoBehaviour {
 		if(!gameObject.activeSelf) return;
 		if(!enabled) return;
 
-		Header cp = collider.GetComponentInParent<Header>();
-		if(cp) {
+		Header header = collider.GetComponentInParent<Header>();
+		if(header) {
 			if(countX) MonoSingleton<MiniGameManager>.GetInstance().CountX(revertCount);
 			if(countY) MonoSingleton<MiniGameManager>.GetInstance().CountY(revertCount);
 			enabled = false;

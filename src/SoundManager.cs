@@ -51,8 +51,8 @@ public class SoundManager : MonoSingleton<SoundManager> {
 		yield return new WaitForEndOfFrame();
 		Debug.Log("InitSoundBank 4");
 		uint bankID;
-		AKRESULT r = AkSoundEngine.LoadBank("All_In_One",0,out bankID);
-		Debug.Log ("LoadBank All_In_One "+bankID+" result:"+r);
+		AKRESULT result = AkSoundEngine.LoadBank("All_In_One",0,out bankID);
+		Debug.Log ("LoadBank All_In_One "+bankID+" result:"+result);
 		Debug.Log ("Mute BGM "+muteBGM);
 		// Music volume is driven by this RTPC: 0 when muted, otherwise musicVolumn (100).
 		AkSoundEngine.SetRTPCValue("Vol_Music",muteBGM?0f:musicVolumn);
@@ -61,11 +61,11 @@ public class SoundManager : MonoSingleton<SoundManager> {
 		SwitchBgm("Main");
 	}
 
-	public void SetSoundMute(bool flag)
+	public void SetSoundMute(bool mute)
 	{
-		Singleton<GameStatus>.GetInstance().muteSE = flag?1:0;
+		Singleton<GameStatus>.GetInstance().muteSE = mute?1:0;
 		Singleton<GameStatus>.GetInstance().Save();
-		mustSE = flag;
+		mustSE = mute;
 	}
 
 	public void TriggerLight()
@@ -109,14 +109,14 @@ public class SoundManager : MonoSingleton<SoundManager> {
 	/// <summary>
 	/// With record false the mute applies to this session only and is not saved.
 	/// </summary>
-	public void SetMusticMute(bool flag, bool record = true)
+	public void SetMusticMute(bool mute, bool record = true)
 	{
 		if(record)
 		{
-			Singleton<GameStatus>.GetInstance().muteBGM = flag?1:0;
+			Singleton<GameStatus>.GetInstance().muteBGM = mute?1:0;
 			Singleton<GameStatus>.GetInstance().Save();
 		}
-		muteBGM = flag;
+		muteBGM = mute;
 		// Wakes an engine left suspended by OnApplicationPause.
 		if(suspend && !muteBGM) {
 			suspend = false;
