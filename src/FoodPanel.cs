@@ -54,8 +54,8 @@ public class FoodPanel : Panel<FoodPanel> {
     private void UpdateIconPosition() {
         // Shifts the icon left 26 units per digit beyond the first, e.g. score 150 gives 52; only
         // x changes.
-        int dirty = 26 * (score.ToString().Length - 1);
-        icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition = new UnityEngine.Vector2(iconCurrent.x - dirty, icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition.y);
+        int shift = 26 * (score.ToString().Length - 1);
+        icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition = new UnityEngine.Vector2(iconCurrent.x - shift, icon.GetComponent<UnityEngine.RectTransform>().anchoredPosition.y);
     }
 
     private void OnHidePanel(GameEvent evt) {

@@ -90,23 +90,23 @@ public class HintPanel : Panel<HintPanel>
                 {
                     label.text = Singleton<TextManager>.GetInstance().GetText("text_092");
                 }
-                StartCoroutine(_DelayHind());
+                StartCoroutine(_DelayHide());
             }
             if (evt.type == (int)SystemEventType.ChinaSocialLoginFailure)
             {
                 label.text = Singleton<TextManager>.GetInstance().GetText("text_091");
-                StartCoroutine(_DelayHind());
+                StartCoroutine(_DelayHide());
             }
             if (evt.type == (int)SystemEventType.ShareScreenShotSuccess)
             {
                 // The share texts are fixed strings and skip the text lookup.
                 label.text = "分享成功";
-                StartCoroutine(_DelayHind());
+                StartCoroutine(_DelayHide());
             }
             if (evt.type == (int)SystemEventType.ShareScreenShotFailure)
             {
                 label.text = "分享失败";
-                StartCoroutine(_DelayHind());
+                StartCoroutine(_DelayHide());
             }
         }
     }
@@ -120,7 +120,7 @@ public class HintPanel : Panel<HintPanel>
     /// <summary>
     /// Passes a null event to HideHint, which never reads it.
     /// </summary>
-    public IEnumerator _DelayHind() 
+    public IEnumerator _DelayHide() 
     {
         yield return new WaitForSeconds(2f);
 

@@ -41,7 +41,7 @@ public class LaunchPanel : Panel<LaunchPanel>
     private string SE_start = "Play_UI_Click_Start";
     public string SE_logo = "ClickLogo";
 
-    private Vector2 cAndrDelta = Vector2.zero;
+    private Vector2 restartOffset = Vector2.zero;
 
     private bool transToDLC = false;
     private bool transToNormal = false;
@@ -96,7 +96,7 @@ public class LaunchPanel : Panel<LaunchPanel>
         // Offset from the continue group to the restart group, taken once from the scene layout.
         // UpdateTransPosition re-adds it every frame so restart keeps its place beside continue
         // while both slide.
-        cAndrDelta = restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition - continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition;
+        restartOffset = restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition - continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition;
 
         isLoading = false;
 
@@ -160,7 +160,7 @@ public class LaunchPanel : Panel<LaunchPanel>
             dlcBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(shiftValue * (1 -p), pos.y);
 
             continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(-shiftValue * p, pos.y);
-            restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition + cAndrDelta;
+            restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition + restartOffset;
         }
         else
         {
@@ -170,7 +170,7 @@ public class LaunchPanel : Panel<LaunchPanel>
             continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(-shiftValue * (1 - p), pos.y);
 
             dlcBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(shiftValue * p, pos.y);
-            restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition + cAndrDelta;
+            restartBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition = continueBtn.transform.parent.GetComponent<RectTransform>().anchoredPosition + restartOffset;
         }
     }
 

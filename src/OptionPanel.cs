@@ -206,9 +206,9 @@ public class OptionPanel : Panel<OptionPanel>
         // Converts the measured width from screen pixels to layout units. Example: Screen.width
         // 1800 gives a ratio of 0.5, so 200 px becomes 100.
         float ratio = 900.0f / Screen.width;
-        TextGenerator text = new TextGenerator();
+        TextGenerator generator = new TextGenerator();
         TextGenerationSettings settings = ppBtn.GetComponent<Text>().GetGenerationSettings(ppBtn.GetComponent<Text>().rectTransform.rect.size);
-        float ppsize = text.GetPreferredWidth(ppBtn.GetComponent<Text>().text, settings);
+        float ppsize = generator.GetPreferredWidth(ppBtn.GetComponent<Text>().text, settings);
 
         ppsize *= ratio;
         float leftsize = (tosPos + ppsize * 0.5f) * 0.5f;

@@ -152,8 +152,8 @@ public class ShopPanel : Panel<ShopPanel>
         // is expected on the button's parent.
         if(go.GetComponent<Button>().interactable)
         {
-            ShopItem data = go.transform.parent.GetComponent<ShopItem>();
-            PowerUpManager.GetInstance().PowerUp(data.data);
+            ShopItem row = go.transform.parent.GetComponent<ShopItem>();
+            PowerUpManager.GetInstance().PowerUp(row.data);
             SoundManager.GetInstance().PlayUIClick();
         }
     }
