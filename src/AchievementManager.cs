@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-[System.Serializable]
-public class AchievementGroup : MonoBehaviour
-{
-	public List<Achievement> achievements = new List<Achievement>();
-
-}
-
 public class AchievementManager : Singleton<AchievementManager> {
 	[HideInInspector]
 	public List<Achievement> achievements;

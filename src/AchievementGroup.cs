@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class AchievementGroup : MonoBehaviour
+{
+	public List<Achievement> achievements = new List<Achievement>();
+
+}
