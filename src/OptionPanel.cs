@@ -172,7 +172,7 @@ public class OptionPanel : Panel<OptionPanel>
         Singleton<GameEventSystem>.GetInstance().DispatchEvent(SystemEventType.ShowChangeName);
     }
 
-    void Refresh(GameEvent obj)
+    void Refresh(GameEvent evt)
     {
         // Skipped while hidden. Show calls Refresh after activating, so the values are re-read on
         // every open.
@@ -206,9 +206,9 @@ public class OptionPanel : Panel<OptionPanel>
         // Converts the measured width from screen pixels to layout units. Example: Screen.width
         // 1800 gives a ratio of 0.5, so 200 px becomes 100.
         float ratio = 900.0f / Screen.width;
-        TextGenerator text = new TextGenerator();
+        TextGenerator generator = new TextGenerator();
         TextGenerationSettings settings = ppBtn.GetComponent<Text>().GetGenerationSettings(ppBtn.GetComponent<Text>().rectTransform.rect.size);
-        float ppsize = text.GetPreferredWidth(ppBtn.GetComponent<Text>().text, settings);
+        float ppsize = generator.GetPreferredWidth(ppBtn.GetComponent<Text>().text, settings);
 
         ppsize *= ratio;
         float leftsize = (tosPos + ppsize * 0.5f) * 0.5f;
@@ -233,7 +233,7 @@ public class OptionPanel : Panel<OptionPanel>
         Refresh(null);
     }
 
-    private void RefreshLang(GameEvent obj)
+    private void RefreshLang(GameEvent evt)
     {
         dropDownPanel.gameObject.SetActive(false);
         // IndexOf gives -1 when the prefix is not in configLang. Then no item is selected and the

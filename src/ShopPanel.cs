@@ -72,7 +72,7 @@ public class ShopPanel : Panel<ShopPanel>
         EventTriggerListener.Get(close.gameObject).onUp -= Hide;
     }
 
-    private void OnRefreshShop(GameEvent obj)
+    private void OnRefreshShop(GameEvent evt)
     {
         // Button handlers are removed and then re-added across the whole pool, so no row ever
         // holds two subscriptions.
@@ -152,8 +152,8 @@ public class ShopPanel : Panel<ShopPanel>
         // is expected on the button's parent.
         if(go.GetComponent<Button>().interactable)
         {
-            ShopItem data = go.transform.parent.GetComponent<ShopItem>();
-            PowerUpManager.GetInstance().PowerUp(data.data);
+            ShopItem row = go.transform.parent.GetComponent<ShopItem>();
+            PowerUpManager.GetInstance().PowerUp(row.data);
             SoundManager.GetInstance().PlayUIClick();
         }
     }
